@@ -1,0 +1,7 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+public class MapParser : MonoBehaviour
+{
+	public static Dictionary<int,bool> HardTags= new Dictionary<int, bool>();	
+}

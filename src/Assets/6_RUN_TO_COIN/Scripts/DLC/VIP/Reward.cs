@@ -1,0 +1,8 @@
+using UnityEngine;
+
+[System.Serializable]
+public class Reward 
+{
+	public ActivityRewardType type;
+	public int number;
+}

@@ -1,0 +1,11 @@
+using System;
+
+
+namespace CommonCode
+{
+	[AttributeUsage(AttributeTargets.Field)]
+	public class NoLabel : Attribute
+	{
+		public NoLabel() : base() { }
+	}
+}

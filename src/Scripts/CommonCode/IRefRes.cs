@@ -1,0 +1,8 @@
+namespace CommonCode
+{
+    public interface IRefRes
+    {
+        void loadInEditor();
+        void unloadToPath();
+    }
+}

@@ -1,0 +1,9 @@
+namespace DataNet
+{
+    public enum DataNetResult
+    {
+        SUCCESS,
+        FAILED,
+        TIME_OUT,
+    }
+}

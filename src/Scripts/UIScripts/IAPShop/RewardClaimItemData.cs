@@ -1,0 +1,10 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public class RewardClaimItemData
+{
+    public RewardClaimItemType type;
+    public int number;
+    public int id;
+}
