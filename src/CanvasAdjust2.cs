@@ -1,6 +1,3 @@
-using SlotGameTimer;
-using Slot.Effect.Cmd;
-using Slot.RES;
 using UnityEngine;
 using UnityEngine.UI;
 public class CanvasAdjust2 : MonoBehaviour

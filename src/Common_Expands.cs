@@ -9,7 +9,6 @@ using System;
 using Spine;
 using Fenrirel.Language;
 using LitJson;
-using Facebook.Unity;
 
 public static class Common_Expand
 {
@@ -95,7 +94,7 @@ public static class Common_Expand
         return list[rand];
     }
 
-    public static T getVal<T>(this IDictionary<string, T> dict, string key, T defVal)
+    public static T getVal<T>(this IDictionary<string, T> dict, string key, T defVal = default(T))
     {
         T val;
         if (dict.TryGetValue(key, out val)) return val;

@@ -1,4 +1,3 @@
-using Slot.Common;
 using UnityEngine;
 using UnityEngine.Video;
 /// <summary>

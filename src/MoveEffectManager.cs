@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections;
-using M_Functions;
+using static M_Functions;
 using DG.Tweening;
 using Spine;
 using Spine.Unity;

@@ -1,6 +1,5 @@
 using CommonCode;
 using System.Runtime.CompilerServices;
-using PlayMaker;
 using System;
 using UnityEngine;
 

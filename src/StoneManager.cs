@@ -5,11 +5,8 @@ using UnityEngine;
 using Spine;
 using Spine.Unity;
 using UnityEngine.UI;
-using Slot.Effect.Cmd;
 using System.Linq;
-using I2.Loc;
 using UnityEngine.SceneManagement;
-using GameLegacy.Definition;
 
 public class StoneManager : MonoBehaviour
 {
@@ -458,7 +455,7 @@ public class StoneManager : MonoBehaviour
     /// 
     /// <param name="state"></param>
     /// <param name="isStart">是否是盘面渲染</param>
-    public void SetStone(M_SquareState state, bool isStart)
+    public void SetStone(M_SquareState state, bool isStart = false)
     {
         m_animation = this.transform.Find("Item").GetComponent<SkeletonAnimation>();
         if (m_animation != null)

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using DoorInfo;
 using Spine.Unity;
 using UnityEngine;
 using Random = UnityEngine.Random;
@@ -492,7 +491,7 @@ public class ItemManager : MonoBehaviour
     /// <summary>
     /// 默认下落敲击
     /// </summary>
-    public void Punch(int n)
+    public void Punch(int n = 0)
     {
         _isDrop = false;
         resetRotation();
@@ -832,7 +831,7 @@ public class ItemManager : MonoBehaviour
         }
     }
 
-    public void SetBombBox(int n, bool isNew)
+    public void SetBombBox(int n, bool isNew = false)
     {
         if (ItemType == M_ItemType.BombBox)
         {

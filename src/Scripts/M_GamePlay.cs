@@ -193,11 +193,11 @@ public partial class M_GamePlay : MonoBehaviour
             case M_ItemType.Specail:
                 var _thisGo11 = CreateANewItemInStart(m_SpecialItems[0], x, y, delayTime, false, needAnim);
                 _thisGo11.GetComponent<ItemManager>().setSpecialAnim((M_SpecialAnim)m_itemColor);
-                if (m_itemColor == m_leveManager.m_Collections[0])
+                if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[0])
                 {
                     _thisGo11.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
                 }
-                else if (m_itemColor == m_leveManager.m_Collections[2])
+                else if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[2])
                 {
                     _thisGo11.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
                 }
@@ -217,11 +217,11 @@ public partial class M_GamePlay : MonoBehaviour
                 FloorPool[x + 1, y].setState(M_SquareState.CookieDog, (M_SquareState)m_leveManager.map_Bottom[(x + 1) + y * 9]);
                 m_preLoadPoses.Add(new Vector2(x + 1, y));
                 CookieDogPoses.Add(_thisGo7.GetComponent<ItemManager>());
-                if (m_itemColor == m_leveManager.m_Collections[0])
+                if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[0])
                 {
                     _thisGo7.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos1;
                 }
-                else if (m_itemColor == m_leveManager.m_Collections[2])
+                else if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[2])
                 {
                     _thisGo7.GetComponent<ItemManager>().m_Color = M_ItemColor.Color_specail_Pos3;
                 }
@@ -281,11 +281,11 @@ public partial class M_GamePlay : MonoBehaviour
                 GameObject _thisGo12 = CreateANewItemInStart(m_SpecialItems[7], x, y, delayTime, false, needAnim);
                 ItemManager _itemManager = _thisGo12.GetComponent<ItemManager>();
                 CookieClowns.Add(_itemManager);
-                if (m_itemColor == m_leveManager.m_Collections[0])
+                if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[0])
                 {
                     _itemManager.m_Color = M_ItemColor.Color_specail_Pos1;
                 }
-                else if (m_itemColor == m_leveManager.m_Collections[2])
+                else if (m_itemColor == (M_ItemColor)m_leveManager.m_Collections[2])
                 {
                     _itemManager.m_Color = M_ItemColor.Color_specail_Pos3;
                 }

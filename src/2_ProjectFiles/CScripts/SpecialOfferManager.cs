@@ -40,8 +40,8 @@ public class SpecialOfferManager : MonoBehaviour
 
         if (M_GameData.GetVIPState() == VIPState.Cancelled_Subscription)
         {
-            var title = Wg.Language.LanguageUtil.instance.GetUI("vipPanel.renew");
-            var description = Wg.Language.LanguageUtil.instance.GetUI("vipPanel.renew.describe");
+            var title = Fenrirel.Language.LanguageUtil.instance.GetUI("vipPanel.renew");
+            var description = Fenrirel.Language.LanguageUtil.instance.GetUI("vipPanel.renew.describe");
             BuyButton.transform.Find("Text1").GetComponent<Text>().text = title;
             BuyButton.transform.Find("Text2").GetComponent<Text>().text = description;
         }
@@ -59,7 +59,7 @@ public class SpecialOfferManager : MonoBehaviour
         if (M_GameData.GetVIPState() != VIPState.Subscribe && !M_GameData.IsVIP199UpdateShowed)
         {
             Notice.SetActive(true);
-            Notice.FadeFrom(0, 0.6f);
+            MyDotweenAdd.FadeFrom(Notice, 0, 0.6f);
             M_GameData.IsVIP199UpdateShowed = true;
         }
     }
@@ -117,8 +117,8 @@ public class SpecialOfferManager : MonoBehaviour
                 }
             };
 
-            Aux_UnityAndroid.Inst.iapBuy("com.candy.bomb.crush.free.vip.week499", success);
-            Aux_UnityAndroid.Inst.umengEvent_Count(M_Functions.Event_Count_Click_Buy_vip499);
+            Glb<Aux_UnityAndroid>.Inst.iapBuy("com.candy.bomb.crush.free.vip.week499", success);
+            Glb<Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_Click_Buy_vip499);
         }       
     }
 
@@ -130,7 +130,7 @@ public class SpecialOfferManager : MonoBehaviour
 
         if (Notice.activeInHierarchy)
         {
-            Notice.FadeTo(0, 0.5f);
+            MyDotweenAdd.FadeTo(Notice, 0, 0.5f);
         }
     }
 

@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
 using UnityEngine;
-using Game2048.Cfg;
 using Object = UnityEngine.Object;
 using Random = UnityEngine.Random;
 

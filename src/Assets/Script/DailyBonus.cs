@@ -8,9 +8,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Random = UnityEngine.Random;
 using FENNERA;
-using EvtanixSDK;
 using Glb = Glb<Aux_UnityAndroid>;
-using Facebook.Unity;
 
 public class DailyBonus : MonoBehaviour
 {
@@ -60,7 +58,7 @@ public class DailyBonus : MonoBehaviour
         }
 
         // 判断是否显示VIP天送道具
-        if (M_GameData.GetVIPState() != VIPState.Ordinary)
+        if (M_GameData.GetVIPState() != VIPState.Not_Subscribed)
         {
             VIPReward.SetActive(true);
         }

@@ -258,7 +258,7 @@ public partial class M_GamePlay : MonoBehaviour
 						{
 							for (int row = 0; row < 9; row++)
 							{
-								if (FloorPool[col, row].SquareState_Down == M_SquareState.ScorchedPlace && ItemPool[col, row] != null && ItemPool[col, row].GetComponent<ItemManager>().ItemType == M_ItemType.Empty && M_Functions.RandomInt(100) < 30)
+								if (FloorPool[col, row].SquareState_Down == M_SquareState.ScorchedPlace && ItemPool[col, row] != null && ItemPool[col, row].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && M_Functions.RandomInt(100) < 30)
 								{
 									ItemPool[col, row].GetComponent<ItemManager>().BeScoreched();
 								}
@@ -293,7 +293,7 @@ public partial class M_GamePlay : MonoBehaviour
 							{
 								for (int row = 0; row < 9; row++)
 								{
-									if (FloorPool[col, row].SquareState_Down == M_SquareState.MagicGrass && ItemPool[col, row] != null && ItemPool[col, row].GetComponent<ItemManager>().ItemType == M_ItemType.Empty && Common_Expand.contains(m_leveManager.m_Collections, (Collections)ItemPool[col, row].GetComponent<ItemManager>().m_Color))
+									if (FloorPool[col, row].SquareState_Down == M_SquareState.MagicGrass && ItemPool[col, row] != null && ItemPool[col, row].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && Common_Expand.contains(m_leveManager.m_Collections, (Collections)ItemPool[col, row].GetComponent<ItemManager>().m_Color))
 									{
 										m_moveEffectManager.MagicGrassAddPower(ItemPool[col, row]);
 									}
@@ -308,7 +308,7 @@ public partial class M_GamePlay : MonoBehaviour
 						{
 							for (int row = 0; row < 9; row++)
 							{
-								if (FloorPool[col, row].isModGrow && ItemPool[col, row] != null && ItemPool[col, row].GetComponent<ItemManager>().ItemType == M_ItemType.Empty && !Common_Expand.contains(m_leveManager.m_Collections, (Collections)ItemPool[col, row].GetComponent<ItemManager>().m_Color) && M_Functions.RandomInt(100) < 25)
+								if (FloorPool[col, row].isModGrow && ItemPool[col, row] != null && ItemPool[col, row].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && !Common_Expand.contains(m_leveManager.m_Collections, (Collections)ItemPool[col, row].GetComponent<ItemManager>().m_Color) && M_Functions.RandomInt(100) < 25)
 								{
 									GameObject newItem = UnityEngine.Object.Instantiate(m_leveManager.CertainItem(2), ItemPool[col, row].transform.localPosition, Quaternion.identity);
 									newItem.transform.parent = m_transform;
@@ -598,7 +598,7 @@ public partial class M_GamePlay : MonoBehaviour
 				isChangeBless = false;
 			}
 			break;
-		case M_GameState.win:
+		case M_GameState.levelComplete:
 			break;
 		case M_GameState.justWait:
 			break;

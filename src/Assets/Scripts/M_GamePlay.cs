@@ -602,7 +602,7 @@ public partial class M_GamePlay : MonoBehaviour
             if (m_item != null)
             {
                 ArrayList allPairs = m_marchManager.checkMultyExplosion(m_item, new Vector2(Mathf.RoundToInt(m_pos.x), Mathf.RoundToInt(m_pos.y)));
-                if (m_item.GetComponent<ItemManager>().ItemType != M_ItemType.regularItem)
+                if (m_item.GetComponent<ItemManager>().ItemType != M_ItemType.Normal)
                 {
                     isNormal = false;
                 }

@@ -486,7 +486,7 @@ public partial class MoveEffectManager : MonoBehaviour
         m_gamePlay.m_gameState = M_GameState.waitToPlay;
     }
 
-    public void entrance(GameObject m_item, Vector2 m_pos,float time, bool isPreItem = false)
+    public void entrance(GameObject m_item, Vector2 m_pos,float time = 0f, bool isPreItem = false)
     {
         StartCoroutine(ItemEntrance(m_item, m_pos,time, isPreItem));
     }

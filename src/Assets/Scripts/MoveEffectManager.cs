@@ -8,7 +8,7 @@ using UnityEngine.UI;
 
 public partial class MoveEffectManager : MonoBehaviour
 {
-    public IEnumerator squareMarchEffect(GameObject m_item,Vector2 m_targetPos,int n)//四喵
+    public IEnumerator squareMarchEffect(GameObject m_item,Vector2 m_targetPos,int n = 0)//四喵
     {
         m_item.GetComponent<ItemManager>().waitFlying(true);
 
@@ -142,7 +142,7 @@ public partial class MoveEffectManager : MonoBehaviour
                         LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Boss_Hurt);
                     }
                     m_item.transform.DOScale(0.2f, time * 0.05f);
-                    m_item.FadeTo(0.2f, time * 0.05f);
+                    MyDotweenAdd.FadeTo(m_item, 0.2f, time * 0.05f);
                     yield return new WaitForSeconds(time * 0.05f);
 
                     //生成道具->收集
@@ -383,7 +383,7 @@ public partial class MoveEffectManager : MonoBehaviour
                     deadEffect.GetComponent<MeshRenderer>().sortingOrder = 200;
                     deadEffect.GetComponent<SkeletonAnimation>().state.SetAnimation(1, "BF", false);
                     m_item.transform.DOScale(0.2f, time * 0.05f);
-                    m_item.FadeTo(0.2f, time * 0.05f);
+                    MyDotweenAdd.FadeTo(m_item, 0.2f, time * 0.05f);
                     yield return new WaitForSeconds(time * 0.05f);
 
                     //生成道具->收集

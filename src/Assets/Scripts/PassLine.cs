@@ -3,34 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using DG.Tweening;
 
-public enum PassLineType
-{
-    Null,
-    In,
-    Out
-}
-
-public enum PassLineDir
-{
-    Null = 0,
-    UpDown,
-    UpLeft,
-    UpRight,
-
-    DownUp = 10,//↓↑
-    DownLeft,//↓←
-    DownRight,//↓→
-
-    LeftUp = 20,
-    LeftDown,
-    LeftRight,
-
-    RightUp = 30,
-    RightDown,
-    RightLeft
-
-}
-
 public class PassLine : MonoBehaviour
 {//通关每个小线段
 

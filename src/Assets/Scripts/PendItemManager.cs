@@ -107,7 +107,7 @@ public class PendItemManager : MonoBehaviour {
     }
 
 
-    public void EndAnimaiton(bool isItem)
+    public void EndAnimaiton(bool isItem = false)
     {
         if (isItem)
         {

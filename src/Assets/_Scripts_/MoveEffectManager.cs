@@ -10,8 +10,6 @@ using Random = System.Random;
 
 public partial class MoveEffectManager : MonoBehaviour
 {
-    public static MoveEffectManager Instance = null;
-
     //瓶子收集效果
     public void BottleItemCollect(Vector2 pos)
     {
@@ -41,7 +39,7 @@ public partial class MoveEffectManager : MonoBehaviour
             FlyBottleItem.GetComponent<SpriteRenderer>().sortingOrder =
                 UnityEngine.Random.Range(250, 350);
             FlyBottleItem.transform.DOScale(0, 0.5f).From().SetEase(Ease.OutQuint);
-            FlyBottleItem.FadeSpriteFrom(0, 0.5f, Ease.OutQuint);
+            MyDotweenAdd.FadeSpriteFrom(FlyBottleItem, 0, 0.5f, Ease.OutQuint);
 
             LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.SpecialItemDrop_Start_BottleItem);
 
@@ -202,7 +200,7 @@ public partial class MoveEffectManager : MonoBehaviour
     }
 
     //颗粒和多功能瓶收集效果----------------
-    public void SpecialCollect(GameObject m_item, float time)
+    public void SpecialCollect(GameObject m_item, float time = 0f)
     {
         //保证不会再被选中
         if (m_levelManager.getSteps() <= 1)

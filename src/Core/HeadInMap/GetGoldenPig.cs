@@ -65,8 +65,8 @@ public class GetGoldenPig : MonoBehaviour {
 				ClickCloseBtn();
 				HeadInMap.Instance.AddGoldFly(M_GameData.GetGoldenPigCoinNum(), 9);
 			};
-			var RewardClaimPopup = Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup");
-			GameObject RewardClaimPopupInstance = Instantiate(RewardClaimPopup, Vector3.zero, Quaternion.identity) as GameObject;
+			var rewardClaimPopup = Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup");
+			GameObject RewardClaimPopupInstance = Instantiate(rewardClaimPopup, Vector3.zero, Quaternion.identity) as GameObject;
 			RewardClaimItemData[] itemData = new RewardClaimItemData[1];
 			itemData[0] = new RewardClaimItemData()
 			{

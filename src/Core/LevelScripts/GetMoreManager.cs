@@ -203,8 +203,8 @@ public class GetMoreManager : MonoBehaviour
                         m_headInMap.refreshGold(0);
                     }
                 };
-				var RewardClaimPopup = Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup");
-				GameObject RewardClaimPopupInstance = Instantiate(RewardClaimPopup, Vector3.zero, Quaternion.identity) as GameObject;
+				var rewardClaimPopup = Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup");
+				GameObject RewardClaimPopupInstance = Instantiate(rewardClaimPopup, Vector3.zero, Quaternion.identity) as GameObject;
 				RewardClaimItemData[] itemData = new RewardClaimItemData[1];
 				int addHeart = 5 - M_GameData.getHeart();
 				itemData[0] = new RewardClaimItemData()

@@ -2,7 +2,6 @@ using UnityEngine;
 using Spine.Unity;
 using DG.Tweening;
 using Spine;
-using PathologicalGames;
 
 public class DragonBearManager : MonoBehaviour {
 	[SerializeField]

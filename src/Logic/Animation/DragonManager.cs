@@ -1,7 +1,6 @@
 using UnityEngine;
 using Spine.Unity;
 using Spine;
-using PathologicalGames;
 
 public class DragonManager : MonoBehaviour {
 	private SkeletonAnimation m_Aniamtion;

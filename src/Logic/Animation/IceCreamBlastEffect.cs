@@ -1,7 +1,6 @@
 using Spine.Unity;
 using Spine;
 using UnityEngine;
-using PathologicalGames;
 
 public class IceCreamBlastEffect : MonoBehaviour
 {

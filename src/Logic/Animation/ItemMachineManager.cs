@@ -1,6 +1,4 @@
 using DG.Tweening;
-using PathologicalGames;
-using Spine;
 using Spine.Unity;
 using UnityEngine;
 

@@ -1,7 +1,6 @@
 using UnityEngine;
 using Spine.Unity;
 using Spine;
-using PathologicalGames;
 
 /// <summary>
 /// 五消闪电管理

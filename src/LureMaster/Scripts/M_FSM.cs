@@ -2,7 +2,7 @@ using UnityEngine;
 
 public class M_FSM : MonoBehaviour
 {
-    public static M_GameState M_FSM_State = M_GameState.title; 
+    public static M_GameState M_FSM_State = M_GameState.start; 
 
     // Start is called before the first frame update
     void Start()

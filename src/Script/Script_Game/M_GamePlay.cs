@@ -1,7 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using BaseFramework;
 using DG.Tweening;
 using System;
 
@@ -447,7 +446,7 @@ public partial class M_GamePlay : MonoBehaviour
 	void Start()
 	{
 		//首先隐藏Ad Native
-		Aux_UnityAndroid.Inst.hideAdNative();
+		Glb<Aux_UnityAndroid>.Inst.hideAdNative();
 		//已经有了一个初始值
 		isScoreched = true;
 
@@ -468,13 +467,13 @@ public partial class M_GamePlay : MonoBehaviour
 		//故事背景结束之后启动
 		StartCoroutine(initFloor());
 
-		Aux_UnityAndroid.Inst.umengEvent_Count(M_Functions.Event_Count_StartALevel);
+		Glb<Aux_UnityAndroid>.Inst.umengEvent_Count(M_Functions.Event_Count_StartALevel);
 
 		M_Functions.RefreshGrassRate();
 		M_GameData.SetBuyMovesIsLookAds(0);
 		_uiHandler.UIMoveIn();
 		//显示 admob或 mopub banner广告
-		Aux_UnityAndroid.Inst.showAdBanner(false, true);
+		Glb<Aux_UnityAndroid>.Inst.showAdBanner(false, true);
 	}
 	#endregion
 

@@ -1,7 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using MoPub;
-using OneSignalPush.MiniJSON;
 using UnityEngine;
 
 namespace SDKAds

@@ -8,7 +8,6 @@ using UnityEngine.UI;
 using Spine;
 using Spine.Unity;
 using Spine.Unity.Modules;
-using Spine.Unity.Examples;
 
 //Popup上的各种按钮功能选项
 public class PopupManager : MonoBehaviour

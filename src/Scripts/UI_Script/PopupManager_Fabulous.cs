@@ -5,7 +5,6 @@ using System;
 using Spine;
 using Spine.Unity;
 using Spine.Unity.Modules;
-using Spine.Unity.Examples;
 using UnityEngine.UI;
 
 public class PopupManager_Fabulous : MonoBehaviour

@@ -7,7 +7,7 @@ using UnityEngine.UI;
 
 public partial class M_GamePlay : MonoBehaviour
 {
-    private void TryCreateASquareItem(int mapIndex_Up, int j, int i, bool isStart)
+    private void TryCreateASquareItem(int mapIndex_Up, int j, int i, bool isStart = false)
     {
         if ((mapIndex_Up > 1 && mapIndex_Up < 5) || (mapIndex_Up > 21 && mapIndex_Up < 25))
         {
@@ -468,7 +468,7 @@ public partial class M_GamePlay : MonoBehaviour
             {
                 if (y + 1 <= 8)
                 {
-                    if (order == JellyOrder.Jelly && ItemPool[x, y + 1] != null && ItemPool[x, y + 1].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x, y + 1].SquareState == M_SquareState.Normal && FloorPool[x, y + 1].SquareState_Top == M_SquareState.Normal
+                    if (order == JellyOrder.Normal && ItemPool[x, y + 1] != null && ItemPool[x, y + 1].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x, y + 1].SquareState == M_SquareState.Normal && FloorPool[x, y + 1].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.Empty && ItemPool[x, y + 1] == null && FloorPool[x, y + 1].SquareState == M_SquareState.Normal && FloorPool[x, y + 1].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.MultipleElimination && ItemPool[x, y + 1] != null && (ItemPool[x, y + 1].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Column
                         || ItemPool[x, y + 1].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Row || ItemPool[x, y + 1].GetComponent<ItemManager>().ItemType == M_ItemType.FiveMarch
@@ -498,7 +498,7 @@ public partial class M_GamePlay : MonoBehaviour
             {
                 if (y - 1 >= 0)
                 {
-                    if (order == JellyOrder.Jelly && ItemPool[x, y - 1] != null && ItemPool[x, y - 1].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x, y - 1].SquareState == M_SquareState.Normal && FloorPool[x, y - 1].SquareState_Top == M_SquareState.Normal
+                    if (order == JellyOrder.Normal && ItemPool[x, y - 1] != null && ItemPool[x, y - 1].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x, y - 1].SquareState == M_SquareState.Normal && FloorPool[x, y - 1].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.Empty && ItemPool[x, y - 1] == null && FloorPool[x, y - 1].SquareState == M_SquareState.Normal && FloorPool[x, y - 1].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.MultipleElimination && ItemPool[x, y - 1] != null && (ItemPool[x, y - 1].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Column
                         || ItemPool[x, y - 1].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Row || ItemPool[x, y - 1].GetComponent<ItemManager>().ItemType == M_ItemType.FiveMarch
@@ -528,7 +528,7 @@ public partial class M_GamePlay : MonoBehaviour
             {
                 if (x - 1 >= 0)
                 {
-                    if (order == JellyOrder.Jelly && ItemPool[x - 1, y] != null && ItemPool[x - 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x - 1, y].SquareState == M_SquareState.Normal && FloorPool[x - 1, y].SquareState_Top == M_SquareState.Normal
+                    if (order == JellyOrder.Normal && ItemPool[x - 1, y] != null && ItemPool[x - 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x - 1, y].SquareState == M_SquareState.Normal && FloorPool[x - 1, y].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.Empty && ItemPool[x - 1, y] == null && FloorPool[x - 1, y].SquareState == M_SquareState.Normal && FloorPool[x - 1, y].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.MultipleElimination && ItemPool[x - 1, y] != null && (ItemPool[x - 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Column
                         || ItemPool[x - 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Row || ItemPool[x - 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.FiveMarch
@@ -558,7 +558,7 @@ public partial class M_GamePlay : MonoBehaviour
             {
                 if (x + 1 <= 8)
                 {
-                    if (order == JellyOrder.Jelly && ItemPool[x + 1, y] != null && ItemPool[x + 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x + 1, y].SquareState == M_SquareState.Normal && FloorPool[x + 1, y].SquareState_Top == M_SquareState.Normal
+                    if (order == JellyOrder.Normal && ItemPool[x + 1, y] != null && ItemPool[x + 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && FloorPool[x + 1, y].SquareState == M_SquareState.Normal && FloorPool[x + 1, y].SquareState_Top == M_SquareState.Normal
                         || order == JellyOrder.Empty && ItemPool[x + 1, y] == null && FloorPool[x + 1, y].SquareState == M_SquareState.Normal && FloorPool[x + 1, y].SquareState_Top == M_SquareState.Normal
                         || (order == JellyOrder.MultipleElimination && ItemPool[x + 1, y] != null && (ItemPool[x + 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Column
                         || ItemPool[x + 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.FourMarch_Row || ItemPool[x + 1, y].GetComponent<ItemManager>().ItemType == M_ItemType.FiveMarch

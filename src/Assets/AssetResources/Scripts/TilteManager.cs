@@ -4,7 +4,6 @@ using System.Collections;
 using CommonCode;
 using System.Collections.Generic;
 using UnityEngine.UI;
-using Facebook.MiniJSON;
 using FENNERA;
 using DG.Tweening;
 using Spine.Unity;

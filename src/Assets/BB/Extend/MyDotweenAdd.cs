@@ -102,7 +102,7 @@ public class MyDotweenAdd : MonoBehaviour
     }
 
     //子物体Image color变化
-    public static void DoColor(GameObject target, Color EndValue, float duration,bool isFrom, Ease easeType = Ease.Linear)
+    public static void DoColor(GameObject target, Color EndValue, float duration,bool isFrom = false, Ease easeType = Ease.Linear)
     {
         if (target == null) return;
         Image[] _image= target.GetComponentsInChildren<Image>();

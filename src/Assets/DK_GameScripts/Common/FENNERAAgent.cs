@@ -265,7 +265,7 @@ namespace FENNERA
 
                                     Event_Custom("IAP_VERIFY" + (isSubs ? ":SUBS" : ":IAP") + ":Success:" + M_GameData.getLastLevel(), cost);
 
-                                    Event_Resource_Add((int)ResourceType.IAP, cost, "IAP_Verifyed");
+                                    Event_Resource_Add(Aux_UnityAndroid.BonusID_Gold_IAP, cost, "IAP_Verifyed");
 
                                     break;
                                 case "Fail":
@@ -709,31 +709,31 @@ namespace FENNERA
             string Source = "Unkown";
             switch (ID)
             {
-                case (int)ResourceType.System:
+                case Aux_UnityAndroid.BonusID_Gold_System:
                     Source = "System";
                     break;
-                case (int)ResourceType.Daily:
+                case Aux_UnityAndroid.BonusID_Gold_Daily:
                     Source = "Daily";
                     break;
-                case (int)ResourceType.Gift:
+                case Aux_UnityAndroid.BonusID_Gold_GoldPack:
                     Source = "GoldPack";
                     break;
-                case (int)ResourceType.Package:
+                case Aux_UnityAndroid.BonusID_Gold_StarPack:
                     Source = "StarPack";
                     break;
-                case (int)ResourceType.Ads:
+                case Aux_UnityAndroid.BonusID_Gold_WatchAds:
                     Source = "WatchAds";
                     break;
-                case (int)ResourceType.ByJokers:
+                case Aux_UnityAndroid.BonusID_Gold_JokerGift:
                     Source = "JokerGift";
                     break;
-                case (int)ResourceType.Activty:
+                case Aux_UnityAndroid.BonusID_Gold_Activity:
                     Source = "Activity";
                     break;
-                case (int)ResourceType.IAP:
+                case Aux_UnityAndroid.BonusID_Gold_IAP:
                     Source = "IAP";
                     break;
-                case (int)ResourceType.Task:
+                case Aux_UnityAndroid.BonusID_Gold_Task:
                     Source = "Task";
                     break;
                 default:

@@ -384,7 +384,7 @@ public class ActivityIce : MonoBehaviour
 
     public void UpdateHeadFrameImage()
     {
-        if (M_GameData.GetVIPState() == VIPState.NotYetBought)
+        if (M_GameData.GetVIPState() == VIPState.Not_Subscribed)
         {
             headFrameBig.sprite = headFrameSprite[0];
             headFrameSmall.sprite = headFrameSprite[1];

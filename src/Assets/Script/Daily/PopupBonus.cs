@@ -6,9 +6,7 @@ using UnityEngine.UI;
 using UnityEngine.SceneManagement;
 using Random = UnityEngine.Random;
 using FENNERA;
-using EvtanixSDK;
 using Glb = Glb<Aux_UnityAndroid>;
-using Facebook.Unity;
 using System;
 
 public class PopupBonus : MonoBehaviour
@@ -60,7 +58,7 @@ public class PopupBonus : MonoBehaviour
         m_bonus = bonus;
         count = m_bonus.Count;
 
-        if (M_GameData.GetVIPState() == VIPState.Ordinary)
+        if (M_GameData.GetVIPState() == VIPState.Not_Subscribed)
         {
             Ordinary.SetActive(true);
             VIP.SetActive(false);
@@ -213,7 +211,7 @@ public class PopupBonus : MonoBehaviour
             }
 
             // 判断是否VIP用户
-            if (M_GameData.GetVIPState() != VIPState.Ordinary)
+            if (M_GameData.GetVIPState() != VIPState.Not_Subscribed)
             {
                 // 送30分钟无限体力
                 M_GameData.SetUnlimitedLivesTimeStamp(1800);

@@ -2861,7 +2861,7 @@ public class LevelManager : MonoBehaviour
 		}
 	}
 
-	public void AddCollection(int index, int n)
+	public void AddCollection(int index, int n = 1)
 	{
 		m_UIHeadManager.addOwnCount(index, n);
 		PassSteps = 0;
@@ -2919,7 +2919,7 @@ public class LevelManager : MonoBehaviour
 
 	private bool BossTryCreateBlock(int x, int y, int index)
 	{
-		if (m_gamePlay.ItemPool[x, y] != null && m_gamePlay.ItemPool[x, y].GetComponent<ItemManager>().ItemType == M_ItemType.Nothing && m_gamePlay.FloorPool[x, y].CanMove)
+		if (m_gamePlay.ItemPool[x, y] != null && m_gamePlay.ItemPool[x, y].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && m_gamePlay.FloorPool[x, y].CanMove)
 		{
 			switch (index)
 			{
@@ -2969,7 +2969,7 @@ public class LevelManager : MonoBehaviour
 		m_gamePlay.m_gameState = M_GameState.waitToPlay;
 	}
 
-	public void EndLevel(string m_endString, bool isLevelComplete)
+	public void EndLevel(string m_endString, bool isLevelComplete = false)
 	{
 		LevelSounds.Instance.StopTagAudio("ColorBomb");
 		if (isLevelComplete)
@@ -3387,7 +3387,7 @@ public class LevelManager : MonoBehaviour
 		{
 			for (int j = 0; j < 9; j++)
 			{
-				if (m_gamePlay.FloorPool[i, j].isFrozen && m_gamePlay.ItemPool[i, j] != null && m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Nothing)
+				if (m_gamePlay.FloorPool[i, j].isFrozen && m_gamePlay.ItemPool[i, j] != null && m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 				{
 					arrayList.Add(new Vector2(i, j));
 				}
@@ -3706,7 +3706,7 @@ public class LevelManager : MonoBehaviour
 		{
 			for (int j = 0; j < 9; j++)
 			{
-				if (m_gamePlay.FloorPool[i, j].SquareState_Down == M_SquareState.ScorchedPlace && (m_gamePlay.ItemPool[i, j] == null || m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Nothing))
+				if (m_gamePlay.FloorPool[i, j].SquareState_Down == M_SquareState.ScorchedPlace && (m_gamePlay.ItemPool[i, j] == null || m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Normal))
 				{
 					arrayList.Add(new Vector2(i, j));
 				}
@@ -4346,7 +4346,7 @@ public class LevelManager : MonoBehaviour
 		}
 		for (int i = 0; i < 3; i++)
 		{
-			if (m_color == (M_ItemColor)m_Collections[i] || (m_Collections[i] == Collections.Book_G && m_color >= M_ItemColor.Color_Book_G && m_color <= M_ItemColor.Color_Book_T))
+			if (m_color == (M_ItemColor)m_Collections[i] || (m_Collections[i] == Collections.Book_G && m_color >= M_ItemColor.Color_Book_G && m_color <= M_ItemColor.Color_Book_O))
 			{
 				result = i + 1;
 				break;
@@ -4482,7 +4482,7 @@ public class LevelManager : MonoBehaviour
 				{
 					for (int j = 0; j < 9; j++)
 					{
-						if (!(m_gamePlay.ItemPool[i, j] == null) && m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Nothing && m_gamePlay.FloorPool[i, j].CanMove)
+						if (!(m_gamePlay.ItemPool[i, j] == null) && m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && m_gamePlay.FloorPool[i, j].CanMove)
 						{
 							int num = (int)(m_gamePlay.ItemPool[i, j].GetComponent<ItemManager>().m_Color - 1);
 							if (num >= 0 && num < 6)

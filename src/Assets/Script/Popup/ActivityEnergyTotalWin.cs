@@ -443,7 +443,7 @@ public class ActivityEnergyTotalWin : MonoBehaviour
 
     public void UpdateHeadFrameImage()
     {
-        if (M_GameData.GetVIPState() == VIPState.NO_VIP)
+        if (M_GameData.GetVIPState() == VIPState.Not_Subscribed)
         {
             headFrameBig.sprite = headFrameSprite[0];
             headFrameSmall.sprite = headFrameSprite[1];

@@ -10,7 +10,7 @@ public class DonutFly : MonoBehaviour
 
 	public void SetDonutColor(M_ItemColor _color)
 	{
-		if(_color == M_ItemColor.w)
+		if(_color == M_ItemColor.Color_Donut)
 		{
 			SprDonut.sprite = _sprites[0];
 		}

@@ -367,7 +367,7 @@ public partial class M_GamePlay : MonoBehaviour
 		{
 			for (int i = 0; i < 9; i++)
 			{
-				if (this.ItemPool[i, j] != null && this.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Harvest && this.FloorPool[i, j].CanMove)
+				if (this.ItemPool[i, j] != null && this.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Normal && this.FloorPool[i, j].CanMove)
 				{
 					m_targets.Add(new Vector2((float)i, (float)j));
 				}
@@ -488,7 +488,7 @@ public partial class M_GamePlay : MonoBehaviour
 	{
 		int i = M_Functions.RandomInt(9);
 		int j = M_Functions.RandomInt(9);
-		if (this.ItemPool[i, j] != null && this.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Harvest)
+		if (this.ItemPool[i, j] != null && this.ItemPool[i, j].GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 		{
 			this.FloorPool[i, j].setModGrow();
 		}
@@ -498,7 +498,7 @@ public partial class M_GamePlay : MonoBehaviour
 			{
 				for (int num2 = 1; j + num2 % 9 != j; num2++)
 				{
-					if (this.ItemPool[(i + num) % 9, (j + num2) % 9] != null && this.ItemPool[(i + num) % 9, (j + num2) % 9].GetComponent<ItemManager>().ItemType == M_ItemType.Harvest)
+					if (this.ItemPool[(i + num) % 9, (j + num2) % 9] != null && this.ItemPool[(i + num) % 9, (j + num2) % 9].GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 					{
 						this.FloorPool[(i + num) % 9, (j + num2) % 9].setModGrow();
 						return;
@@ -808,7 +808,7 @@ public partial class M_GamePlay : MonoBehaviour
 				if (gameObject != null && !this.m_moveEffectManager.tryCleanLock(vector))
 				{
 					this.m_moveEffectManager.removeItem(gameObject, vector, num, false, true, true);
-					if (gameObject.GetComponent<ItemManager>().ItemType == M_ItemType.Harvest)
+					if (gameObject.GetComponent<ItemManager>().ItemType == M_ItemType.Normal)
 					{
 						this.ItemPool[(int)vector.x, (int)vector.y] = null;
 					}

@@ -119,7 +119,7 @@ public class Aux_BtnAni : MonoBehaviour {
         initTween(_click);
         initTween(_out);
         initTween(_in);
-		Gui_Class gc = Common_Expand.onGui(gameObject);
+		GuiEvt gc = Common_Expand.onGui(gameObject);
         gc.click += ui_onClick;
         reg(this);
 	}
@@ -224,7 +224,7 @@ public class Aux_BtnAni : MonoBehaviour {
 		} else if(endCall != null) endCall();
 	}
 
-	public void ui_onClick(GameObject sender, PointerEventData e){
+	public void ui_onClick(GameObject sender = null, PointerEventData e = null){
 		if(_click.Length > 0){
 			disableAll(false);
 			int endCount = 0;

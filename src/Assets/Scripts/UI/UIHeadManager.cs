@@ -570,7 +570,7 @@ public class UIHeadManager : MonoBehaviour
 
 
     #region UICollection
-    public void ResetCondition(int index, Sprite m_collectItem, Vector2 m_scale, Quaternion m_rotation, int NeedsCount, int OwnsCount)
+    public void ResetCondition(int index, Sprite m_collectItem, Vector2 m_scale, Quaternion m_rotation, int NeedsCount, int OwnsCount = 0)
     {
         if (LevelManager.Instance.needCounts.ContainsKey(index))
         {
@@ -884,7 +884,7 @@ public class UIHeadManager : MonoBehaviour
         }
         switch (m_skill.Index)
         {
-            case M_CollegeSkillIndex.Mod_Bless:
+            case M_CollegeSkillIndex.Skill_0_BlessItem:
                 {
                     m_levelManager.isModBless = true;
                     break;

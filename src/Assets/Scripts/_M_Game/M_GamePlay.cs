@@ -346,9 +346,9 @@ public partial class M_GamePlay : MonoBehaviour {
                                                 m_leveManager.extendBomb[i].CollectItem(1);
                                                 M_ItemColor outputColor = m_leveManager.extendNeedColor[i];
                                                 if (m_leveManager.checkCollectionColor(outputColor) <= 0 ||
-                                                    outputColor == m_leveManager.m_Collections[0] && m_leveManager.isCollection1Full || 
-                                                    outputColor == m_leveManager.m_Collections[1] && m_leveManager.isCollection2Full || 
-                                                    outputColor == m_leveManager.m_Collections[2] && m_leveManager.isCollection3Full)
+                                                    outputColor == (M_ItemColor)m_leveManager.m_Collections[0] && m_leveManager.isCollection1Full || 
+                                                    outputColor == (M_ItemColor)m_leveManager.m_Collections[1] && m_leveManager.isCollection2Full || 
+                                                    outputColor == (M_ItemColor)m_leveManager.m_Collections[2] && m_leveManager.isCollection3Full)
                                                 {
                                                     var outputObj = m_leveManager.CertainItem((int)itemX.GetComponent<ItemManager>().m_Color - 1);
                                                     var go = Instantiate(outputObj, (point - Vector2.one * 4) * UnitScale + M_Functions.GamePosOffset, Quaternion.identity);

@@ -1,9 +1,7 @@
-using GoogleMobileAds.Api;
 using LitJson;
 using System;
 using UnityEngine.UI;
 using UnityEngine;
-using GameDataEditor;
 using DG.Tweening;
 
 public class M_Functions : MonoBehaviour
@@ -54,6 +52,8 @@ public class M_Functions : MonoBehaviour
 
     #region 主流程相关
     public static int DailyTaskRefreshTimeInSeconds = 86400;
+    public static int giveHeartCD = 1800, halfHourOnSeconds = 1800, LevelsOfOneChapter = 30, Timeratio = 10000000; //一颗体力的恢复秒数; 半小时; 每章关卡数; 每秒的Ticks
+    public static long DayOnSeconds = 86400, UNIX_DAY = 86400;
     public static int TitleTime = 0;
     #endregion
 

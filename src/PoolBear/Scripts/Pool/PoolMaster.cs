@@ -46,7 +46,7 @@ public class PoolMaster : MonoBehaviour {
 
     void PreLoadPool(PoolType m_type, int count)
     {
-        if (m_type == PoolType.None) return;
+        if (m_type == PoolType.Null) return;
 
         string preFabName = m_type.ToString();
         if (m_PoolList.ContainsKey(preFabName)) return;
@@ -76,9 +76,14 @@ public class PoolMaster : MonoBehaviour {
 
     }
 
+    public Transform SpawnItem(PoolType m_type, Vector3 pos)
+    {
+        return SpawnItem(m_type, pos, Quaternion.identity);
+    }
+
     public Transform SpawnItem(PoolType m_type, Vector3 pos, Quaternion rotate)
     {
-        if (m_type == PoolType.None) return null;
+        if (m_type == PoolType.Null) return null;
 
         Transform m_item = null;
 
@@ -108,7 +113,7 @@ public class PoolMaster : MonoBehaviour {
                 }
 
                 //碎片复位
-                if (m_type > PoolType.PoolItem_Start && m_type < PoolType.PoolItem_Item)
+                if (m_type >= PoolType.Item_G && m_type <= PoolType.Item_Dragon)
                 {
                     m_item.GetComponent<ItemManager>().ResetNormalItem();
 

@@ -388,7 +388,7 @@ public class ActivityEnergyOneWin : MonoBehaviour
 
     public void UpdateHeadFrameImage()
     {
-        if (M_GameData.GetVIPState() == VIPState.NotVIP)
+        if (M_GameData.GetVIPState() == VIPState.Not_Subscribed)
         {
             headFrameBig.sprite = headFrameSprite[0];
             headFrameSmall.sprite = headFrameSprite[1];

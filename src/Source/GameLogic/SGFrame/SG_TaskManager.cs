@@ -56,7 +56,7 @@ public class SG_TaskManager : MonoBehaviour {
 	#endregion
 
 	#region 数据管理
-	public void AddData(SG_TaskDataType type,int count,bool isHarvestValid=false){//理论上应该不用改
+	public void AddData(SG_TaskDataType type,int count=1,bool isHarvestValid=false){//理论上应该不用改
 		if (M_GamePlay.Instance.isHarvest && !isHarvestValid) {
 			return;
 		}
@@ -128,7 +128,7 @@ public class SG_TaskManager : MonoBehaviour {
 			//最大分屏用
 			if (i == (int)SG_TaskDataType.Combo ||
 			    i == (int)SG_TaskDataType.Create_Item_Multy ||
-			    i == (int)SG_TaskDataType.Create_Oneshot_Item_All ||
+			    i == (int)SG_TaskDataType.Collect_Oneshot_Item_All ||
 			    i == (int)SG_TaskDataType.Create_Explosion_Five) {
 				if (TaskData_Buffer [i] > PlayerPrefs.GetInt ("TaskData_" + (SG_TaskDataType)i, 0)) {
 					PlayerPrefs.SetInt ("TaskData_" + (SG_TaskDataType)i, TaskData_Buffer [i]);

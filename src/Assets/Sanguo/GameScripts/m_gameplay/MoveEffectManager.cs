@@ -95,16 +95,16 @@ public partial class MoveEffectManager : MonoBehaviour
 
         int index = 0;
         Vector2 m_finalPos = m_levelManager.m_CollectionPos1;
-        if (m_levelManager.m_Collections[0] == Collections.Donut && _ItemColor == M_ItemColor.Donut || m_levelManager.m_Collections[0] == Collections.Stone_G && (int)_ItemColor >= (int)M_ItemColor.BrickDonut_0)
+        if (m_levelManager.m_Collections[0] == Collections.Donut && _ItemColor == M_ItemColor.Color_Donut || m_levelManager.m_Collections[0] == Collections.Stone_G && (int)_ItemColor >= (int)M_ItemColor.Color_Stone_G)
         {
             index = 1;
         }
-        else if (m_levelManager.m_Collections[1] == Collections.Donut && _ItemColor == M_ItemColor.Donut || m_levelManager.m_Collections[1] == Collections.Stone_G && (int)_ItemColor >= (int)M_ItemColor.BrickDonut_0)
+        else if (m_levelManager.m_Collections[1] == Collections.Donut && _ItemColor == M_ItemColor.Color_Donut || m_levelManager.m_Collections[1] == Collections.Stone_G && (int)_ItemColor >= (int)M_ItemColor.Color_Stone_G)
         {
             index = 2;
             m_finalPos = m_levelManager.m_CollectionPos2;
         }
-        else if (m_levelManager.m_Collections[2] == Collections.Donut && _ItemColor == M_ItemColor.Donut || m_levelManager.m_Collections[2] == Collections.Stone_G && (int)_ItemColor >= (int)M_ItemColor.BrickDonut_0)
+        else if (m_levelManager.m_Collections[2] == Collections.Donut && _ItemColor == M_ItemColor.Color_Donut || m_levelManager.m_Collections[2] == Collections.Stone_G && (int)_ItemColor >= (int)M_ItemColor.Color_Stone_G)
         {
             index = 3;
             m_finalPos = m_levelManager.m_CollectionPos3;
@@ -283,7 +283,7 @@ public partial class MoveEffectManager : MonoBehaviour
     }
 
     //收集珍珠
-    public void PearlCollect(Vector2 pos, bool isGemBox)
+    public void PearlCollect(Vector2 pos, bool isGemBox = false)
     {
         SG_TaskManager.GetInstance().AddData(SG_TaskDataType.Collect_PearlShell, 1, false);
         int posX = Mathf.RoundToInt(pos.x / UnitScale + 4);

@@ -1,10 +1,8 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Common;
 using DG.Tweening;
 using System.Collections.Generic;
-using Common.Utility;
 using CommonCode;
 
 
@@ -298,7 +296,7 @@ public partial class M_GamePlay : MonoBehaviour
         }
         m_moveEffectManager.Explosion(m_terms);
     }
-    void AddMoveTerms(Vector2 m_pos, float m_power, float m_time)
+    void AddMoveTerms(Vector2 m_pos, float m_power = 1f, float m_time = 1.5f)
     {
         AddMoveTerms(m_pos, m_power, m_time, 3);
     }
@@ -376,7 +374,7 @@ public partial class M_GamePlay : MonoBehaviour
         if (m_marchManager.checkMatch(false))
         {
             //交换成功的音效
-            Glb<CommonCode.SndMgr>.Inst.playSnd(CommonCode.Vals.Inst._sndList._candySwitch.loaded, -1f, 1f);
+            Glb<CommonCode.SndMgr>.Inst.playSnd(Vals.Inst._sndList._candySwitch.loaded, -1f, 1f);
 
             ResetGameState();
             bool isAdvanceMove = isMultyExchange;

@@ -136,7 +136,7 @@ public class ActivityRichMan : MonoBehaviour
     
     void SetProfileFrameImage()
     {
-        if (M_GameData.GetVIPState() == VIPState.is_not_vip)
+        if (M_GameData.GetVIPState() == VIPState.Not_Subscribed)
         {
             profileOutsideImage.sprite = profileFrameSprite[0];
             profileInsideImage.sprite = profileFrameSprite[1];
@@ -247,7 +247,7 @@ public class ActivityRichMan : MonoBehaviour
             Move(lastLevel,lastLevel+moveNum,moveForwardModel,()=>
             {
                 SetPrizeLevel(prizePoint);
-                ChangePrizeImageState(levelPoints.transform.GetChild(prizePoint).gameObject,BoxState.open);
+                ChangePrizeImageState(levelPoints.transform.GetChild(prizePoint).gameObject,State.open);
                 ActivityManage.Instance.OpenActivityGiftPack();
                 remindStepNum = stepNum - moveNum;
                 lastLevel = prizePoint;
@@ -385,12 +385,12 @@ public class ActivityRichMan : MonoBehaviour
         {
             if (t <= lastLevel || GetIsOpenPrize(t))
             {
-                ChangePrizeImageState(levelPoints.transform.GetChild(t).gameObject, BoxState.open);
+                ChangePrizeImageState(levelPoints.transform.GetChild(t).gameObject, State.open);
             }
             else
             {
                 existPrizePoint.Add(t);
-                ChangePrizeImageState(levelPoints.transform.GetChild(t).gameObject, BoxState.close);
+                ChangePrizeImageState(levelPoints.transform.GetChild(t).gameObject, State.close);
             }
         }
     }
@@ -408,15 +408,15 @@ public class ActivityRichMan : MonoBehaviour
         return false;
     }
     
-    void ChangePrizeImageState(GameObject giftBox, BoxState state)
+    void ChangePrizeImageState(GameObject giftBox, State state)
     {
         switch (state)
         {
-            case BoxState.open:
+            case State.open:
                 giftBox.transform.GetChild(0).gameObject.SetActive(false);
                 giftBox.transform.GetChild(1).gameObject.SetActive(true);
                 break;
-            case BoxState.close:
+            case State.close:
                 giftBox.transform.GetChild(0).gameObject.SetActive(true);
                 giftBox.transform.GetChild(1).gameObject.SetActive(false);
                 break;

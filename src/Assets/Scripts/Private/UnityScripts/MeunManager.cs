@@ -1,10 +1,7 @@
 using DG.Tweening;
-using Fungus;
 using UnityEngine;
 using UnityEngine.UI;
 using CommonCode;
-using GameDataEditor;
-using MadLevelManager;
 using Spine.Unity;
 
 public class MeunManager : MonoBehaviour {

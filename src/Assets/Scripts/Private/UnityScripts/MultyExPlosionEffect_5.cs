@@ -1,7 +1,6 @@
 using UnityEngine;
 using System;
 using DG.Tweening;
-using MadLevelManager;
 using Spine.Unity;
 
 public class MultyExPlosionEffect_5 : MonoBehaviour 

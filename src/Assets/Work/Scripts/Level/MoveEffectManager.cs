@@ -381,7 +381,7 @@ public partial class MoveEffectManager : MonoBehaviour
       m_item.GetComponent<ItemManager>().tryChangePower(AddPower);
     }
     LevelSounds.Instance.PlayAudio(M_Functions.M_AudioName.Skill_Bless);
-    entrance(m_item, m_pos, delay: 0);
+    entrance(m_item, m_pos, time: 0);
   }
 
   public void ChangeItem(Vector2 pos, M_ItemColor m_color)
@@ -436,7 +436,7 @@ public partial class MoveEffectManager : MonoBehaviour
     }
   }
 
-  public void checkSquare(Vector2 m_pos, bool isScorched)
+  public void checkSquare(Vector2 m_pos, bool isScorched = false)
   {
     if (m_CleanedLocks.Contains(m_pos))
     {

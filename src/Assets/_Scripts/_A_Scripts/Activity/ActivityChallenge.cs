@@ -5,8 +5,7 @@ using UnityEngine.UI;
 using DG.Tweening;
 using System;
 using DG;
-using Wg.Language;
-using Wg;
+using Fenrirel.Language;
 
 public class ActivityChallenge : MonoBehaviour
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using DG.Tweening;
-using cocosTxt;
 
 public class Map_LockCloud : MonoBehaviour
 {

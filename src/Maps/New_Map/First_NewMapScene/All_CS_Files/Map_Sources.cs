@@ -1,6 +1,4 @@
 using UnityEngine;
-using cocosTxt;
-using com.zalletia.candycrush;
 
 public class Map_Sources : MonoBehaviour
 {

@@ -228,7 +228,7 @@ public partial class M_GamePlay : MonoBehaviour
 					positionStart.z = -9 + posEnd.y;
 					newBlock.transform.localPosition =positionStart;
 					newBlock.GetComponentInChildren<SpriteRenderer>().sortingOrder = 101;
-					newBlock.FadeSpriteFrom(0,Vals.Inst.StoneMakeSpeed*0.8f,Ease.Linear);
+					MyDotweenAdd.FadeSpriteFrom(newBlock,0,Vals.Inst.StoneMakeSpeed*0.8f,Ease.Linear);
 					Common_Expand.delayCall(this,() =>{
 						newBlock.GetComponentInChildren<SpriteRenderer>().sortingOrder = 100;
 					},Vals.Inst.StoneMakeSpeed*0.8f);

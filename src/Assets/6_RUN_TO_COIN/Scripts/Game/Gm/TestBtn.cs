@@ -89,7 +89,7 @@ public class TestBtn : MonoBehaviour
 			DebugConsole.log("ad cancel");
 		};
 		
-		Glb<Aux_UnityAndroid>.Inst.showAdVideo (adStart, adEnd, adCancel);
+		Glb<Aux_UnityAndroid>.Inst.showAdVideo ("Ads:Video:Test:Show", adStart, adEnd, adCancel);
 		
 	}
 

@@ -25,7 +25,7 @@ public partial class M_GamePlay : MonoBehaviour
         {
             for (int Y = 0; Y < 9; Y++)
             {
-                if (FloorPool[X, Y].SquareState != M_SquareState.NullNil)
+                if (FloorPool[X, Y].SquareState != M_SquareState.Empty)
                 {
                     Vector2 vec = new Vector2(X, Y);
                     SquareManager m_square = FloorPool[X, Y];

@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using Spine.Unity;
 using DG.Tweening;
-using SG;
 
 public class IceBearManager : MonoBehaviour
 {

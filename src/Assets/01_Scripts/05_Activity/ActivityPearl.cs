@@ -1,0 +1,76 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+// The popup of the pearl activity (ActivityName.Pearl), built like ActivityIce's: it moves in,
+// shows the activity level and lets the player play it; after a reward that is not the last,
+// ActivityManage starts its next round (NewPopupProcess(false)); ClosePopup moves it out,
+// refreshes the activity if asked to and tells the map that the popup is over.
+public class ActivityPearl : MonoBehaviour
+{
+    [SerializeField]
+    private GameObject m_Scaler;
+    [SerializeField]
+    private GameObject playButton;
+    [SerializeField]
+    private Text levelText;
+
+    private bool isEnd;
+
+    private bool canPlay;
+
+    private void Start()
+    {
+        NewPopupProcess(true);
+    }
+
+    public void NewPopupProcess(bool isOpen)
+    {
+        if (isOpen && m_Scaler != null)
+        {
+            UIMovement.GetInstance().UI_MoveIn(m_Scaler);
+        }
+        isEnd = false;
+        canPlay = true;
+        if (playButton != null)
+        {
+            playButton.SetActive(true);
+        }
+        if (levelText != null)
+        {
+            levelText.text = M_GameData.GetActivityLevel().ToString();
+        }
+    }
+
+    public void playButtonClick()
+    {
+        if (isEnd || !canPlay)
+        {
+            return;
+        }
+        isEnd = true;
+        ActivityManage.Instance.GoActivityCheckpoint();
+    }
+
+    public void CloseButtonClick()
+    {
+        ClosePopup();
+    }
+
+    public void ClosePopup()
+    {
+        if (isEnd)
+        {
+            return;
+        }
+        canPlay = true;
+        isEnd = true;
+        UIMovement.GetInstance().UI_MoveOut(m_Scaler);
+        if (ActivityManage.Instance.isRefresh)
+        {
+            ActivityManage.Instance.RefreshActivity(true);
+            ActivityManage.Instance.isRefresh = false;
+        }
+
+        MapsManager._inst.ActivityPopupShowEnd();
+    }
+}

@@ -1,0 +1,57 @@
+// The goals of a level (what LevelManager.PhaseCollections reads from the map file) and the
+// targets of the collect/create tasks (SG_TaskManager: request ID % 10000).
+// The items keep the values of M_ItemColor / M_SquareState, since the game casts between them
+// (LevelManager.checkCollectionColor, MoveEffectManager: (int)m_Color == (int)m_CollegeCollection);
+// Item_G..Item_Bless are 1..7, the colours that ItemRates[colour - 1] covers (LevelManager.addChangeIndex:
+// "< 8"), and Empty ends them (UIHeadManager.FindLeakCollection: "> 0 && < Empty").
+public enum Collections
+{
+    NA = 0,
+    NoCollection = 0,
+    Item_G = 1,
+    Item_Y = 2,
+    Item_B = 3,
+    Item_R = 4,
+    Item_V = 5,
+    Item_O = 6,
+    Item_Bless = 7,
+    Empty = 8,
+    Specail_P = 10,
+    Specail_B = 11,
+    Item_Multy = 12,
+    Book = 13,
+    Key_B = 14,
+    Key_S = 15,
+    Donut = 16,
+    Cookie = 30,
+    ColorBomb = 34,
+    DeriveBox = 35,
+    CookieDog = 36,
+    PearlShell = 37,
+    Macaroon = 38,
+    CookieClown = 39,
+    Item_Hen = 40,
+    Item_Dragon = 41,
+    IceCream = 44,
+    Book_G = 54,
+    Stone_G = 61,
+    Bottle_Item = 67,
+    BirdEgg = 68,
+    Doughnut = 69,
+    Jelly = 70,
+    CookieMaker = 71,
+    Big_Col_IceBear = 73,
+    Small_Row_IceBear = 74,
+    Small_Col_IceBear = 75,
+    GemBox = 76,
+    // task targets only
+    Item_All = 80,
+    Oneshot_Item_All = 81,
+    Bomb = 82,
+    Color_Bomb = 83,
+    Create_Explosion_Five = 84,
+    Create_Explosion_Cross = 85,
+    Create_Explosion_Row = 86,
+    Create_Explosion_Column = 87,
+    Create_Explosion_FourMatch = 88,
+}
