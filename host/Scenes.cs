@@ -1,22 +1,62 @@
 // The scenes, as the Unity project's build settings list them: Unity builds a scene's objects
 // from its scene file, which is not here; these builders create each scene's root objects and
 // what their serialized fields name, blank (no art), the way Unity's loader sets them.
+using System;
 using System.Collections.Generic;
+using System.Reflection;
 using UnityEngine;
 
 public static partial class Scenes
 {
     public static readonly List<string> Names = new List<string> { "TitleScene", "MapSence", "LevelScene" };
 
-    // Points the Unity stand-in at these builders.
+    // Points the Unity stand-in at these builders and registers the prefabs that the game loads
+    // through Resources (after Engine.Reset, call it again).
     public static void Install()
     {
         Engine.SceneNames = Names;
         Engine.SceneBuilder = Build;
+        RegisterPrefabs();
     }
 
     public static void Build(string name)
     {
-        Debug.Log("scene: " + name);
+        switch (name)
+        {
+            case "TitleScene": Title(); break;
+            case "MapSence": Map(); break;
+            case "LevelScene": Level(); break;
+        }
+    }
+
+    static partial void RegisterPrefabs();
+    static partial void Title();
+    static partial void Map();
+    static partial void Level();
+
+    // A blank object under a parent (null: a root), carrying the given components.
+    public static GameObject Object(string name, Transform parent, params Type[] components)
+    {
+        GameObject go = new GameObject(name, typeof(RectTransform));
+        if (parent != null)
+            go.transform.SetParent(parent, false);
+        foreach (Type t in components)
+            go.AddComponent(t);
+        return go;
+    }
+
+    // Sets a serialized field (public or [SerializeField] private), as Unity's loader does.
+    public static void Set(object target, string field, object value)
+    {
+        Type t = target.GetType();
+        FieldInfo f = null;
+        while (f == null && t != null)
+        {
+            f = t.GetField(field, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly);
+            t = t.BaseType;
+        }
+        if (f == null)
+            throw new MissingFieldException(target.GetType().Name, field);
+        f.SetValue(target, value);
     }
 }

@@ -1,4 +1,5 @@
-// The stand-in's state is global, as Unity's is: the tests run one at a time, each from a clean state.
+// The stand-in's state is global, as Unity's is: the tests run one at a time, each from a clean
+// state, with the host's scene builders and prefabs installed.
 using UnityEngine;
 using Xunit;
 
@@ -9,5 +10,6 @@ public abstract class GameTest
     protected GameTest()
     {
         Engine.Reset();
+        Scenes.Install();
     }
 }
