@@ -1,6 +1,5 @@
 // Stand-in for the PoolManager library as the game calls it (namespace Ihaius, PoolManager.groups.common): a small real
 // pool. Spawn reuses a despawned instance of the prefab or instantiates one; Despawn deactivates and keeps it.
-// PathologicalGames.PoolManager.Pools names the same group under the library's original namespace.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -203,17 +202,5 @@ namespace Ihaius
             prefabPools.Clear();
             group = null;
         }
-    }
-}
-
-namespace PathologicalGames
-{
-    // The library's original entry point: its pools by name ("common" is Ihaius.PoolManager.groups.common).
-    public static class PoolManager
-    {
-        public static readonly Dictionary<string, Ihaius.SpawnPool> Pools = new Dictionary<string, Ihaius.SpawnPool>
-        {
-            { "common", Ihaius.PoolManager.groups.common }
-        };
     }
 }

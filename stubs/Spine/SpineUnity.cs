@@ -180,20 +180,3 @@ namespace Spine.Unity
         }
     }
 }
-
-// The game's files name these namespaces but call nothing from them; one component each keeps the namespace present.
-namespace Spine.Unity.Modules
-{
-    // Stand-in for spine-unity's SkeletonGhost (a trail effect): draws nothing with no art.
-    public class SkeletonGhost : MonoBehaviour
-    {
-    }
-}
-
-namespace Spine.Unity.Examples
-{
-    // Stand-in for spine-unity's example SpineGauge (a gauge driven by an animation): draws nothing with no art.
-    public class SpineGauge : MonoBehaviour
-    {
-    }
-}

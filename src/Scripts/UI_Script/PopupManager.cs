@@ -7,7 +7,6 @@ using DG.Tweening;
 using UnityEngine.UI;
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Modules;
 
 //Popup上的各种按钮功能选项
 public class PopupManager : MonoBehaviour

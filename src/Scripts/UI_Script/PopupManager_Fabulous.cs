@@ -4,7 +4,6 @@ using DG.Tweening;
 using System;
 using Spine;
 using Spine.Unity;
-using Spine.Unity.Modules;
 using UnityEngine.UI;
 
 public class PopupManager_Fabulous : MonoBehaviour
