@@ -1,5 +1,5 @@
 // Stand-in for the Facebook SDK (Facebook.Unity): it initializes, but no one can sign in here: a sign-in answers
-// not logged in and a Graph API call answers with an error.
+// not logged in (on the next tick, as the SDK answers once its dialog is done) and a Graph API call answers with an error.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -66,9 +66,25 @@ namespace Facebook.Unity
             get { return false; }
         }
 
+        // Sign-in answers waiting for the next tick of the player loop.
+        private static readonly List<System.Action> pending = new List<System.Action>();
+
         static FB()
         {
-            Engine.Resetting += () => IsInitialized = false;
+            Engine.Resetting += () =>
+            {
+                IsInitialized = false;
+                pending.Clear();
+            };
+            Engine.Ticking += (deltaTime, unscaledDeltaTime) =>
+            {
+                System.Action[] answers = pending.ToArray();
+                pending.Clear();
+                foreach (System.Action answer in answers)
+                {
+                    answer();
+                }
+            };
         }
 
         public static void Init(InitDelegate onInitComplete = null, HideUnityDelegate onHideUnity = null, string authResponse = null)
@@ -84,7 +100,7 @@ namespace Facebook.Unity
         {
             if (callback != null)
             {
-                callback(new ErrorResult(LoginUnavailable));
+                pending.Add(() => callback(new ErrorResult(LoginUnavailable)));
             }
         }
 

@@ -1,5 +1,5 @@
 // Stand-in for the MoPub ads SDK (MoPubBase, MoPubAndroid, MoPubManager): no ad network here, so ads never load;
-// the SDK never comes up, and each request is answered a tick later on its failure event.
+// the SDK comes up a tick after it is started, and each request is answered a tick later on its failure event.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -70,17 +70,15 @@ public class MoPubAndroid : MoPubBase
         Engine.Resetting += () =>
         {
             Configuration = null;
+            IsSdkInitialized = false;
             CanCollectPersonalInfo = false;
         };
     }
 
-    // The configuration the game started the SDK with; the SDK never finishes starting, so IsSdkInitialized stays false.
+    // The configuration the game started the SDK with.
     public static SdkConfiguration Configuration { get; private set; }
 
-    public static bool IsSdkInitialized
-    {
-        get { return false; }
-    }
+    public static bool IsSdkInitialized { get; private set; }
 
     // Follows the consent given through PartnerApi.
     public static bool CanCollectPersonalInfo { get; private set; }
@@ -101,6 +99,11 @@ public class MoPubAndroid : MoPubBase
     public static void InitializeSdk(SdkConfiguration configuration)
     {
         Configuration = configuration;
+        MoPubManager.Post(() =>
+        {
+            IsSdkInitialized = true;
+            MoPubManager.RaiseSdkInitialized(configuration.AdUnitId);
+        });
     }
 
     // The network adapters are not here: nothing to load.
@@ -230,6 +233,14 @@ public static class MoPubManager
             {
                 Debug.LogException(e);
             }
+        }
+    }
+
+    internal static void RaiseSdkInitialized(string adUnitId)
+    {
+        if (OnSdkInitializedEvent != null)
+        {
+            OnSdkInitializedEvent(adUnitId);
         }
     }
 

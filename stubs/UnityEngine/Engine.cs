@@ -114,6 +114,7 @@ namespace UnityEngine
             Resources.ClearRegistered();
             SceneManager.ResetState();
             Application.s_Quit = false;
+            Application.s_OpenedURL = null;
             Debug.unityLogger.logEnabled = true;
             Resetting?.Invoke();
         }
@@ -142,6 +143,12 @@ namespace UnityEngine
         public static bool HasQuit
         {
             get { return Application.s_Quit; }
+        }
+
+        // The last page the game opened with Application.OpenURL (a store page...), null if none.
+        public static string OpenedURL
+        {
+            get { return Application.s_OpenedURL; }
         }
 
         // ---- objects ----
@@ -575,10 +582,9 @@ namespace UnityEngine
             s_Time += s_DeltaTime;
         }
 
+        // The clock never runs back within a process, as in Unity: the game's static timers outlive a reset.
         internal static void ResetClock()
         {
-            s_Time = 0;
-            s_UnscaledTime = 0;
             s_DeltaTime = 0f;
             s_UnscaledDeltaTime = 0f;
             s_FrameCount = 0;

@@ -256,7 +256,7 @@ namespace UnityEngine.SceneManagement
             s_Loaded.Clear();
             s_Pending = null;
             s_PendingOp = null;
-            s_LoadTime = 0;
+            s_LoadTime = Time.s_Time;
         }
     }
 }
@@ -296,6 +296,7 @@ namespace UnityEngine
     public static class Application
     {
         internal static bool s_Quit;
+        internal static string s_OpenedURL;
 
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
@@ -376,6 +377,7 @@ namespace UnityEngine
 
         public static void OpenURL(string url)
         {
+            s_OpenedURL = url;
         }
 
         public static void Quit()

@@ -14,7 +14,7 @@ namespace Fenrirel.Language
     // The texts of the current language by key: the UI texts ("Language/<type>/ui") and the task
     // texts ("Language/<type>/task"), TextAssets under Resources with one "key=value" a line
     // (empty lines and lines starting with '#' are skipped, "\n" in a value is a line break,
-    // "{name}" marks a parameter for ReplaceParam). A missing key reads as an empty string.
+    // "{name}" marks a parameter for ReplaceParam). A missing key logs a warning and reads as an empty string.
     public class LanguageUtil
     {
         public static readonly LanguageUtil instance = new LanguageUtil();
@@ -79,6 +79,7 @@ namespace Fenrirel.Language
             {
                 return text;
             }
+            Debug.LogWarning("Language text not found: " + key);
             return string.Empty;
         }
 

@@ -2,7 +2,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 // The popup of the pearl activity (ActivityName.Pearl), built like ActivityIce's: it moves in,
-// shows the activity level and lets the player play it; after a reward that is not the last,
+// shows the activity level and lets the player play it (its play and close buttons); when a won
+// level has earned a prize it opens the gift pack first; after a reward that is not the last,
 // ActivityManage starts its next round (NewPopupProcess(false)); ClosePopup moves it out,
 // refreshes the activity if asked to and tells the map that the popup is over.
 public class ActivityPearl : MonoBehaviour
@@ -21,6 +22,12 @@ public class ActivityPearl : MonoBehaviour
     private void Start()
     {
         NewPopupProcess(true);
+        if (M_GameData.GetActivityTakePrize())
+        {
+            canPlay = false;
+            playButton.SetActive(false);
+            ActivityManage.Instance.OpenActivityGiftPack();
+        }
     }
 
     public void NewPopupProcess(bool isOpen)

@@ -470,7 +470,7 @@ public class ActivityRichMan : MonoBehaviour
 
     int TransferLevelPointToMapIndex(int levelPoint)
     {
-        if (levelPoint > 8 && levelPoint < 15)
+        if (levelPoint > 7 && levelPoint < 15)
         {
             return levelPoint - 1;
         }else if (levelPoint > 15 && levelPoint < 22)

@@ -1,0 +1,415 @@
+// Scene 2, "LevelScene": the board (LevelManager, M_GamePlay, MoveEffectManager, MarchManager...) and what
+// their serialized fields and Finds name, blank (no art), and the "LevelRes/..." prefabs that the level loads.
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using CommonCode;
+using Spine.Unity;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class Scenes
+{
+    static bool s_LevelArtKeyed;
+    static bool s_LevelArtHooked;
+
+    static partial void Level()
+    {
+        // The Spine events that the level's logic waits for, keyed within their animations (1 s each), once
+        // (they add up: the level scene is loaded again on Replay and Next).
+        if (!s_LevelArtHooked)
+        {
+            s_LevelArtHooked = true;
+            Engine.Resetting += () => s_LevelArtKeyed = false;
+        }
+        if (!s_LevelArtKeyed)
+        {
+            s_LevelArtKeyed = true;
+            // The five-match lightning hands each struck item on at "launch" (MultyExPlosionEffect).
+            Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.lighting_5, 0.4f, "launch");
+            // The hero's shot replaces its target at "tihuan" (college skills).
+            Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.CollegeSkill_ShootItem, 0.5f, "tihuan");
+            // The five-match item's blast sends out its shine at "yuanjian_tiao" (MultyExPlosionEffect_5).
+            foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
+            {
+                Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
+                Spine.StandInArt.DefineEvent("L_baozha" + colour, 0.2f, "zhen");
+            }
+            // The colour bomb goes off at "YJ_tiao" in its "TC" (ColorBombManager).
+            Spine.StandInArt.DefineEvent("TC", 0.5f, "YJ_tiao");
+            // The hero's victory jump throws the sweets at "fang" (Anim_Victory).
+            Spine.StandInArt.DefineEvent("win_TZ", 0.5f, "fang");
+        }
+
+        // Prefabs that the scene's fields hold (assets: out of the scene until instantiated).
+        GameObject[] floors = { BoardFloor("Floor_0"), BoardFloor("Floor_1") };
+        GameObject[] items = new GameObject[9];
+        for (int i = 0; i < items.Length; i++)
+        {
+            items[i] = BoardItem("Item_" + (M_ItemColor)(i + 1), M_ItemType.Normal, (M_ItemColor)(i + 1));
+        }
+        GameObject[] multyItems =
+        {
+            BoardItem("Item_Cross4", M_ItemType.CrossMarch, M_ItemColor.Color_Null),
+            BoardItem("Item_Five", M_ItemType.FiveMarch, M_ItemColor.Color_Multy, typeof(MultyExPlosionEffect_5)),
+            BoardItem("Item_Square", M_ItemType.SquareMarch, M_ItemColor.Color_Null),
+            BoardItem("Item_Cross", M_ItemType.CrossMarch, M_ItemColor.Color_Null),
+        };
+        GameObject[] blocks = new GameObject[18];
+        for (int i = 0; i < blocks.Length; i++)
+        {
+            blocks[i] = BoardItem("Block_" + i, M_ItemType.Stone, M_ItemColor.Color_Null, typeof(StoneManager));
+        }
+        Set(blocks[4].GetComponent<ItemManager>(), "ItemType", M_ItemType.BombBox);
+        GameObject[] specialItems = new GameObject[15];
+        for (int i = 0; i < specialItems.Length; i++)
+        {
+            specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
+        }
+
+        // The camera (CameraAdjust fits it to the level's map before the board places itself).
+        GameObject cameraGo = new GameObject("Main Camera");
+        cameraGo.SetActive(false);
+        cameraGo.tag = "MainCamera";
+        cameraGo.transform.position = new Vector3(0f, 0f, -1000f);
+        Camera camera = cameraGo.AddComponent<Camera>();
+        camera.orthographicSize = 960f;
+        cameraGo.AddComponent<CameraAdjust>();
+        cameraGo.SetActive(true);
+
+        // The HUD at the top (moves, goals, score, stars); it hands itself to LevelManager in its Start,
+        // before LevelManager's Start reads the map into it.
+        GameObject uiHead = Object("UIHead", null);
+        uiHead.SetActive(false);
+        UIHeadManager head = uiHead.AddComponent<UIHeadManager>();
+        Transform frame = Object("Scaler", uiHead.transform).transform;
+        frame = Object("bgFrame", frame, typeof(Image)).transform;
+        Transform conditions = Object("ConditionFrame", frame, typeof(HorizontalLayoutGroup)).transform;
+        for (int i = 1; i <= 3; i++)
+        {
+            Transform c = Object("Condition" + i, conditions).transform;
+            Object("Full", c, typeof(Image));
+            Object("NeedItem", c, typeof(Image), typeof(Animation));
+            Object("NeedCount", c, typeof(Text));
+            Object("NeedCount2", c, typeof(Text)).SetActive(false);
+        }
+        Transform bar = Object("ProgressBar", frame).transform;
+        Object("Bar_Gray", bar, typeof(Image));
+        Object("Bubble", bar, typeof(SkeletonAnimation));
+        Object("Text_Score", bar, typeof(Text)).SetActive(false);
+        foreach (string part in new[] { "CollegeSkill", "CollegeSkill_N" })
+        {
+            Transform s = Object(part, frame).transform;
+            Object("HeadImg", s, typeof(Image));
+            Object("Collections", s, typeof(Text));
+            Object("Image_Collection", s, typeof(Image));
+            Object("SkillType_Image", Object("SkillType", s).transform, typeof(Image));
+        }
+        Object("Step_Text", frame, typeof(Text));
+        Set(head, "m_ScoreText", Object("Score_Text", frame, typeof(Text)).GetComponent<Text>());
+        Set(head, "m_Stars", BlankSprites(4));
+        Set(head, "m_SkillIcons", BlankSprites(16));
+        Set(head, "m_StarGos", new[] { Object("Star1", bar, typeof(Image)), Object("Star2", bar, typeof(Image)), Object("Star3", bar, typeof(Image)) });
+        Set(head, "m_Hero", Object("Hero", frame));
+        Set(head, "_jokerAni", Object("Joker", frame, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
+        Set(head, "m_collectionGroup", conditions.GetComponent<HorizontalLayoutGroup>());
+        Set(head, "skillShadowImage", Object("SkillShadow", frame, typeof(Image)).GetComponent<Image>());
+        Set(head, "Text_Rate", Object("Text_Rate", frame, typeof(Text)).GetComponent<Text>());
+        Set(head, "_imagePairs", new UIImg_Spr_Pairs[0]);
+        Set(head, "_textPairs", new UIText_Color_Pairs[0]);
+        Set(head, "_conditionFrame", conditions.GetComponent<RectTransform>());
+        Set(head, "_bgFrame", frame.GetComponent<RectTransform>());
+        Set(head, "adsButton", Object("AdsButton", frame, typeof(Image)));
+        Set(head, "giftOpenEffect", Object("GiftOpenEffect", frame));
+        Set(head, "addOneMove", Object("AddOneMove", frame));
+        Set(head, "addOneMoveText", Object("AddOneMoveText", frame, typeof(Text)));
+        Set(head, "addOneMoveImage", Object("AddOneMoveImage", frame, typeof(Image), typeof(Animation)));
+        Set(head, "addOneMoveAniGo", Object("AddOneMoveAni", frame));
+        DefaultCurves(head);
+
+        // The level: reads the map file and keeps moves, goals and score.
+        GameObject levelGo = Object("LevelManager", null);
+        levelGo.SetActive(false);
+        LevelManager level = levelGo.AddComponent<LevelManager>();
+        level.m_Items = items;
+        level.m_Needs = BlankSprites(32);
+        level.m_FightMaps = BlankSprites(4);
+        level.m_Edges = new GameObject[16];
+        for (int i = 0; i < level.m_Edges.Length; i++)
+        {
+            level.m_Edges[i] = Prefab("LevelScene/Edge_" + i, typeof(SpriteRenderer));
+        }
+        level.m_ScoreShow = Prefab("LevelScene/ScoreShow", typeof(ScoreShowManager));
+        level.m_GoldKey = Prefab("LevelScene/GoldKey", typeof(GoldKeyManager));
+        level.m_PassDoor = Prefab("LevelScene/PassDoor", typeof(SpriteRenderer));
+        level.m_PassLine = Prefab("LevelScene/PassLine", typeof(PassLine));
+        level.m_PendingItem_Sun = Prefab("LevelScene/PendingItem_Sun", typeof(PendItemManager));
+        level.m_PendingItem_Cloud = Prefab("LevelScene/PendingItem_Cloud", typeof(PendItemManager));
+        level.m_LevelTarget = LevelTargetPrefab();
+        level.m_GuideCanvas = Prefab("LevelScene/GuideCanvas", typeof(GuideCanvasManager));
+        Set(level, "m_SkillBallFollower", Object("SkillBallFollower", levelGo.transform).transform);
+
+        // The board.
+        GameObject boardGo = Object("GamePlay", null);
+        boardGo.SetActive(false);
+        M_GamePlay board = boardGo.AddComponent<M_GamePlay>();
+        board.m_Floors = floors;
+        board.m_MultyItems = multyItems;
+        board.m_SpecialItems = specialItems;
+        board.m_Blocks = blocks;
+        board.m_lightning = Prefab("LevelScene/Lightning", typeof(SkeletonAnimation));
+        board.m_LightningHarvest = Prefab("LevelScene/LightningHarvest", typeof(SkeletonAnimation));
+        Set(board, "m_harvestFx", Prefab("LevelScene/HarvestFx", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect)));
+        board.m_Tool = Prefab("LevelScene/Tool", typeof(ToolAnimation), typeof(SkeletonAnimation), typeof(MeshRenderer));
+        board.m_PopupCanvas_Victory = VictoryPopupPrefab();
+        board.m_PopupCanvas_Fail = Prefab("LevelScene/PopupCanvas_Fail", typeof(PopupManager_Fail));
+        board.m_PopupCanvas_Start = Prefab("LevelScene/PopupCanvas_Start", typeof(PopupManager));
+        board.LoadingCanvas = LoadingCanvasPrefab();
+        board.BuyMoves = Prefab("LevelScene/BuyMoves", typeof(BuyMovesManager));
+        board.m_Flag = Prefab("LevelScene/Flag", typeof(SpriteRenderer));
+        Set(board, "background", Object("Background", boardGo.transform, typeof(SpriteRenderer)).transform);
+        Set(board, "Prefab_ItemMachine", Prefab("LevelScene/ItemMachine", typeof(ItemMachineManager)));
+        Set(board, "Prefab_StoneMaker", Prefab("LevelScene/StoneMaker", typeof(StoneMakerManager)));
+        DefaultCurves(board);
+        boardGo.AddComponent<MarchManager>();
+        MoveEffectManager effects = boardGo.AddComponent<MoveEffectManager>();
+        effects.m_ItemDeadEffect = Prefab("LevelScene/ItemDeadEffect", typeof(SkeletonAnimation));
+        effects.m_CookieBreak = Prefab("LevelScene/CookieBreak", typeof(SkeletonAnimation));
+        effects.m_flyCookie = Prefab("LevelScene/FlyCookie", typeof(SpriteRenderer));
+        effects.m_flyDonut = Prefab("LevelScene/FlyDonut", typeof(SpriteRenderer));
+        effects.m_Corner = Prefab("LevelScene/Corner", typeof(CornerManager));
+        DefaultCurves(effects);
+        boardGo.AddComponent<MapManager>();
+        // The combo words and the stars lit in the HUD and the victory (ScoreManager: [3] and [4]).
+        GameObject[] evaluates = new GameObject[5];
+        for (int i = 0; i < evaluates.Length; i++)
+        {
+            evaluates[i] = Prefab("LevelScene/Evaluate_" + i, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(EvaluateAnim));
+        }
+        boardGo.AddComponent<ScoreManager>().m_evaluates = evaluates;
+
+        // The menu (sound buttons, quit, tools) and the hero at the bottom.
+        GameObject menuGo = Object("MeunCanvas", null);
+        menuGo.SetActive(false);
+        MeunManager menu = Menu(menuGo.transform);
+        Transform tools = Object("Tools", menu.transform).transform;
+        for (int i = 1; i <= 5; i++)
+        {
+            GameObject tool = Object("Tool" + i, tools, typeof(Image));
+            tool.tag = "ToolButton";
+            tool.AddComponent<ToolManager>();
+        }
+        Set(menu, "_btnAdMore", Object("BtnAdMore", menuGo.transform, typeof(Button)));
+        Set(menu, "_btnTestWin", Object("BtnTestWin", menuGo.transform, typeof(Button)));
+        menu.ExitLevelCanvas = Prefab("LevelScene/ExitLevelCanvas", typeof(ExitLevelManager));
+        SkillManManager hero = Object("SkillMan", menuGo.transform, typeof(SkillManManager)).GetComponent<SkillManManager>();
+        Set(hero, "m_Anim_SkillMan", Object("Anim_SkillMan", hero.transform, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
+        Set(hero, "m_scaler", Object("Scaler", hero.transform).transform);
+        Set(hero, "Text_CollectCount", Object("Text_CollectCount", hero.transform, typeof(Text)).GetComponent<Text>());
+        foreach (string image in new[] { "Image_CollectBar", "Image_CollectOrig", "Image_CollectFinal", "Image_CollectFill" })
+        {
+            Set(hero, image, Object(image, hero.transform, typeof(Image)).GetComponent<Image>());
+        }
+        Set(head, "m_skillManager", hero);
+        // The level's canvas moves the HUD in and out and plays the victory (PopupManager_Victory finds it by name).
+        UIHandler_Level ui = Object("GamePlayCanvas", null, typeof(UIHandler_Level)).GetComponent<UIHandler_Level>();
+        Set(ui, "_ui_Bottoms", new[] { tools });
+        Set(ui, "_ui_Tops", new[] { uiHead.transform });
+        Set(ui, "_ui_Hero", hero);
+        Set(ui, "_anim_Victory", AnimVictoryPrefab());
+        Set(ui, "_Buttons", new GameObject[0]);
+        Set(board, "SkillManege", hero);
+        Set(board, "_uiHandler", ui);
+        Set(board, "_meunManager", menu);
+
+        cameraGo.SetActive(true);
+        uiHead.SetActive(true);
+        levelGo.SetActive(true);
+        boardGo.SetActive(true);
+        menuGo.SetActive(true);
+    }
+
+    static partial void LevelPrefabs()
+    {
+        // The pooled effects (PoolMaster: "LevelRes/Effects/" + PoolType).
+        foreach (PoolType type in Enum.GetValues(typeof(PoolType)))
+        {
+            string path = "LevelRes/Effects/" + type;
+            if (type == PoolType.Null || Resources.Load<GameObject>(path) != null)
+            {
+                continue;
+            }
+            GameObject go = Prefab(path, typeof(MeshRenderer), typeof(SkeletonAnimation));
+            switch (type)
+            {
+                case PoolType.MultyExplosionEffect:
+                    go.AddComponent<MultyExPlosionEffect>();
+                    break;
+                case PoolType.Score_Show:
+                    ScoreShowManager score = go.AddComponent<ScoreShowManager>();
+                    Set(score, "Text_Score", Object("Text_Score", go.transform, typeof(Text)).GetComponent<Text>());
+                    Set(score, "m_animation", go.AddComponent<Animation>());
+                    break;
+            }
+        }
+    }
+
+    // A square of the board: the floor and its lower layers (ice, cookie...).
+    static GameObject BoardFloor(string name)
+    {
+        GameObject go = Prefab(name, typeof(SquareManager), typeof(SpriteRenderer));
+        SquareManager square = go.GetComponent<SquareManager>();
+        square.m_lowerSpriteRender = Object("Lower", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        square.m_lowerSpriteRender2 = Object("Lower2", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        square.m_lowerSprites = BlankSprites(8);
+        square.m_Blocks = new[] { Prefab("LevelScene/Lock", typeof(LockManager)) };
+        Color[] colours = new Color[9];   // the floor flashes in the colour of what it clears (FloorShine: 0..8)
+        for (int i = 0; i < colours.Length; i++)
+        {
+            colours[i] = Color.white;
+        }
+        Set(square, "FloorColors", colours);
+        Set(square, "m_floorSprite", go.GetComponent<SpriteRenderer>());
+        return go;
+    }
+
+    // An item of the board: the root carries ItemManager, the "Item" child its picture and the touch (AnimationPlay).
+    static GameObject BoardItem(string name, M_ItemType type, M_ItemColor color, params Type[] itemComponents)
+    {
+        GameObject go = Prefab(name, typeof(ItemManager));
+        GameObject picture = Object("Item", go.transform, typeof(SpriteRenderer), typeof(MeshRenderer), typeof(Animation), typeof(SkeletonAnimation), typeof(AnimationPlay));
+        foreach (Type t in itemComponents)
+        {
+            (t == typeof(StoneManager) ? go : picture).AddComponent(t);
+        }
+        StoneManager stone = go.GetComponent<StoneManager>();
+        if (stone != null)
+        {
+            stone.m_itemManager = go.GetComponent<ItemManager>();
+            stone.m_sprites = BlankSprites(8);   // one per strength of the block
+        }
+        Object("Image", go.transform, typeof(SpriteRenderer));
+        ItemManager item = go.GetComponent<ItemManager>();
+        item.ItemType = type;
+        item.m_Color = color;
+        item.m_spriteRenderer = picture.GetComponent<SpriteRenderer>();
+        item.m_sprites = BlankSprites(8);   // one per colour (setSprite: 0..6)
+        item.m_newSprChange = BlankSprites(2);
+        item.m_ScorechedSprite = new Sprite();
+        return go;
+    }
+
+    // The goals shown as the level starts (LevelTargetManager: title, goals text, the goal pictures with
+    // their counts, the hero).
+    static GameObject LevelTargetPrefab()
+    {
+        GameObject go = Prefab("LevelScene/LevelTarget", typeof(CanvasGroup));
+        Transform scaler = Object("Scaler", go.transform).transform;
+        Image[] targets = new Image[3];
+        for (int i = 0; i < targets.Length; i++)
+        {
+            targets[i] = Object("Target" + (i + 1), scaler, typeof(Image)).GetComponent<Image>();
+            Object("Text", targets[i].transform, typeof(Text));
+            targets[i].gameObject.SetActive(false);
+        }
+        GameObject heroGo = Object("Hero", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation));
+        LevelTargetManager target = go.AddComponent<LevelTargetManager>();
+        Set(target, "Title", Object("Title", scaler, typeof(Text)).GetComponent<Text>());
+        Set(target, "m_TextGoals", Object("Text_Goals", scaler, typeof(Text)).GetComponent<Text>());
+        Set(target, "_chaseAlpha", go.GetComponent<CanvasGroup>());
+        Set(target, "_collectTarget", targets);
+        Set(target, "_heroRender", heroGo.GetComponent<MeshRenderer>());
+        Set(target, "_HeroAnim", heroGo.GetComponent<SkeletonAnimation>());
+        return go;
+    }
+
+    // The hero's victory dance over the board (Anim_Victory: the hero and the item pool animations, the
+    // falling sweets and the burst at "fang").
+    static GameObject AnimVictoryPrefab()
+    {
+        GameObject go = Prefab("LevelScene/Anim_Victory");
+        Transform scaler = Object("Scaler", go.transform).transform;
+        Anim_Victory victory = go.AddComponent<Anim_Victory>();
+        Set(victory, "m_scaler", scaler);
+        SkeletonAnimation hero = Object("Hero", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
+        Set(hero, "_animationName", "win_RC2");   // both come in with their "RC" as they are made
+        SkeletonAnimation pool = Object("ItemPool", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
+        Set(pool, "_animationName", "RC");
+        Set(victory, "_anim_hero", hero);
+        Set(victory, "_anim_itemPool", pool);
+        Set(victory, "partical_dropItems", Prefab("LevelScene/DropItems", typeof(ParticleSystem)));
+        GameObject burst = Object("Partical", scaler, typeof(ParticleSystem));
+        burst.SetActive(false);
+        Set(victory, "_partical", burst);
+        return go;
+    }
+
+    // The victory popup (PopupManager_Victory: keeps the stars, raises the last level, lights the stars,
+    // then the golden pig and Next).
+    static GameObject VictoryPopupPrefab()
+    {
+        GameObject go = Prefab("LevelScene/PopupCanvas_Victory", typeof(Canvas));
+        Transform scaler = Object("Scaler", Object("Scaler", go.transform).transform).transform;
+        Transform part = Object("Background_Level", scaler, typeof(Image)).transform;
+        Transform stars = Object("Stars_lighting", part).transform;
+        for (int i = 1; i <= 3; i++)
+        {
+            Object("Star" + i, stars, typeof(Image));
+        }
+        GameObject next = Object("Button_Next", scaler, typeof(Image), typeof(Button));
+        GameObject pig = Object("GoldenPig", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation));
+        pig.SetActive(false);
+        GameObject progress = Object("Progress", scaler, typeof(Image));
+        Object("Text", progress.transform, typeof(Text));
+        progress.SetActive(false);
+        PopupManager_Victory popup = go.AddComponent<PopupManager_Victory>();
+        Set(popup, "_starScale", Vector3.one);
+        Set(popup, "_sndVictory", new AudioClip());
+        Set(popup, "_btnNext", next);
+        Set(popup, "Text_Level", Object("Text_Level", part, typeof(Text)).GetComponent<Text>());
+        Set(popup, "Text_Next", Object("Text", next.transform, typeof(Text)).GetComponent<Text>());
+        Set(popup, "_curtain", Object("Curtain", go.transform, typeof(Image)).GetComponent<Image>());
+        Set(popup, "goldenPig", pig);
+        Set(popup, "progress", progress);
+        Set(popup, "fallPoints", Object("FallPoints", scaler));
+        Set(popup, "flyPoint", Object("FlyPoint", scaler));
+        Set(popup, "goldenPigAnimation", pig.GetComponent<SkeletonAnimation>());
+        Set(popup, "starPrefab", Prefab("LevelScene/VictoryStar", typeof(Canvas), typeof(Image)));
+        DefaultCurves(popup);
+        return go;
+    }
+
+    static Sprite[] BlankSprites(int count)
+    {
+        Sprite[] sprites = new Sprite[count];
+        for (int i = 0; i < count; i++)
+        {
+            sprites[i] = new Sprite();
+        }
+        return sprites;
+    }
+
+    // Unity's loader gives every serialized AnimationCurve a curve; the scene's are plain 0..1 ramps.
+    static void DefaultCurves(Component c)
+    {
+        for (Type t = c.GetType(); t != typeof(MonoBehaviour); t = t.BaseType)
+        {
+            foreach (FieldInfo f in t.GetFields(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.DeclaredOnly))
+            {
+                if (f.FieldType == typeof(AnimationCurve) && f.GetValue(c) == null)
+                {
+                    f.SetValue(c, AnimationCurve.Linear(0f, 0f, 1f, 1f));
+                }
+                else if (f.FieldType == typeof(AnimationCurve[]) && f.GetValue(c) == null)
+                {
+                    AnimationCurve[] curves = new AnimationCurve[9];   // one per row of the board (MoveEffectManager.CollectItem)
+                    for (int i = 0; i < curves.Length; i++)
+                    {
+                        curves[i] = AnimationCurve.Linear(0f, 0f, 1f, 1f);
+                    }
+                    f.SetValue(c, curves);
+                }
+            }
+        }
+    }
+}

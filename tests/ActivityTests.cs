@@ -1,0 +1,367 @@
+// The timed activities, driven from a plain map: the activity manager as the map scene carries it, and
+// the map's own calls to it (MapsManager.UpdateActivity / UpdateActivityEnergy at the map's start, then
+// its popup chain), with the popups' own buttons pressed.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using Xunit;
+
+public class ActivityTests : GameTest
+{
+    MapsManager map;
+    readonly List<string> errors = new List<string>();
+
+    // The map as the activities call back to it: MapsManager (the popup chain) and HeadInMap (gold and
+    // hearts); their own Awake/Start belong to the map scene and do not run here.
+    ActivityManage Map(int lastLevel)
+    {
+        Application.logMessageReceived += (c, s, t) =>
+        {
+            if (t == LogType.Exception)
+                errors.Add(c + "\n" + s);
+        };
+        M_GameData.setLastLevel(lastLevel);
+        GameObject idle = new GameObject("Map");
+        idle.SetActive(false);
+        map = idle.AddComponent<MapsManager>();
+        MapsManager._inst = map;
+        Scenes.Set(map, "_glbScaleTrans", new GameObject("GlbScale").transform);
+        HeadInMap hud = idle.AddComponent<HeadInMap>();
+        HeadInMap.Instance = hud;
+        foreach (string f in new[] { "m_Gold", "m_heart", "m_Timer", "_timerFullTxt" })
+            Scenes.Set(hud, f, new GameObject(f).AddComponent<Text>());
+        Scenes.Set(hud, "LifeUnlimitedImage", new GameObject("LifeUnlimitedImage"));
+        Scenes.Set(hud, "AddHeart_Image", new GameObject("AddHeart_Image"));
+        MapSource source = idle.AddComponent<MapSource>();
+        MapSource.Instance = source;
+        source.m_LoadingCanvas = Scenes.LoadingCanvasPrefab();
+        return Scenes.ActivityManager(null);
+    }
+
+    static void Press(GameObject button)
+    {
+        ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
+    static T Popup<T>() where T : MonoBehaviour
+    {
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    static GameObject Child(Component c, string path)
+    {
+        return c.transform.Find(path).gameObject;
+    }
+
+    static long Now
+    {
+        get { return M_Functions.GetTimeStampToInt64(); }
+    }
+
+    // Only this activity is open (the others' unlock levels out of reach), the player at its unlock level,
+    // and the map's start schedules it.
+    void Schedule(ActivityName name)
+    {
+        Activity[] all = Activity_Configuration.Inst.activity;
+        for (int i = 0; i < all.Length; i++)
+        {
+            if (i != (int)name)
+                all[i].unlockLevel = 1000;
+        }
+        M_GameData.setLastLevel(all[(int)name].unlockLevel);
+        map.UpdateActivity();
+        Assert.Equal((int)name, M_GameData.GetActivityIndex());
+    }
+
+    // Only this energy activity is open; the map's start schedules it and its popup opens the first time.
+    ActivityManage ScheduleEnergy(ActivityEnergyName name)
+    {
+        ActivityManage manage = Map(1);
+        ActivityEnergy[] all = Activity_Configuration.Inst._activityEnergy;
+        all[3 - (int)name].unlockLevel = 1000;
+        M_GameData.setLastLevel(all[(int)name].unlockLevel);
+        map.UpdateActivityEnergy();
+        Assert.Equal((int)name, M_GameData.GetActivityEnergyIndex());
+        Assert.True(Child(manage, "ActivityEnergyButton").activeSelf);
+        map.VIPPopupShowEnd();
+        Engine.Run(0.5f);
+        Assert.True(M_GameData.GetIsInActivityEnergy());
+        return manage;
+    }
+
+    void PressClose<T>() where T : MonoBehaviour
+    {
+        Press(Child(Popup<T>(), "Scaler/Button_Close"));
+        Engine.Run(0.5f);
+        Assert.Empty(errors);
+        Assert.Null(Popup<T>());
+    }
+
+    // Back on the map after a level of the activity: the map's start and its popup chain.
+    void BackOnMap()
+    {
+        map.UpdateActivity();
+        map.VIPPopupShowEnd();
+    }
+
+    [Fact]
+    public void Scheduler_picks_an_unlocked_activity_counts_down_and_replaces_it_once_ended()
+    {
+        ActivityManage manage = Map(16);   // ice (12) and pearl (15) are open, rich man (18) and challenge (21) not
+        map.UpdateActivity();
+        int first = M_GameData.GetActivityIndex();
+        Assert.True(first == (int)ActivityName.Ice || first == (int)ActivityName.Pearl);
+        Assert.True(M_GameData.GetActivityEndTimeStamp() > Now + 24 * 3600);
+        GameObject button = Child(manage, "ActivityButton");
+        Assert.True(button.activeSelf);
+        Engine.Run(0.1f);
+        Text time = Child(button.GetComponent<Component>(), "Text_Time").GetComponent<Text>();
+        Assert.Matches(@"^\d\d:\d\d:\d\d$", time.text);
+
+        // past its end the button stops counting, and the map's next start puts the other activity in its place
+        M_GameData.SetActivityEndTimeStamp(Now - 1);
+        Engine.Run(1.1f);
+        Assert.False(time.gameObject.activeSelf);
+        map.UpdateActivity();
+        Assert.Equal(1 - first, M_GameData.GetActivityIndex());
+        Assert.False(M_GameData.GetActivityIsEnd());
+        Assert.True(M_GameData.GetActivityEndTimeStamp() > Now);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Ice_prize_at_the_last_level_is_given_once_and_ends_the_activity()
+    {
+        ActivityManage manage = Map(1);
+        Schedule(ActivityName.Ice);
+        int gold = M_GameData.GetPlayerGold();
+        int hammers = M_GameData.getToolCount(M_Tool_Type.Hammer);
+        // the fifth level won, as the victory popup leaves it: the prize is due
+        M_GameData.SetIsInActivity(true);
+        M_GameData.SetActivityLevel(6);
+        M_GameData.SetActivityTakePrize(true);
+        M_GameData.SetActivityWin(true);
+        BackOnMap();
+        Assert.NotNull(Popup<ActivityIce>());
+        Engine.Run(5f);
+        Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
+        Assert.Equal(hammers + 1, M_GameData.getToolCount(M_Tool_Type.Hammer));
+        Assert.True(M_GameData.GetActivityIsEnd());
+        Assert.False(M_GameData.GetActivityTakePrize());
+        Assert.Null(Popup<ActivityIce>());
+        Assert.False(Child(manage, "ActivityButton").activeSelf);
+
+        // the ended activity does not open again nor give its prize twice
+        BackOnMap();
+        manage.OpenActivityPopup(true);
+        Engine.Run(3f);
+        Assert.Null(Popup<ActivityIce>());
+        Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Ice_fail_sends_the_player_back_to_the_first_level()
+    {
+        ActivityManage manage = Map(1);
+        Schedule(ActivityName.Ice);
+        int hearts = M_GameData.getHeart();
+        // the third level lost: its heart is spent when the map counts the hearts
+        M_GameData.SetIsInActivity(true);
+        M_GameData.SetActivityLevel(3);
+        M_GameData.setHeartUse(true);
+        BackOnMap();
+        Assert.Equal(1, M_GameData.GetActivityLevel());
+        Assert.Equal(hearts - 1, M_GameData.getHeart());
+        Assert.Equal(3, map.lastActivityLevel);
+        Assert.True(manage.activityIsFail);
+        ActivityIce ice = Popup<ActivityIce>();
+        GameObject play = Child(ice, "Scaler/Button_Play");
+        Engine.Run(0.1f);
+        Assert.False(play.activeSelf);
+        Engine.Run(8f);
+        Assert.False(manage.activityIsFail);
+        Assert.True(play.activeSelf);
+        Assert.Equal("Level0", Child(ice, "Scaler/Levels/Level0/Step").transform.parent.name);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Pearl_prize_midway_is_claimed_once_then_the_next_activity_level_starts()
+    {
+        ActivityManage manage = Map(1);
+        Schedule(ActivityName.Pearl);
+        int gold = M_GameData.GetPlayerGold();
+        // the third level won: the first of three prizes is due
+        M_GameData.SetIsInActivity(true);
+        M_GameData.SetActivityLevel(4);
+        M_GameData.SetActivityTakePrize(true);
+        M_GameData.SetActivityWin(true);
+        BackOnMap();
+        ActivityPearl pearl = Popup<ActivityPearl>();
+        Engine.Run(0.6f);
+        RewardClaimPopup claim = Popup<RewardClaimPopup>();
+        Press(claim._claimButton.gameObject);
+        Engine.Run(3f);   // the popup's own claim after its delay finds it claimed
+        Assert.Equal(gold + 50, M_GameData.GetPlayerGold());
+        Assert.Equal(1, M_GameData.GetActivityNextRewardIndex());
+        Assert.False(M_GameData.GetActivityIsEnd());
+        Assert.False(M_GameData.GetIsInActivity());
+
+        Press(Child(pearl, "Scaler/Button_Play"));
+        Assert.True(M_GameData.GetIsInActivity());
+        Assert.Equal(210004, M_GameData.getMapLevel());
+        Assert.NotNull(Popup<LoadingManager>());
+        Engine.Run(3f);
+        Assert.Equal("LevelScene", SceneManager.GetActiveScene().name);
+    }
+
+    [Fact]
+    public void RichMan_dice_moves_the_pawn_opens_the_prize_box_on_its_way_and_the_close_waits()
+    {
+        ActivityManage manage = Map(1);
+        Schedule(ActivityName.RichMan);
+        Assert.Equal(0, PlayerPrefs.GetInt(M_Functions.LastPoint_RichMan));
+        PlayerPrefs.SetInt(M_Functions.LastPoint_RichMan, 6);   // one point before the first prize box
+        int gold = M_GameData.GetPlayerGold();
+        Press(Child(manage, "ActivityButton"));
+        ActivityRichMan rich = Popup<ActivityRichMan>();
+        Engine.Run(0.1f);
+        Transform points = rich.transform.Find("Scaler/LevelPoints");
+        Transform pawn = rich.transform.Find("Scaler/SmallPerson");
+        Assert.Equal(points.GetChild(6).position, pawn.position);
+        Press(Child(rich, "Scaler/Button_Dice"));
+        Engine.Run(0.7f);
+        int point = PlayerPrefs.GetInt(M_Functions.LastPoint_RichMan);
+        Assert.InRange(point, 7, 12);
+        Press(Child(rich, "Scaler/Button_Close"));   // still moving: the close waits
+        Engine.Run(3f);
+        Assert.NotNull(Popup<ActivityRichMan>());
+        Assert.Equal(gold + 50, M_GameData.GetPlayerGold());
+        Assert.Equal(1, M_GameData.GetActivityNextRewardIndex());
+        Assert.True(points.GetChild(7).GetChild(1).gameObject.activeSelf);
+        Engine.Run(3f);
+        if (point > 7)
+        {
+            // the rest of the roll, then its level starts
+            Assert.True(M_GameData.GetIsInActivity());
+            Assert.Equal(point - 1, M_GameData.GetActivityLevel());
+        }
+        else
+        {
+            Assert.Equal(points.GetChild(7).position, pawn.position);
+        }
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Challenge_race_against_two_simulated_players_and_the_winners_reward_is_claimed_once()
+    {
+        ActivityManage manage = Map(1);
+        Activity_Configuration.Inst.activity[0].unlockLevel = 1000;
+        Activity_Configuration.Inst.activity[1].unlockLevel = 1000;
+        Activity_Configuration.Inst.activity[2].unlockLevel = 1000;
+        M_GameData.setLastLevel(21);
+        map.UpdateActivity();
+        Assert.Equal((int)ActivityName.Challenge, M_GameData.GetActivityIndex());
+        map.VIPPopupShowEnd();
+        ActivityChallenge challenge = Popup<ActivityChallenge>();
+        Engine.Run(0.5f);
+        Press(Child(challenge, "Scaler/Start/Button_Ok"));
+        Assert.True(M_GameData.GetActivityIsInChallenge());
+        Assert.Equal(21, M_GameData.getActivityChallengeNpc1Level());
+        ActivityChallengeRank rank = Popup<ActivityChallengeRank>();
+        Assert.NotNull(rank);
+
+        // the simulated players pass levels as minutes go by
+        Engine.FrameTime = 1f;
+        Engine.Run(9 * 60f);
+        Assert.True(M_GameData.getActivityChallengeNpc1Level() > 21);
+        Assert.True(M_GameData.getActivityChallengeNpc2Level() > 21);
+
+        // the player got ahead of both; the challenge ends and its reward is claimed, a second press gives nothing more
+        Engine.FrameTime = 1f / 60f;
+        M_GameData.setLastLevel(59);
+        M_GameData.SetActivityEndTimeStamp(Now - 1);
+        int gold = M_GameData.GetPlayerGold();
+        Engine.Run(1.5f);
+        challenge = Popup<ActivityChallenge>();
+        Assert.True(Child(challenge, "Scaler/Win").activeSelf);
+        Assert.Null(Popup<ActivityChallengeRank>());
+        Press(Child(challenge, "Scaler/Win/Button_Claim"));
+        Engine.Run(3f);
+        int won = Activity_Configuration.Inst.activity[3].activityReward[M_GameData.getActivityChallengeRewardNum()].activityReward[0].number;
+        Assert.Equal(gold + won, M_GameData.GetPlayerGold());
+        Assert.False(M_GameData.GetActivityIsInChallenge());
+        Assert.Null(Popup<ActivityChallenge>());
+        Assert.Empty(errors);
+
+        // back on the map, the ended challenge gives nothing more
+        BackOnMap();
+        Engine.Run(3f);
+        Assert.Null(Popup<ActivityChallenge>());
+        Assert.Equal(gold + won, M_GameData.GetPlayerGold());
+    }
+
+    [Fact]
+    public void Energy_total_wins_milestone_gives_unlimited_lives_once()
+    {
+        ScheduleEnergy(ActivityEnergyName.TotalWin);
+        PressClose<ActivityEnergyTotalWin>();
+        // two levels won, as the level leaves it: the milestone at 2 is due
+        M_GameData.SetIsOpenActvivtyEnergyPopup(true);
+        M_GameData.SetActivityEnergyTotalWinBefLv(1);
+        M_GameData.SetActivityEnergyTotalWinCurLv(2);
+        M_GameData.SetActivityEnergyTakePrize(true);
+        BackOnMap();
+        Assert.False(M_GameData.IsLifeUnlimited());
+        Engine.Run(6f);
+        Assert.True(M_GameData.IsLifeUnlimited());
+        Assert.InRange(M_GameData.GetLifeUnlimitedTimeLeft(), 30 * 60 - 10, 30 * 60);
+        Assert.False(M_GameData.GetActivityEnergyTakePrize());
+
+        // opened again, the track shows the same step and gives nothing more
+        PressClose<ActivityEnergyTotalWin>();
+        BackOnMap();
+        ActivityManage.Instance.ActivityEnergyButtonClick();
+        Engine.Run(5f);
+        Assert.NotNull(Popup<ActivityEnergyTotalWin>());
+        Assert.InRange(M_GameData.GetLifeUnlimitedTimeLeft(), 30 * 60 - 20, 30 * 60);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void Energy_win_streak_moves_on_and_its_gifts_wait_for_the_next_level_and_a_fail_resets_it()
+    {
+        ScheduleEnergy(ActivityEnergyName.OneWin);
+        PressClose<ActivityEnergyOneWin>();
+        // a level started (the level popup resets the streak until the level is won) and won
+        M_GameData.SetIsOpenActvivtyEnergyPopup(true);
+        M_GameData.SetActivityEnergyOneWinBefLv(0);
+        M_GameData.SetActivityEnergyOneWinCurLv(1);
+        M_GameData.SetActivityEnergyTakePrize(true);
+        BackOnMap();
+        ActivityEnergyOneWin win = Popup<ActivityEnergyOneWin>();
+        Engine.Run(3.5f);
+        Assert.Equal(0, M_GameData.GetActivityEnergyOneWinGetReward());
+        Assert.True(M_GameData.GetIsHaveMapsActivtyEnergyReward());
+        Assert.Equal(new[] { ActivityEnergyItemType.ItemMove }, Array.ConvertAll(M_GameData.GetMapsActivtyEnergyReward(), i => i.type));
+        Transform head = win.transform.Find("Scaler/HeadGo");
+        Assert.Equal(win.transform.Find("Scaler/Stops/Stop1").position, head.position);
+
+        // the next level lost: back to the start
+        PressClose<ActivityEnergyOneWin>();
+        M_GameData.SetIsOpenActvivtyEnergyPopup(true);
+        M_GameData.SetActivityEnergyOneWinBefLv(1);
+        M_GameData.SetActivityEnergyOneWinCurLv(0);
+        BackOnMap();
+        win = Popup<ActivityEnergyOneWin>();
+        Engine.Run(0.5f);
+        Assert.Equal(win.transform.Find("Scaler/Stops/Stop0").position, win.transform.Find("Scaler/HeadGo").position);
+        Assert.Equal(0, M_GameData.GetActivityEnergyOneWinBefLv());
+        Assert.Empty(errors);
+    }
+}

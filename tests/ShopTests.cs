@@ -1,0 +1,90 @@
+// The shop and the VIP offer: purchases go to the billing stand-in, which answers unpaid unless the
+// test's own call sets the product paid.
+using FENNERA;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+public class ShopTests : GameTest
+{
+    const string SweetPack = "com.candy.bomb.crush.free.sweetpack";
+    const string VipWeek = "com.candy.bomb.crush.free.vip.week499";
+
+    static void Click(GameObject go)
+    {
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
+    // opened as HeadInMap, GetMoreManager and BuyMovesManager open it
+    static GameObject Open(GameObject prefab)
+    {
+        GameObject go = (GameObject)Object.Instantiate(prefab, Vector2.zero, Quaternion.identity);
+        Engine.Run(1.2f);
+        return go;
+    }
+
+    [Fact]
+    public void ShopPackIsGivenOnlyWhenBillingAnswersPaid()
+    {
+        int gold = M_GameData.GetPlayerGold();
+        int hammers = M_GameData.getToolCount(M_Tool_Type.Hammer);
+        int brooms = M_GameData.getToolCount(M_Tool_Type.FlyBroom);
+        GameObject shop = Open(Scenes.ShopPopup());
+        GameObject buy = shop.transform.Find("Scaler/Buttons/Button_sweetpack").gameObject;
+
+        Click(buy);
+        Engine.Run(1.2f);
+        Assert.Equal(new[] { SweetPack }, FENNERA_IAPManager.GetInstance().PurchaseRequests);
+        Assert.Null(Object.FindObjectOfType<RewardClaimPopup>());
+        Assert.Equal(gold, M_GameData.GetPlayerGold());
+        Assert.Equal(hammers, M_GameData.getToolCount(M_Tool_Type.Hammer));
+        Assert.True(M_GameData.GetIsPlayAds());
+
+        FENNERA_IAPManager.SetPaidForTest(SweetPack);
+        Click(buy);
+        RewardClaimPopup popup = Object.FindObjectOfType<RewardClaimPopup>();
+        Assert.NotNull(popup);
+        Click(popup._claimButton.gameObject);
+        Engine.Run(2f);
+        Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
+        Assert.Equal(hammers + 2, M_GameData.getToolCount(M_Tool_Type.Hammer));
+        Assert.Equal(brooms + 2, M_GameData.getToolCount(M_Tool_Type.FlyBroom));
+        Assert.False(M_GameData.GetIsPlayAds());
+        Assert.Equal((gold + 200).ToString(), shop.transform.Find("Scaler/Top/Text_Gold").GetComponent<UnityEngine.UI.Text>().text);
+
+        Click(buy);
+        Engine.Run(2f);
+        Assert.Equal(3, FENNERA_IAPManager.GetInstance().PurchaseRequests.Count);
+        Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
+    }
+
+    [Fact]
+    public void VipOfferSubscribesOnlyWhenBillingAnswersPaid()
+    {
+        GameObject offer = Open(Scenes.SpecialOfferPopup());
+        GameObject buy = offer.transform.Find("Scaler/Scaler/BUY").gameObject;
+
+        Click(buy);
+        Engine.Run(0.5f);
+        Assert.Equal(new[] { VipWeek }, FENNERA_IAPManager.GetInstance().PurchaseRequests);
+        Assert.Equal(VIPState.Not_Subscribed, M_GameData.GetVIPState());
+        Assert.False(M_GameData.IsVIPPlayer);
+        Assert.False(M_GameData.IsLifeUnlimited());
+        Assert.Null(Object.FindObjectOfType<PopupBonus>());
+
+        FENNERA_IAPManager.SetPaidForTest(VipWeek);
+        Click(buy);
+        Engine.Run(1f);
+        Assert.Equal(VIPState.Subscribe, M_GameData.GetVIPState());
+        Assert.True(M_GameData.IsVIPPlayer);
+        Assert.False(M_GameData.GetIsPlayAds());
+        Assert.True(M_GameData.IsLifeUnlimited());
+        Assert.Equal(1, M_GameData.GetIsReceivedVIPRewarding());
+        Assert.True(Object.FindObjectOfType<PopupBonus>().transform.Find("Scaler/VIPPure").gameObject.activeSelf);
+
+        // opened again, the offer knows the player is VIP and offers nothing to buy
+        GameObject again = Open(Scenes.SpecialOfferPopup());
+        Assert.False(again.transform.Find("Scaler/Scaler/BUY").gameObject.activeSelf);
+        Assert.True(again.transform.Find("Scaler/Scaler/AlreadyVIP").gameObject.activeSelf);
+    }
+}
