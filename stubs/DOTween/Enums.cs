@@ -14,35 +14,20 @@ namespace DG.Tweening
         Linear,
         InSine,
         OutSine,
-        InOutSine,
         InQuad,
         OutQuad,
-        InOutQuad,
         InCubic,
         OutCubic,
-        InOutCubic,
-        InQuart,
         OutQuart,
-        InOutQuart,
-        InQuint,
         OutQuint,
         InOutQuint,
         InExpo,
         OutExpo,
-        InOutExpo,
         InCirc,
         OutCirc,
-        InOutCirc,
-        InElastic,
-        OutElastic,
-        InOutElastic,
         InBack,
         OutBack,
         InOutBack,
-        InBounce,
-        OutBounce,
-        InOutBounce,
-        INTERNAL_Zero,
         INTERNAL_Custom
     }
 
@@ -69,7 +54,6 @@ namespace DG.Tweening
 
     public enum PathMode
     {
-        Ignore,
         Full3D,
         TopDown2D,
         Sidescroller2D
@@ -77,10 +61,7 @@ namespace DG.Tweening
 
     public enum UpdateType
     {
-        Normal,
-        Late,
-        Fixed,
-        Manual
+        Normal
     }
 }
 

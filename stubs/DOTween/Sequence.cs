@@ -68,53 +68,6 @@ namespace DG.Tweening
             }
         }
 
-        internal void JoinTween(Tween t)
-        {
-            InsertTween(_lastInsert, t);
-        }
-
-        internal void PrependTween(Tween t)
-        {
-            if (!CanNest(t))
-            {
-                return;
-            }
-            if (t.loops < 0)
-            {
-                t.loops = 1;
-            }
-            Shift(Length(t));
-            InsertTween(0f, t);
-        }
-
-        internal void InsertCallbackAt(float at, TweenCallback callback)
-        {
-            if (callback == null)
-            {
-                return;
-            }
-            _items.Add(new Item { start = at, end = at, callback = callback, order = _order++ });
-            if (at > duration)
-            {
-                duration = at;
-            }
-        }
-
-        internal void AddInterval(float interval)
-        {
-            duration += interval;
-        }
-
-        internal void Shift(float by)
-        {
-            foreach (Item item in _items)
-            {
-                item.start += by;
-                item.end += by;
-            }
-            duration += by;
-        }
-
         internal override void ApplyLoopPosition(float pos, UpdateMode mode)
         {
             float p = IsYoyoBackwardLoop ? duration - pos : pos;

@@ -1,6 +1,6 @@
 // Stand-in for DOTween's shortcut extensions (ShortcutExtensions, DOTweenModuleUI, DOTweenModuleSprite): DOMove,
 // DOScale, DORotate, DOPunch*, DOShakePosition, DOJump, DOPath, DOBlendable*, DOFade, DOColor, DOFloat, DOAnchorPos,
-// DOSizeDelta, DOPivot, DOFillAmount and DOKill & co. on a target, as the game calls them.
+// DOSizeDelta, DOPivotY, DOFillAmount and DOKill & co. on a target, as the game calls them.
 using System;
 using UnityEngine;
 using UnityEngine.UI;
@@ -50,16 +50,6 @@ namespace DG.Tweening
             }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
         }
 
-        public static Tweener DOMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return DOTween.Make(() => target.position.z, x =>
-            {
-                Vector3 p = target.position;
-                p.z = Snap(x, snapping);
-                target.position = p;
-            }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
-        }
-
         public static Tweener DOLocalMove(this Transform target, Vector3 endValue, float duration, bool snapping = false)
         {
             return DOTween.Make(() => target.localPosition, x => target.localPosition = snapping ? Snap(x) : x, endValue, duration, ValueOps.Vector3Ops).SetTarget(target);
@@ -81,16 +71,6 @@ namespace DG.Tweening
             {
                 Vector3 p = target.localPosition;
                 p.y = Snap(x, snapping);
-                target.localPosition = p;
-            }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
-        }
-
-        public static Tweener DOLocalMoveZ(this Transform target, float endValue, float duration, bool snapping = false)
-        {
-            return DOTween.Make(() => target.localPosition.z, x =>
-            {
-                Vector3 p = target.localPosition;
-                p.z = Snap(x, snapping);
                 target.localPosition = p;
             }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
         }
@@ -122,16 +102,6 @@ namespace DG.Tweening
             {
                 Vector3 s = target.localScale;
                 s.y = x;
-                target.localScale = s;
-            }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
-        }
-
-        public static Tweener DOScaleZ(this Transform target, float endValue, float duration)
-        {
-            return DOTween.Make(() => target.localScale.z, x =>
-            {
-                Vector3 s = target.localScale;
-                s.z = x;
                 target.localScale = s;
             }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
         }
@@ -171,11 +141,6 @@ namespace DG.Tweening
         public static Tweener DOLocalRotate(this Transform target, Vector3 endValue, float duration, RotateMode mode = RotateMode.Fast)
         {
             return Rotate(target, endValue, duration, mode, true);
-        }
-
-        public static Tweener DORotateQuaternion(this Transform target, Quaternion endValue, float duration)
-        {
-            return DOTween.Make(() => target.rotation, x => target.rotation = x, endValue, duration, ValueOps.QuaternionOps).SetTarget(target);
         }
 
         public static Tweener DOLocalRotateQuaternion(this Transform target, Quaternion endValue, float duration)
@@ -255,16 +220,6 @@ namespace DG.Tweening
             }).SetEase(Ease.Linear).SetTarget(tweenTarget);
         }
 
-        public static Tweener DOShakePosition(this Transform target, float duration, float strength = 1f, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
-        {
-            return DOShakePosition(target, duration, new Vector3(strength, strength, strength), vibrato, randomness, snapping, fadeOut);
-        }
-
-        public static Tweener DOShakePosition(this Transform target, float duration, Vector3 strength, int vibrato = 10, float randomness = 90f, bool snapping = false, bool fadeOut = true)
-        {
-            return Shake(target, () => target.localPosition, v => target.localPosition = snapping ? Snap(v) : v, duration, strength, vibrato, randomness, fadeOut);
-        }
-
         public static Tweener DOShakePosition(this Camera target, float duration, float strength = 3f, int vibrato = 10, float randomness = 90f, bool fadeOut = true)
         {
             return DOShakePosition(target, duration, new Vector3(strength, strength, strength), vibrato, randomness, fadeOut);
@@ -302,11 +257,6 @@ namespace DG.Tweening
             return Jump(target, () => target.position, v => target.position = snapping ? Snap(v) : v, endValue, jumpPower, numJumps, duration);
         }
 
-        public static Sequence DOLocalJump(this Transform target, Vector3 endValue, float jumpPower, int numJumps, float duration, bool snapping = false)
-        {
-            return Jump(target, () => target.localPosition, v => target.localPosition = snapping ? Snap(v) : v, endValue, jumpPower, numJumps, duration);
-        }
-
         // ---- Transform: paths
         public static Tweener DOPath(this Transform target, Vector3[] path, float duration, PathType pathType = PathType.Linear, PathMode pathMode = PathMode.Full3D, int resolution = 10, Color? gizmoColor = null)
         {
@@ -320,18 +270,6 @@ namespace DG.Tweening
             PathTweener t = new PathTweener(target, true, path, duration, pathType, pathMode, resolution);
             t.easeType = DOTween.defaultEaseType;
             return TweenManager.Add(t);
-        }
-
-        // ---- Transform: blendable (several may run at once on the same target; each adds its own change)
-        public static Tweener DOBlendableMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
-        {
-            Vector3 prev = Vector3.zero;
-            return DOTween.Make(() => Vector3.zero, x =>
-            {
-                Vector3 d = x - prev;
-                prev = x;
-                target.position = snapping ? Snap(target.position + d) : target.position + d;
-            }, byValue, duration, ValueOps.Vector3Ops).SetTarget(target);
         }
 
         public static Tweener DOBlendableLocalMoveBy(this Transform target, Vector3 byValue, float duration, bool snapping = false)
@@ -367,33 +305,6 @@ namespace DG.Tweening
             }, byValue, duration, ValueOps.Vector3Ops).SetTarget(target);
         }
 
-        public static Tweener DOBlendableScaleBy(this Transform target, Vector3 byValue, float duration)
-        {
-            Vector3 prev = Vector3.zero;
-            return DOTween.Make(() => Vector3.zero, x =>
-            {
-                Vector3 d = x - prev;
-                prev = x;
-                target.localScale = target.localScale + d;
-            }, byValue, duration, ValueOps.Vector3Ops).SetTarget(target);
-        }
-
-        // ---- Material
-        public static Tweener DOColor(this Material target, Color endValue, float duration)
-        {
-            return DOTween.Make(() => target.color, x => target.color = x, endValue, duration, ValueOps.ColorOps).SetTarget(target);
-        }
-
-        public static Tweener DOFade(this Material target, float endValue, float duration)
-        {
-            return DOTween.Make(() => target.color.a, a =>
-            {
-                Color c = target.color;
-                c.a = a;
-                target.color = c;
-            }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
-        }
-
         public static Tweener DOFloat(this Material target, float endValue, string property, float duration)
         {
             return DOTween.Make(() => target.GetFloat(property), x => target.SetFloat(property, x), endValue, duration, ValueOps.FloatOps).SetTarget(target);
@@ -408,46 +319,6 @@ namespace DG.Tweening
         public static int DOKill(this Material target, bool complete = false)
         {
             return DOTween.Kill(target, complete);
-        }
-
-        public static int DOComplete(this Component target, bool withCallbacks = false)
-        {
-            return DOTween.Complete(target, withCallbacks);
-        }
-
-        public static int DOComplete(this Material target, bool withCallbacks = false)
-        {
-            return DOTween.Complete(target, withCallbacks);
-        }
-
-        public static int DOPause(this Component target)
-        {
-            return DOTween.Pause(target);
-        }
-
-        public static int DOPause(this Material target)
-        {
-            return DOTween.Pause(target);
-        }
-
-        public static int DOPlay(this Component target)
-        {
-            return DOTween.Play(target);
-        }
-
-        public static int DOPlay(this Material target)
-        {
-            return DOTween.Play(target);
-        }
-
-        public static int DORestart(this Component target, bool includeDelay = true)
-        {
-            return DOTween.Restart(target, includeDelay);
-        }
-
-        public static int DORewind(this Component target, bool includeDelay = true)
-        {
-            return DOTween.Rewind(target, includeDelay);
         }
     }
 
@@ -477,11 +348,6 @@ namespace DG.Tweening
         public static Tweener DOFade(this Image target, float endValue, float duration)
         {
             return DOFade((Graphic)target, endValue, duration);
-        }
-
-        public static Tweener DOColor(this Text target, Color endValue, float duration)
-        {
-            return DOColor((Graphic)target, endValue, duration);
         }
 
         public static Tweener DOFade(this Text target, float endValue, float duration)
@@ -530,21 +396,6 @@ namespace DG.Tweening
         public static Tweener DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false)
         {
             return DOTween.Make(() => target.sizeDelta, x => target.sizeDelta = snapping ? ShortcutExtensions.Snap(x) : x, endValue, duration, ValueOps.Vector2Ops).SetTarget(target);
-        }
-
-        public static Tweener DOPivot(this RectTransform target, Vector2 endValue, float duration)
-        {
-            return DOTween.Make(() => target.pivot, x => target.pivot = x, endValue, duration, ValueOps.Vector2Ops).SetTarget(target);
-        }
-
-        public static Tweener DOPivotX(this RectTransform target, float endValue, float duration)
-        {
-            return DOTween.Make(() => target.pivot.x, x =>
-            {
-                Vector2 p = target.pivot;
-                p.x = x;
-                target.pivot = p;
-            }, endValue, duration, ValueOps.FloatOps).SetTarget(target);
         }
 
         public static Tweener DOPivotY(this RectTransform target, float endValue, float duration)

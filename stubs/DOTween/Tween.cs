@@ -44,9 +44,7 @@ namespace DG.Tweening
         internal bool isFrom;
         internal bool isSpeedBased;
         internal bool autoKill = DOTween.defaultAutoKill;
-        internal bool isRecyclable;
         internal bool isIndependentUpdate = DOTween.defaultTimeScaleIndependent;
-        internal UpdateType updateType = DOTween.defaultUpdateType;
         internal Sequence sequenceParent;
 
         internal bool active = true;
@@ -354,56 +352,6 @@ namespace DG.Tweening
             AfterGoto();
         }
 
-        internal void DoRewind(bool includeDelay)
-        {
-            if (!active || IsNested)
-            {
-                return;
-            }
-            bool wasPlaying = isPlaying;
-            isPlaying = false;
-            if (includeDelay)
-            {
-                elapsedDelay = 0f;
-            }
-            if (elapsed > 0f || completedLoops > 0 || isComplete)
-            {
-                RewindQuietly();
-                if (wasPlaying)
-                {
-                    Fire(onPause);
-                }
-                Fire(onRewind);
-            }
-        }
-
-        internal void DoRestart(bool includeDelay, float changeDelayTo)
-        {
-            if (!active || IsNested)
-            {
-                return;
-            }
-            bool wasPaused = !isPlaying;
-            isBackwards = false;
-            if (changeDelayTo >= 0f)
-            {
-                delay = changeDelayTo;
-            }
-            if (includeDelay)
-            {
-                elapsedDelay = 0f;
-            }
-            if (elapsed > 0f || completedLoops > 0 || isComplete)
-            {
-                RewindQuietly();
-            }
-            isPlaying = true;
-            if (wasPaused && playedOnce)
-            {
-                Fire(onPlay);
-            }
-        }
-
         internal void DoPause()
         {
             if (!active || IsNested || !isPlaying)
@@ -426,25 +374,6 @@ namespace DG.Tweening
                 Fire(onPlay);
             }
         }
-
-        internal void DoGoto(float to, bool andPlay)
-        {
-            if (!active || IsNested)
-            {
-                return;
-            }
-            elapsedDelay = delay;
-            GotoElapsed(to, UpdateMode.Goto);
-            if (andPlay)
-            {
-                DoPlay();
-            }
-            else
-            {
-                isPlaying = false;
-            }
-            AfterGoto();
-        }
     }
 
     public abstract class Tweener : Tween
@@ -454,22 +383,6 @@ namespace DG.Tweening
         public virtual Tweener ChangeStartValue(object newStartValue, float newDuration = -1f)
         {
             return this;
-        }
-
-        public virtual Tweener ChangeEndValue(object newEndValue, float newDuration = -1f, bool snapStartValue = false)
-        {
-            return this;
-        }
-
-        public Tweener ChangeEndValue(object newEndValue, bool snapStartValue)
-        {
-            return ChangeEndValue(newEndValue, -1f, snapStartValue);
-        }
-
-        public virtual Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f)
-        {
-            ChangeStartValue(newStartValue, newDuration);
-            return ChangeEndValue(newEndValue);
         }
 
         // From(): the tween goes from the given value to the current one (the target jumps there at once).
@@ -547,14 +460,6 @@ namespace DG.Tweening
             Add = (a, b) => a + b,
             Distance = (a, b) => (b - a).magnitude,
             Convert = o => o is Vector2 v2 ? (UnityEngine.Vector3)v2 : (o is float f ? new UnityEngine.Vector3(f, f, f) : (UnityEngine.Vector3)o)
-        };
-
-        internal static readonly ValueOps<Vector4> Vector4Ops = new ValueOps<Vector4>
-        {
-            Lerp = (a, b, t) => a + (b - a) * t,
-            Add = (a, b) => a + b,
-            Distance = (a, b) => (float)Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y) + (b.z - a.z) * (b.z - a.z) + (b.w - a.w) * (b.w - a.w)),
-            Convert = o => (UnityEngine.Vector4)o
         };
 
         internal static readonly ValueOps<Color> ColorOps = new ValueOps<Color>
@@ -719,61 +624,6 @@ namespace DG.Tweening
                 Startup();
             }
             startValue = v;
-            if (newDuration > 0f)
-            {
-                duration = newDuration;
-            }
-            RewindQuietly();
-            return this;
-        }
-
-        public override Tweener ChangeEndValue(object newEndValue, float newDuration = -1f, bool snapStartValue = false)
-        {
-            T v;
-            try
-            {
-                v = ConvertValue(newEndValue, "ChangeEndValue");
-            }
-            catch (Exception)
-            {
-                return this;
-            }
-            if (!startupDone)
-            {
-                Startup();
-            }
-            endValue = v;
-            if (snapStartValue)
-            {
-                startValue = _getter();
-            }
-            if (newDuration > 0f)
-            {
-                duration = newDuration;
-            }
-            RewindQuietly();
-            return this;
-        }
-
-        public override Tweener ChangeValues(object newStartValue, object newEndValue, float newDuration = -1f)
-        {
-            T s;
-            T e;
-            try
-            {
-                s = ConvertValue(newStartValue, "ChangeValues");
-                e = ConvertValue(newEndValue, "ChangeValues");
-            }
-            catch (Exception)
-            {
-                return this;
-            }
-            if (!startupDone)
-            {
-                Startup();
-            }
-            startValue = s;
-            endValue = e;
             if (newDuration > 0f)
             {
                 duration = newDuration;

@@ -14,8 +14,6 @@ namespace Facebook.Unity
     public enum HttpMethod
     {
         GET,
-        POST,
-        DELETE,
     }
 
     public interface IResult

@@ -15,8 +15,5 @@ namespace LitJson
 
     public interface IJsonWrapper
     {
-        JsonType GetJsonType();
-        string ToJson();
-        void ToJson(JsonWriter writer);
     }
 }

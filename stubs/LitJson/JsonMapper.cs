@@ -15,11 +15,6 @@ namespace LitJson
             return FromToken(JToken.ReadFrom(reader));
         }
 
-        public static T ToObject<T>(string json)
-        {
-            return JsonConvert.DeserializeObject<T>(json);
-        }
-
         public static string ToJson(object obj)
         {
             JsonData data = obj as JsonData;

@@ -20,12 +20,6 @@ namespace LitJson
             writer = new JsonTextWriter(new StringWriter(sb));
         }
 
-        public bool PrettyPrint
-        {
-            get { return writer.Formatting == Formatting.Indented; }
-            set { writer.Formatting = value ? Formatting.Indented : Formatting.None; }
-        }
-
         public void WriteObjectStart()
         {
             writer.WriteStartObject();

@@ -20,9 +20,6 @@ public class MoPubBase
     {
         public enum Status
         {
-            Unknown,
-            Denied,
-            Granted,
         }
     }
 

@@ -13,7 +13,6 @@ public class OneSignal
 
     public enum OSInFocusDisplayOption
     {
-        None,
         InAppAlert,
         Notification,
     }

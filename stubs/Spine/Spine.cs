@@ -91,11 +91,6 @@ namespace Spine
             this.name = name;
         }
 
-        public float Time
-        {
-            get { return time; }
-        }
-
         public override string ToString()
         {
             return name;
@@ -226,11 +221,6 @@ namespace Spine
             get { return data; }
         }
 
-        public Skin Skin
-        {
-            get { return skin; }
-        }
-
         public void SetSkin(string skinName)
         {
             SetSkin(data.FindSkin(skinName));
@@ -277,18 +267,6 @@ namespace Spine
         public Animation Animation
         {
             get { return animation; }
-        }
-
-        public float TimeScale
-        {
-            get { return timeScale; }
-            set { timeScale = value; }
-        }
-
-        public float TrackTime
-        {
-            get { return trackTime; }
-            set { trackTime = value; }
         }
 
         internal void OnStart()

@@ -112,11 +112,6 @@ namespace Spine.Unity
             }
         }
 
-        public Spine.AnimationState AnimationState
-        {
-            get { return state; }
-        }
-
         // The animation on track 0; setting it plays that animation with the current `loop`, an empty name clears it.
         public string AnimationName
         {

@@ -1,4 +1,4 @@
-// Stand-in for Unity's yield instructions (WaitForSeconds, WaitForEndOfFrame, WaitUntil...), Coroutine and AsyncOperation.
+// Stand-in for Unity's yield instructions (WaitForSeconds, WaitForEndOfFrame, CustomYieldInstruction), Coroutine and AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -23,10 +23,6 @@ namespace UnityEngine
     {
     }
 
-    public sealed class WaitForFixedUpdate : YieldInstruction
-    {
-    }
-
     // A yield instruction written as an enumerator: the coroutine waits while keepWaiting is true.
     public abstract class CustomYieldInstruction : IEnumerator
     {
@@ -44,65 +40,6 @@ namespace UnityEngine
 
         public virtual void Reset()
         {
-        }
-    }
-
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        float m_WaitUntil = -1f;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_WaitUntil < 0f)
-                {
-                    m_WaitUntil = Time.realtimeSinceStartup + waitTime;
-                }
-                bool wait = Time.realtimeSinceStartup + 1e-4f < m_WaitUntil;
-                if (!wait)
-                {
-                    m_WaitUntil = -1f;
-                }
-                return wait;
-            }
-        }
-    }
-
-    public sealed class WaitUntil : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitUntil(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return !m_Predicate(); }
-        }
-    }
-
-    public sealed class WaitWhile : CustomYieldInstruction
-    {
-        readonly Func<bool> m_Predicate;
-
-        public WaitWhile(Func<bool> predicate)
-        {
-            m_Predicate = predicate;
-        }
-
-        public override bool keepWaiting
-        {
-            get { return m_Predicate(); }
         }
     }
 
@@ -138,7 +75,6 @@ namespace UnityEngine
     {
         internal bool m_IsDone;
         internal float m_Progress;
-        internal Action m_Finish;
         bool m_AllowSceneActivation = true;
 
         public bool isDone
@@ -150,8 +86,6 @@ namespace UnityEngine
         {
             get { return m_IsDone ? 1f : m_Progress; }
         }
-
-        public int priority { get; set; }
 
         public bool allowSceneActivation
         {

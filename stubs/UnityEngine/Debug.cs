@@ -6,7 +6,6 @@ namespace UnityEngine
     public enum LogType
     {
         Error,
-        Assert,
         Warning,
         Log,
         Exception
@@ -15,19 +14,11 @@ namespace UnityEngine
     public interface ILogger
     {
         bool logEnabled { get; set; }
-        LogType filterLogType { get; set; }
-        void Log(object message);
     }
 
     public class Logger : ILogger
     {
         public bool logEnabled { get; set; } = true;
-        public LogType filterLogType { get; set; } = LogType.Log;
-
-        public void Log(object message)
-        {
-            Debug.Log(message);
-        }
     }
 
     public static class Debug
@@ -37,16 +28,6 @@ namespace UnityEngine
         public static ILogger unityLogger
         {
             get { return s_Logger; }
-        }
-
-        public static ILogger logger
-        {
-            get { return s_Logger; }
-        }
-
-        public static bool isDebugBuild
-        {
-            get { return true; }
         }
 
         internal static void Write(LogType type, string text, string stack)
@@ -77,29 +58,9 @@ namespace UnityEngine
             Write(LogType.Log, Text(message), null);
         }
 
-        public static void Log(object message, Object context)
-        {
-            Write(LogType.Log, Text(message), null);
-        }
-
-        public static void LogFormat(string format, params object[] args)
-        {
-            Write(LogType.Log, string.Format(format, args), null);
-        }
-
         public static void LogWarning(object message)
         {
             Write(LogType.Warning, Text(message), null);
-        }
-
-        public static void LogWarning(object message, Object context)
-        {
-            Write(LogType.Warning, Text(message), null);
-        }
-
-        public static void LogWarningFormat(string format, params object[] args)
-        {
-            Write(LogType.Warning, string.Format(format, args), null);
         }
 
         public static void LogError(object message)
@@ -107,65 +68,10 @@ namespace UnityEngine
             Write(LogType.Error, Text(message), null);
         }
 
-        public static void LogError(object message, Object context)
-        {
-            Write(LogType.Error, Text(message), null);
-        }
-
-        public static void LogErrorFormat(string format, params object[] args)
-        {
-            Write(LogType.Error, string.Format(format, args), null);
-        }
-
         public static void LogException(Exception exception)
         {
             Write(LogType.Exception, exception.GetType().Name + ": " + exception.Message, exception.ToString());
             Console.Error.WriteLine(exception.StackTrace);
-        }
-
-        public static void LogException(Exception exception, Object context)
-        {
-            LogException(exception);
-        }
-
-        public static void Assert(bool condition)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, "Assertion failed", null);
-            }
-        }
-
-        public static void Assert(bool condition, object message)
-        {
-            if (!condition)
-            {
-                Write(LogType.Assert, Text(message), null);
-            }
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color)
-        {
-        }
-
-        public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir)
-        {
-        }
-
-        public static void DrawRay(Vector3 start, Vector3 dir, Color color)
-        {
-        }
-
-        public static void Break()
-        {
         }
     }
 }

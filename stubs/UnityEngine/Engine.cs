@@ -464,21 +464,9 @@ namespace UnityEngine
             }
         }
 
-        // ---- Invoke ----
-
-        internal static void AddInvoke(MonoBehaviour owner, string method, float time, float rate)
-        {
-            s_Invokes.Add(new InvokeEntry { Owner = owner, Method = method, Due = Time.s_Time + time, Rate = rate });
-        }
-
         internal static void CancelInvokes(MonoBehaviour owner, string method)
         {
             s_Invokes.RemoveAll(e => e.Owner == (object)owner && (method == null || e.Method == method));
-        }
-
-        internal static bool IsInvoking(MonoBehaviour owner, string method)
-        {
-            return s_Invokes.Exists(e => e.Owner == (object)owner && (method == null || e.Method == method));
         }
 
         static void RunInvokes()
@@ -556,13 +544,10 @@ namespace UnityEngine
 
         public static float time { get { return (float)s_Time; } }
         public static float unscaledTime { get { return (float)s_UnscaledTime; } }
-        public static float timeSinceLevelLoad { get { return (float)(s_Time - SceneManager.s_LoadTime); } }
         public static float deltaTime { get { return s_DeltaTime; } }
         public static float unscaledDeltaTime { get { return s_UnscaledDeltaTime; } }
         public static float smoothDeltaTime { get { return s_DeltaTime; } }
         public static float fixedDeltaTime { get; set; } = 0.02f;
-        public static float fixedTime { get { return (float)s_Time; } }
-        public static float maximumDeltaTime { get; set; } = 0.3333333f;
         public static int frameCount { get { return s_FrameCount; } }
         // Simulated: the unscaled game time, so timers on it advance with the frames the host runs.
         public static float realtimeSinceStartup { get { return (float)s_UnscaledTime; } }

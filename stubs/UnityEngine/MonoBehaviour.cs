@@ -11,8 +11,6 @@ namespace UnityEngine
         internal bool m_EnabledCalled;
         internal bool m_Started;
 
-        public bool useGUILayout { get; set; }
-
         // Awake once, then OnEnable, when the object is (or becomes) active in the scene.
         internal void Wake()
         {
@@ -65,11 +63,6 @@ namespace UnityEngine
             m_Destroyed = true;
         }
 
-        internal bool Has(string method)
-        {
-            return Engine.FindMethod(GetType(), method) != null;
-        }
-
         internal object Call(string method, params object[] args)
         {
             MethodInfo m = Engine.FindMethod(GetType(), method);
@@ -117,59 +110,9 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(Coroutine routine)
-        {
-            if (routine != null)
-            {
-                Engine.StopCoroutines(this, co => co == routine);
-            }
-        }
-
         public void StopCoroutine(string methodName)
         {
             Engine.StopCoroutines(this, co => co.m_MethodName == methodName);
-        }
-
-        public void StopAllCoroutines()
-        {
-            Engine.StopCoroutines(this, null);
-        }
-
-        // ---- Invoke ----
-
-        public void Invoke(string methodName, float time)
-        {
-            Engine.AddInvoke(this, methodName, time, -1f);
-        }
-
-        public void InvokeRepeating(string methodName, float time, float repeatRate)
-        {
-            Engine.AddInvoke(this, methodName, time, repeatRate);
-        }
-
-        public void CancelInvoke()
-        {
-            Engine.CancelInvokes(this, null);
-        }
-
-        public void CancelInvoke(string methodName)
-        {
-            Engine.CancelInvokes(this, methodName);
-        }
-
-        public bool IsInvoking()
-        {
-            return Engine.IsInvoking(this, null);
-        }
-
-        public bool IsInvoking(string methodName)
-        {
-            return Engine.IsInvoking(this, methodName);
-        }
-
-        public static void print(object message)
-        {
-            Debug.Log(message);
         }
     }
 }

@@ -34,16 +34,6 @@ namespace UnityEngine
             }
         }
 
-        public byte[] bytes
-        {
-            get { return m_Bytes; }
-        }
-
-        public long dataSize
-        {
-            get { return m_Bytes.Length; }
-        }
-
         public override string ToString()
         {
             return text;
@@ -169,28 +159,9 @@ namespace UnityEngine
             return null;
         }
 
-        public static T[] LoadAll<T>(string path) where T : Object
-        {
-            List<T> list = new List<T>();
-            string key = Normalize(path);
-            foreach (KeyValuePair<string, Object> kv in s_Registered)
-            {
-                if ((kv.Key == key || kv.Key.StartsWith(key + "/") || key.Length == 0) && kv.Value is T)
-                {
-                    list.Add((T)kv.Value);
-                }
-            }
-            return list.ToArray();
-        }
-
         public static ResourceRequest LoadAsync<T>(string path) where T : Object
         {
             return LoadAsync(path, typeof(T));
-        }
-
-        public static ResourceRequest LoadAsync(string path)
-        {
-            return LoadAsync(path, typeof(Object));
         }
 
         public static ResourceRequest LoadAsync(string path, Type type)
@@ -199,17 +170,6 @@ namespace UnityEngine
             req.m_Asset = Load(path, type);
             req.Complete();
             return req;
-        }
-
-        public static void UnloadAsset(Object assetToUnload)
-        {
-        }
-
-        public static AsyncOperation UnloadUnusedAssets()
-        {
-            AsyncOperation op = new AsyncOperation();
-            op.Complete();
-            return op;
         }
     }
 }

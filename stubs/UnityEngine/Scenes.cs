@@ -7,8 +7,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -21,29 +20,14 @@ namespace UnityEngine.SceneManagement
             get { return m_Name; }
         }
 
-        public int buildIndex
-        {
-            get { return m_Valid ? Engine.SceneNames.IndexOf(m_Name) : -1; }
-        }
-
         public bool isLoaded
         {
             get { return m_Valid && SceneManager.IsLoaded(m_Name); }
         }
 
-        public string path
-        {
-            get { return m_Valid ? "Assets/Scenes/" + m_Name + ".unity" : ""; }
-        }
-
         public int handle
         {
             get { return m_Valid ? (m_Name ?? "").GetHashCode() : 0; }
-        }
-
-        public bool IsValid()
-        {
-            return m_Valid;
         }
 
         public static bool operator ==(Scene a, Scene b)
@@ -78,16 +62,6 @@ namespace UnityEngine.SceneManagement
         public static event Action<Scene, LoadSceneMode> sceneLoaded;
         public static event Action<Scene> sceneUnloaded;
         public static event Action<Scene, Scene> activeSceneChanged;
-
-        public static int sceneCount
-        {
-            get { return Math.Max(1, s_Loaded.Count); }
-        }
-
-        public static int sceneCountInBuildSettings
-        {
-            get { return Engine.SceneNames.Count; }
-        }
 
         static Scene Make(string name)
         {
@@ -125,12 +99,6 @@ namespace UnityEngine.SceneManagement
         public static Scene GetSceneByName(string name)
         {
             return IsLoaded(name) ? Make(name) : new Scene();
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            string name = NameOf(buildIndex);
-            return name != null && IsLoaded(name) ? Make(name) : new Scene();
         }
 
         static string NameOf(int index)
@@ -267,30 +235,16 @@ namespace UnityEngine
 
     public enum RuntimePlatform
     {
-        OSXEditor = 0,
-        OSXPlayer = 1,
-        WindowsPlayer = 2,
         WindowsEditor = 7,
-        IPhonePlayer = 8,
         Android = 11,
         LinuxPlayer = 13,
-        LinuxEditor = 16,
         WebGLPlayer = 17
     }
 
     public enum NetworkReachability
     {
         NotReachable,
-        ReachableViaCarrierDataNetwork,
         ReachableViaLocalAreaNetwork
-    }
-
-    public enum SystemLanguage
-    {
-        Afrikaans, Arabic, Basque, Belarusian, Bulgarian, Catalan, Chinese, Czech, Danish, Dutch, English, Estonian, Faroese,
-        Finnish, French, German, Greek, Hebrew, Hugarian, Icelandic, Indonesian, Italian, Japanese, Korean, Latvian, Lithuanian,
-        Norwegian, Polish, Portuguese, Romanian, Russian, SerboCroatian, Slovak, Slovenian, Spanish, Swedish, Thai, Turkish,
-        Ukrainian, Vietnamese, ChineseSimplified, ChineseTraditional, Unknown, Hungarian = 18
     }
 
     public static class Application
@@ -311,21 +265,6 @@ namespace UnityEngine
             }
         }
 
-        public static bool isPlaying
-        {
-            get { return true; }
-        }
-
-        public static bool isEditor
-        {
-            get { return false; }
-        }
-
-        public static bool isMobilePlatform
-        {
-            get { return false; }
-        }
-
         public static RuntimePlatform platform
         {
             get { return RuntimePlatform.LinuxPlayer; }
@@ -336,44 +275,7 @@ namespace UnityEngine
             get { return NetworkReachability.ReachableViaLocalAreaNetwork; }
         }
 
-        public static SystemLanguage systemLanguage
-        {
-            get { return SystemLanguage.English; }
-        }
-
         public static int targetFrameRate { get; set; } = -1;
-
-        public static bool runInBackground { get; set; }
-
-        public static string version
-        {
-            get { return "1.0"; }
-        }
-
-        public static string identifier
-        {
-            get { return "com.example.puzzlegame"; }
-        }
-
-        public static string productName
-        {
-            get { return "Assembly-CSharp"; }
-        }
-
-        public static string dataPath
-        {
-            get { return Path.Combine(Directory.GetCurrentDirectory(), "Data"); }
-        }
-
-        public static string persistentDataPath
-        {
-            get { return Directory.GetCurrentDirectory(); }
-        }
-
-        public static string temporaryCachePath
-        {
-            get { return Path.GetTempPath(); }
-        }
 
         public static void OpenURL(string url)
         {
@@ -394,21 +296,6 @@ namespace UnityEngine
         public static string loadedLevelName
         {
             get { return SceneManager.GetActiveScene().name; }
-        }
-
-        public static int loadedLevel
-        {
-            get { return SceneManager.GetActiveScene().buildIndex; }
-        }
-
-        public static int levelCount
-        {
-            get { return Engine.SceneNames.Count; }
-        }
-
-        public static void LoadLevel(string name)
-        {
-            SceneManager.LoadScene(name);
         }
 
         public static void LoadLevel(int index)

@@ -10,7 +10,6 @@ namespace UnityEngine
     {
         Default = 0,
         Once = 1,
-        Clamp = 1,
         Loop = 2,
         PingPong = 4,
         ClampForever = 8
@@ -30,20 +29,10 @@ namespace UnityEngine
         private float _length = DefaultLength;
 
         public WrapMode wrapMode = WrapMode.Default;
-        public bool legacy = true;
 
         public float length
         {
             get { return _length; }
-        }
-
-        // Stand-in only: a clip of the given length (Unity derives it from the curves).
-        public static AnimationClip WithLength(string name, float length)
-        {
-            AnimationClip clip = new AnimationClip();
-            clip.name = name;
-            clip._length = length;
-            return clip;
         }
     }
 
@@ -82,11 +71,6 @@ namespace UnityEngine
         {
             this.clip = clip;
             _wrapMode = clip.wrapMode != WrapMode.Default ? clip.wrapMode : wrapMode;
-        }
-
-        public string name
-        {
-            get { return clip.name; }
         }
 
         public float length
@@ -221,7 +205,6 @@ namespace UnityEngine
         private WrapMode _wrapMode = WrapMode.Default;
 
         public AnimationClip clip;
-        public bool playAutomatically = true;
 
         public WrapMode wrapMode
         {
@@ -269,16 +252,6 @@ namespace UnityEngine
             return State(name).clip;
         }
 
-        public void AddClip(AnimationClip clip, string newName)
-        {
-            _states[newName] = new AnimationState(clip, _wrapMode);
-        }
-
-        public int GetClipCount()
-        {
-            return _states.Count;
-        }
-
         public bool Play()
         {
             return clip != null && Play(clip.name);
@@ -304,26 +277,9 @@ namespace UnityEngine
             return true;
         }
 
-        // The fade is not drawn: the new state takes over at once.
-        public void CrossFade(string animation)
-        {
-            Play(animation);
-        }
-
         public void CrossFade(string animation, float fadeLength)
         {
             Play(animation);
-        }
-
-        public void CrossFade(string animation, float fadeLength, PlayMode mode)
-        {
-            Play(animation, mode);
-        }
-
-        // Starts the clip when the ones playing now have run out.
-        public AnimationState CrossFadeQueued(string animation)
-        {
-            return CrossFadeQueued(animation, 0.3f);
         }
 
         public AnimationState CrossFadeQueued(string animation, float fadeLength)
@@ -367,20 +323,6 @@ namespace UnityEngine
             {
                 s.Stop();
             }
-        }
-
-        public void Stop(string name)
-        {
-            AnimationState s;
-            if (_states.TryGetValue(name, out s))
-            {
-                s.Stop();
-            }
-        }
-
-        public void Rewind(string name)
-        {
-            State(name).time = 0f;
         }
 
         public IEnumerator GetEnumerator()

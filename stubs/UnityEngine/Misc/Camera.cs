@@ -5,17 +5,11 @@ namespace UnityEngine
 {
     public enum ScreenOrientation
     {
-        Unknown = 0,
-        Portrait = 1,
-        PortraitUpsideDown = 2,
-        LandscapeLeft = 3,
-        LandscapeRight = 4,
-        AutoRotation = 5
+        Portrait = 1
     }
 
     public static class SleepTimeout
     {
-        public const int NeverSleep = -1;
         public const int SystemSetting = -2;
     }
 
@@ -44,44 +38,13 @@ namespace UnityEngine
         {
             get { return _height; }
         }
-
-        public static float dpi
-        {
-            get { return 440f; }
-        }
-
-        public static bool fullScreen = true;
         public static ScreenOrientation orientation = ScreenOrientation.Portrait;
         public static int sleepTimeout = SleepTimeout.SystemSetting;
-
-        // Changes the screen size the game sees (e.g. a test of another aspect ratio).
-        public static void SetResolution(int width, int height, bool fullscreen)
-        {
-            _width = width;
-            _height = height;
-            fullScreen = fullscreen;
-        }
-    }
-
-    public enum CameraClearFlags
-    {
-        Skybox = 1,
-        SolidColor = 2,
-        Depth = 3,
-        Nothing = 4
     }
 
     public class Camera : Behaviour
     {
-        public bool orthographic = true;
         public float orthographicSize = 5f;
-        public float fieldOfView = 60f;
-        public float nearClipPlane = 0.3f;
-        public float farClipPlane = 1000f;
-        public float depth;
-        public int cullingMask = -1;
-        public Color backgroundColor = new Color(0.192f, 0.302f, 0.475f, 0f);
-        public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
         public Rect rect = new Rect(0f, 0f, 1f, 1f);
 
         // The first enabled camera tagged "MainCamera", as in Unity (null when the scene has none).

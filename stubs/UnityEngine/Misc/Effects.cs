@@ -1,5 +1,5 @@
 // Stand-in for Unity's ParticleSystem (no particles drawn: a system plays for its duration, for ever when it loops),
-// WWW (no network here: a request is done at once with an error) and UnityEngine.Video.VideoPlayer (a plain holder).
+// WWW (no network here: a request is done at once with an error) and UnityEngine.Video.VideoPlayer (the type only).
 using System.Collections;
 
 namespace UnityEngine
@@ -19,31 +19,9 @@ namespace UnityEngine
                 constantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                constant = max;
-                constantMin = min;
-                constantMax = max;
-            }
-
             public static implicit operator MinMaxCurve(float constant)
             {
                 return new MinMaxCurve(constant);
-            }
-        }
-
-        public struct MinMaxGradient
-        {
-            public Color color;
-
-            public MinMaxGradient(Color color)
-            {
-                this.color = color;
-            }
-
-            public static implicit operator MinMaxGradient(Color color)
-            {
-                return new MinMaxGradient(color);
             }
         }
 
@@ -57,55 +35,16 @@ namespace UnityEngine
                 _ps = ps;
             }
 
-            public float duration
-            {
-                get { return _ps._duration; }
-                set { _ps._duration = value; }
-            }
-
-            public bool loop
-            {
-                get { return _ps._loop; }
-                set { _ps._loop = value; }
-            }
-
             public MinMaxCurve startLifetime
             {
                 get { return _ps._startLifetime; }
                 set { _ps._startLifetime = value; }
-            }
-
-            public MinMaxCurve startSpeed
-            {
-                get { return _ps._startSpeed; }
-                set { _ps._startSpeed = value; }
-            }
-
-            public MinMaxCurve startSize
-            {
-                get { return _ps._startSize; }
-                set { _ps._startSize = value; }
-            }
-
-            public MinMaxGradient startColor
-            {
-                get { return _ps._startColor; }
-                set { _ps._startColor = value; }
-            }
-
-            public float simulationSpeed
-            {
-                get { return _ps._simulationSpeed; }
-                set { _ps._simulationSpeed = value; }
             }
         }
 
         private float _duration = 5f;
         private bool _loop = true;
         private MinMaxCurve _startLifetime = new MinMaxCurve(5f);
-        private MinMaxCurve _startSpeed = new MinMaxCurve(5f);
-        private MinMaxCurve _startSize = new MinMaxCurve(1f);
-        private MinMaxGradient _startColor = new MinMaxGradient(Color.white);
         private float _simulationSpeed = 1f;
         private bool _playing;
         private float _startedAt;
@@ -171,14 +110,6 @@ namespace UnityEngine
                 }
             }
         }
-
-        public void Clear()
-        {
-        }
-
-        public void Clear(bool withChildren)
-        {
-        }
     }
 
     // No network here: the request is done at once and carries an error; text and bytes are empty, texture is null.
@@ -189,36 +120,6 @@ namespace UnityEngine
         public WWW(string url)
         {
             _url = url;
-        }
-
-        public string url
-        {
-            get { return _url; }
-        }
-
-        public bool isDone
-        {
-            get { return true; }
-        }
-
-        public float progress
-        {
-            get { return 1f; }
-        }
-
-        public string error
-        {
-            get { return "Cannot resolve destination host"; }
-        }
-
-        public string text
-        {
-            get { return ""; }
-        }
-
-        public byte[] bytes
-        {
-            get { return new byte[0]; }
         }
 
         public Texture2D texture
@@ -239,33 +140,7 @@ namespace UnityEngine
 
 namespace UnityEngine.Video
 {
-    // Plays nothing; holds what is set on it.
     public class VideoPlayer : Behaviour
     {
-        private bool _playing;
-
-        public string url;
-        public bool isLooping;
-        public bool playOnAwake = true;
-
-        public bool isPlaying
-        {
-            get { return _playing; }
-        }
-
-        public void Play()
-        {
-            _playing = true;
-        }
-
-        public void Pause()
-        {
-            _playing = false;
-        }
-
-        public void Stop()
-        {
-            _playing = false;
-        }
     }
 }

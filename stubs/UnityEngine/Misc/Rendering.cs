@@ -41,8 +41,6 @@ namespace UnityEngine
     // Properties are kept by id; a name and its PropertyToID id reach the same value.
     public class Material : Object
     {
-        private static readonly int ColorId = Shader.PropertyToID("_Color");
-        private static readonly int MainTexId = Shader.PropertyToID("_MainTex");
 
         private Dictionary<int, float> _floats = new Dictionary<int, float>();
         private Dictionary<int, Color> _colors = new Dictionary<int, Color>();
@@ -70,28 +68,6 @@ namespace UnityEngine
         {
         }
 
-        public Color color
-        {
-            get { return GetColor(ColorId); }
-            set { SetColor(ColorId, value); }
-        }
-
-        public Texture mainTexture
-        {
-            get { return GetTexture(MainTexId); }
-            set { SetTexture(MainTexId, value); }
-        }
-
-        public bool HasProperty(string name)
-        {
-            return HasProperty(Shader.PropertyToID(name));
-        }
-
-        public bool HasProperty(int nameID)
-        {
-            return _floats.ContainsKey(nameID) || _colors.ContainsKey(nameID) || _textures.ContainsKey(nameID);
-        }
-
         public void SetFloat(string name, float value)
         {
             SetFloat(Shader.PropertyToID(name), value);
@@ -113,21 +89,6 @@ namespace UnityEngine
             return _floats.TryGetValue(nameID, out v) ? v : 0f;
         }
 
-        public void SetInt(string name, int value)
-        {
-            SetFloat(name, value);
-        }
-
-        public void SetInt(int nameID, int value)
-        {
-            SetFloat(nameID, value);
-        }
-
-        public int GetInt(string name)
-        {
-            return (int)GetFloat(name);
-        }
-
         public void SetColor(string name, Color value)
         {
             SetColor(Shader.PropertyToID(name), value);
@@ -138,36 +99,9 @@ namespace UnityEngine
             _colors[nameID] = value;
         }
 
-        public Color GetColor(string name)
-        {
-            return GetColor(Shader.PropertyToID(name));
-        }
-
-        public Color GetColor(int nameID)
-        {
-            Color c;
-            return _colors.TryGetValue(nameID, out c) ? c : (nameID == ColorId ? Color.white : Color.clear);
-        }
-
-        public void SetTexture(string name, Texture value)
-        {
-            SetTexture(Shader.PropertyToID(name), value);
-        }
-
         public void SetTexture(int nameID, Texture value)
         {
             _textures[nameID] = value;
-        }
-
-        public Texture GetTexture(string name)
-        {
-            return GetTexture(Shader.PropertyToID(name));
-        }
-
-        public Texture GetTexture(int nameID)
-        {
-            Texture t;
-            return _textures.TryGetValue(nameID, out t) ? t : null;
         }
     }
 
@@ -181,12 +115,6 @@ namespace UnityEngine
     {
         public Texture2D()
         {
-        }
-
-        public Texture2D(int width, int height)
-        {
-            this.width = width;
-            this.height = height;
         }
     }
 
@@ -202,30 +130,9 @@ namespace UnityEngine
         {
         }
 
-        public Texture2D texture
-        {
-            get { return _texture; }
-        }
-
         public Rect rect
         {
             get { return _rect; }
-        }
-
-        public Rect textureRect
-        {
-            get { return _rect; }
-        }
-
-        // In pixels from the rect's bottom-left corner.
-        public Vector2 pivot
-        {
-            get { return _pivot; }
-        }
-
-        public float pixelsPerUnit
-        {
-            get { return _pixelsPerUnit; }
         }
 
         public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
@@ -248,8 +155,6 @@ namespace UnityEngine
 
     public class Font : Object
     {
-        public Material material;
-        public int fontSize;
     }
 
     public class Renderer : Component
@@ -259,23 +164,11 @@ namespace UnityEngine
         private Material _sharedMaterial;
 
         public int sortingOrder;
-        public string sortingLayerName = "Default";
-        public int sortingLayerID;
 
         public bool enabled
         {
             get { return _enabled; }
             set { _enabled = value; }
-        }
-
-        public Material sharedMaterial
-        {
-            get { return _material != null ? _material : _sharedMaterial; }
-            set
-            {
-                _sharedMaterial = value;
-                _material = null;
-            }
         }
 
         // The renderer's own copy of its shared material, made on first use, as in Unity.
@@ -301,8 +194,6 @@ namespace UnityEngine
     {
         public Sprite sprite;
         public Color color = Color.white;
-        public bool flipX;
-        public bool flipY;
     }
 
     public class MeshRenderer : Renderer
@@ -312,9 +203,6 @@ namespace UnityEngine
     public class TextMesh : Component
     {
         private string _text = "";
-
-        public Font font;
-        public int fontSize;
         public float characterSize = 1f;
         public Color color = Color.white;
 
@@ -340,7 +228,6 @@ namespace UnityEngine
         public RenderMode renderMode = RenderMode.ScreenSpaceOverlay;
         public Camera worldCamera;
         public bool overrideSorting;
-        public string sortingLayerName = "Default";
 
         public int sortingOrder
         {
@@ -352,10 +239,6 @@ namespace UnityEngine
     public class CanvasGroup : Behaviour
     {
         private float _alpha = 1f;
-
-        public bool interactable = true;
-        public bool blocksRaycasts = true;
-        public bool ignoreParentGroups;
 
         public float alpha
         {

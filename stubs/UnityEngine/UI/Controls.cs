@@ -9,31 +9,10 @@ namespace UnityEngine
     [System.Serializable]
     public class RectOffset
     {
-        public int left;
         public int right;
-        public int top;
-        public int bottom;
 
         public RectOffset()
         {
-        }
-
-        public RectOffset(int left, int right, int top, int bottom)
-        {
-            this.left = left;
-            this.right = right;
-            this.top = top;
-            this.bottom = bottom;
-        }
-
-        public int horizontal
-        {
-            get { return left + right; }
-        }
-
-        public int vertical
-        {
-            get { return top + bottom; }
         }
     }
 }
@@ -43,12 +22,6 @@ namespace UnityEngine.UI
     public class Selectable : UIBehaviour
     {
         private bool _interactable = true;
-
-        public bool interactable
-        {
-            get { return _interactable; }
-            set { _interactable = value; }
-        }
 
         public virtual bool IsInteractable()
         {
@@ -89,12 +62,6 @@ namespace UnityEngine.UI
         private float _value;
         private ScrollEvent _onValueChanged = new ScrollEvent();
 
-        public ScrollEvent onValueChanged
-        {
-            get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
-
         public float value
         {
             get { return _value; }
@@ -118,12 +85,6 @@ namespace UnityEngine.UI
 
         private string _text = "";
         private OnChangeEvent _onValueChanged = new OnChangeEvent();
-
-        public OnChangeEvent onValueChanged
-        {
-            get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
 
         public string text
         {
@@ -154,19 +115,9 @@ namespace UnityEngine.UI
         private bool _dragging;
 
         public RectTransform content;
-        public RectTransform viewport;
         public bool horizontal = true;
         public bool vertical = true;
-        public bool inertia = true;
-        public float decelerationRate = 0.135f;
-        public float scrollSensitivity = 1f;
         public Vector2 velocity;
-
-        public ScrollRectEvent onValueChanged
-        {
-            get { return _onValueChanged; }
-            set { _onValueChanged = value; }
-        }
 
         public virtual void OnBeginDrag(PointerEventData eventData)
         {
@@ -212,11 +163,6 @@ namespace UnityEngine.UI
             }
             _dragging = false;
         }
-
-        public void StopMovement()
-        {
-            velocity = Vector2.zero;
-        }
     }
 
     [RequireComponent(typeof(RectTransform))]
@@ -233,9 +179,6 @@ namespace UnityEngine.UI
 
     public abstract class HorizontalOrVerticalLayoutGroup : LayoutGroup
     {
-        public float spacing;
-        public bool childForceExpandWidth = true;
-        public bool childForceExpandHeight = true;
     }
 
     public class HorizontalLayoutGroup : HorizontalOrVerticalLayoutGroup
@@ -246,10 +189,6 @@ namespace UnityEngine.UI
     public static class LayoutRebuilder
     {
         public static void MarkLayoutForRebuild(RectTransform rect)
-        {
-        }
-
-        public static void ForceRebuildLayoutImmediate(RectTransform layoutRoot)
         {
         }
     }

@@ -16,7 +16,6 @@ namespace UnityEngine.EventSystems
     public class EventSystem : UIBehaviour
     {
         private static EventSystem _current;
-        private GameObject _selected;
 
         public static EventSystem current
         {
@@ -28,64 +27,15 @@ namespace UnityEngine.EventSystems
         {
             _current = this;
         }
-
-        public GameObject currentSelectedGameObject
-        {
-            get { return _selected; }
-        }
-
-        public void SetSelectedGameObject(GameObject selected)
-        {
-            _selected = selected;
-        }
-
-        // No pointer is over any UI unless a test says so.
-        public bool IsPointerOverGameObject()
-        {
-            return false;
-        }
-
-        public bool IsPointerOverGameObject(int pointerId)
-        {
-            return false;
-        }
     }
 
     public class BaseEventData
     {
         private readonly EventSystem _eventSystem;
-        private bool _used;
 
         public BaseEventData(EventSystem eventSystem)
         {
             _eventSystem = eventSystem;
-        }
-
-        public GameObject selectedObject
-        {
-            get { return _eventSystem != null ? _eventSystem.currentSelectedGameObject : null; }
-            set
-            {
-                if (_eventSystem != null)
-                {
-                    _eventSystem.SetSelectedGameObject(value);
-                }
-            }
-        }
-
-        public bool used
-        {
-            get { return _used; }
-        }
-
-        public void Use()
-        {
-            _used = true;
-        }
-
-        public void Reset()
-        {
-            _used = false;
         }
     }
 
@@ -93,24 +43,13 @@ namespace UnityEngine.EventSystems
     {
         public enum InputButton
         {
-            Left = 0,
-            Right = 1,
-            Middle = 2
+            Left = 0
         }
 
         public int pointerId;
         public Vector2 position;
         public Vector2 pressPosition;
-        public Vector2 delta;
-        public Vector2 scrollDelta;
-        public GameObject pointerPress;
-        public GameObject pointerDrag;
-        public GameObject pointerEnter;
-        public GameObject rawPointerPress;
-        public bool dragging;
         public bool eligibleForClick;
-        public int clickCount;
-        public float clickTime;
         public InputButton button;
 
         public PointerEventData(EventSystem eventSystem) : base(eventSystem)
@@ -118,27 +57,6 @@ namespace UnityEngine.EventSystems
             eligibleForClick = false;
             pointerId = -1;
         }
-    }
-
-    public enum EventTriggerType
-    {
-        PointerEnter = 0,
-        PointerExit = 1,
-        PointerDown = 2,
-        PointerUp = 3,
-        PointerClick = 4,
-        Drag = 5,
-        Drop = 6,
-        Scroll = 7,
-        UpdateSelected = 8,
-        Select = 9,
-        Deselect = 10,
-        Move = 11,
-        InitializePotentialDrag = 12,
-        BeginDrag = 13,
-        EndDrag = 14,
-        Submit = 15,
-        Cancel = 16
     }
 
     public interface IEventSystemHandler

@@ -108,23 +108,7 @@ namespace UnityEngine.UI
     public struct UIVertex
     {
         public Vector3 position;
-        public Vector3 normal;
-        public Vector4 tangent;
         public Color32 color;
-        public Vector2 uv0;
-        public Vector2 uv1;
-
-        public static UIVertex simpleVert
-        {
-            get
-            {
-                UIVertex v = new UIVertex();
-                v.normal = new Vector3(0f, 0f, -1f);
-                v.tangent = new Vector4(1f, 0f, 0f, -1f);
-                v.color = new Color32(255, 255, 255, 255);
-                return v;
-            }
-        }
     }
 
     // The vertices of a Graphic's mesh; the triangle stream lists three vertices per triangle.
@@ -133,42 +117,10 @@ namespace UnityEngine.UI
         private readonly List<UIVertex> _verts = new List<UIVertex>();
         private readonly List<int> _indices = new List<int>();
 
-        public int currentVertCount
-        {
-            get { return _verts.Count; }
-        }
-
-        public int currentIndexCount
-        {
-            get { return _indices.Count; }
-        }
-
         public void Clear()
         {
             _verts.Clear();
             _indices.Clear();
-        }
-
-        public void AddVert(UIVertex v)
-        {
-            _verts.Add(v);
-        }
-
-        public void AddTriangle(int idx0, int idx1, int idx2)
-        {
-            _indices.Add(idx0);
-            _indices.Add(idx1);
-            _indices.Add(idx2);
-        }
-
-        public void PopulateUIVertex(ref UIVertex vertex, int i)
-        {
-            vertex = _verts[i];
-        }
-
-        public void SetUIVertex(UIVertex vertex, int i)
-        {
-            _verts[i] = vertex;
         }
 
         public void GetUIVertexStream(List<UIVertex> stream)
@@ -198,10 +150,6 @@ namespace UnityEngine.UI
 
     public abstract class BaseMeshEffect : UIBehaviour, IMeshModifier
     {
-        public Graphic graphic
-        {
-            get { return GetComponent<Graphic>(); }
-        }
 
         public abstract void ModifyMesh(VertexHelper vh);
     }
