@@ -15,6 +15,7 @@ public static partial class Scenes
 
     static partial void Level()
     {
+        LevelEndArt();
         // The Spine events that the level's logic waits for, keyed within their animations (1 s each), once
         // (they add up: the level scene is loaded again on Replay and Next).
         if (!s_LevelArtHooked)
@@ -55,6 +56,10 @@ public static partial class Scenes
             BoardItem("Item_Square", M_ItemType.SquareMarch, M_ItemColor.Color_Null),
             BoardItem("Item_Cross", M_ItemType.CrossMarch, M_ItemColor.Color_Null),
         };
+        // the five-match item idles in its loop on track 0 as it is made (MultyExPlosionEffect_5.Hint waits for it)
+        SkeletonAnimation fiveIdle = multyItems[1].transform.Find("Item").GetComponent<SkeletonAnimation>();
+        Set(fiveIdle, "_animationName", M_Functions.AniamtionAction.xunhuan_5);
+        fiveIdle.loop = true;
         GameObject[] blocks = new GameObject[18];
         for (int i = 0; i < blocks.Length; i++)
         {
@@ -121,7 +126,9 @@ public static partial class Scenes
         Set(head, "_bgFrame", frame.GetComponent<RectTransform>());
         Set(head, "adsButton", Object("AdsButton", frame, typeof(Image)));
         Set(head, "giftOpenEffect", Object("GiftOpenEffect", frame));
-        Set(head, "addOneMove", Object("AddOneMove", frame));
+        GameObject addOneMove = Object("AddOneMove", frame);
+        addOneMove.SetActive(false);   // shown only for the Santa's extra move (UIHeadManager.Start)
+        Set(head, "addOneMove", addOneMove);
         Set(head, "addOneMoveText", Object("AddOneMoveText", frame, typeof(Text)));
         Set(head, "addOneMoveImage", Object("AddOneMoveImage", frame, typeof(Image), typeof(Animation)));
         Set(head, "addOneMoveAniGo", Object("AddOneMoveAni", frame));
@@ -146,7 +153,7 @@ public static partial class Scenes
         level.m_PendingItem_Sun = Prefab("LevelScene/PendingItem_Sun", typeof(PendItemManager));
         level.m_PendingItem_Cloud = Prefab("LevelScene/PendingItem_Cloud", typeof(PendItemManager));
         level.m_LevelTarget = LevelTargetPrefab();
-        level.m_GuideCanvas = Prefab("LevelScene/GuideCanvas", typeof(GuideCanvasManager));
+        level.m_GuideCanvas = GuideCanvasPrefab();
         Set(level, "m_SkillBallFollower", Object("SkillBallFollower", levelGo.transform).transform);
 
         // The board.
@@ -158,14 +165,14 @@ public static partial class Scenes
         board.m_SpecialItems = specialItems;
         board.m_Blocks = blocks;
         board.m_lightning = Prefab("LevelScene/Lightning", typeof(SkeletonAnimation));
-        board.m_LightningHarvest = Prefab("LevelScene/LightningHarvest", typeof(SkeletonAnimation));
+        board.m_LightningHarvest = Prefab("LevelScene/LightningHarvest", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect));
         Set(board, "m_harvestFx", Prefab("LevelScene/HarvestFx", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect)));
         board.m_Tool = Prefab("LevelScene/Tool", typeof(ToolAnimation), typeof(SkeletonAnimation), typeof(MeshRenderer));
         board.m_PopupCanvas_Victory = VictoryPopupPrefab();
-        board.m_PopupCanvas_Fail = Prefab("LevelScene/PopupCanvas_Fail", typeof(PopupManager_Fail));
-        board.m_PopupCanvas_Start = Prefab("LevelScene/PopupCanvas_Start", typeof(PopupManager));
+        board.m_PopupCanvas_Fail = FailPopup();
+        board.m_PopupCanvas_Start = LevelStartPopup();
         board.LoadingCanvas = LoadingCanvasPrefab();
-        board.BuyMoves = Prefab("LevelScene/BuyMoves", typeof(BuyMovesManager));
+        board.BuyMoves = BuyMovesPopup();
         board.m_Flag = Prefab("LevelScene/Flag", typeof(SpriteRenderer));
         Set(board, "background", Object("Background", boardGo.transform, typeof(SpriteRenderer)).transform);
         Set(board, "Prefab_ItemMachine", Prefab("LevelScene/ItemMachine", typeof(ItemMachineManager)));
@@ -193,17 +200,20 @@ public static partial class Scenes
         menuGo.SetActive(false);
         MeunManager menu = Menu(menuGo.transform);
         Transform tools = Object("Tools", menu.transform).transform;
+        GameObject getMoreTool = GetMoreToolPopup();
         for (int i = 1; i <= 5; i++)
         {
-            GameObject tool = Object("Tool" + i, tools, typeof(Image));
-            tool.tag = "ToolButton";
-            tool.AddComponent<ToolManager>();
+            ToolButton("Tool" + i, tools, getMoreTool);
         }
         Set(menu, "_btnAdMore", Object("BtnAdMore", menuGo.transform, typeof(Button)));
         Set(menu, "_btnTestWin", Object("BtnTestWin", menuGo.transform, typeof(Button)));
-        menu.ExitLevelCanvas = Prefab("LevelScene/ExitLevelCanvas", typeof(ExitLevelManager));
+        menu.ExitLevelCanvas = ExitLevelPopup();
+        Set(menu, "_activeGifts", ActiveGiftsBoard(menu.transform));
         SkillManManager hero = Object("SkillMan", menuGo.transform, typeof(SkillManManager)).GetComponent<SkillManManager>();
-        Set(hero, "m_Anim_SkillMan", Object("Anim_SkillMan", hero.transform, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
+        SkeletonAnimation heroAnim = Object("Anim_SkillMan", hero.transform, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
+        Set(heroAnim, "_animationName", "XH");   // the hero idles from the start (SkillManManager reads its loop as it collects)
+        heroAnim.loop = true;
+        Set(hero, "m_Anim_SkillMan", heroAnim);
         Set(hero, "m_scaler", Object("Scaler", hero.transform).transform);
         Set(hero, "Text_CollectCount", Object("Text_CollectCount", hero.transform, typeof(Text)).GetComponent<Text>());
         foreach (string image in new[] { "Image_CollectBar", "Image_CollectOrig", "Image_CollectFinal", "Image_CollectFill" })
@@ -359,9 +369,8 @@ public static partial class Scenes
         GameObject next = Object("Button_Next", scaler, typeof(Image), typeof(Button));
         GameObject pig = Object("GoldenPig", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation));
         pig.SetActive(false);
-        GameObject progress = Object("Progress", scaler, typeof(Image));
+        GameObject progress = Object("Progress", pig.transform, typeof(Image));   // the pig's coin count, shown with the pig
         Object("Text", progress.transform, typeof(Text));
-        progress.SetActive(false);
         PopupManager_Victory popup = go.AddComponent<PopupManager_Victory>();
         Set(popup, "_starScale", Vector3.one);
         Set(popup, "_sndVictory", new AudioClip());
@@ -376,6 +385,7 @@ public static partial class Scenes
         Set(popup, "goldenPigAnimation", pig.GetComponent<SkeletonAnimation>());
         Set(popup, "starPrefab", Prefab("LevelScene/VictoryStar", typeof(Canvas), typeof(Image)));
         DefaultCurves(popup);
+        VictoryPigAndButtons(go);
         return go;
     }
 

@@ -1,5 +1,7 @@
 // The stand-in's state is global, as Unity's is: the tests run one at a time, each from a clean
 // state, with the host's scene builders and prefabs installed.
+using System.Collections;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -11,5 +13,15 @@ public abstract class GameTest
     {
         Engine.Reset();
         Scenes.Install();
+        ClearGameStatics();
+    }
+
+    // The game's statics that outlive a scene (as they outlive it in Unity) and that Engine.Reset does not know:
+    // Common_Expand's button locks, and the pre-level items chosen for the next level (the level-start popup
+    // clears them as it opens; a level opened without it reads them).
+    static void ClearGameStatics()
+    {
+        ((IDictionary)typeof(Common_Expand).GetField("_timeLockList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        M_GameData.m_PreItemUse = new bool[4];
     }
 }

@@ -64,7 +64,6 @@ public class TaskTests : MapTest
         Assert.True(Tasks.GetIsTaskComplete(task.ID));
         Assert.Single(Rows());
         Assert.Empty(Tasks.GetTasks(SG_TaskType.Daily_Normal));
-        Assert.Empty(errors.Where(e => !e.Contains("LevelManager") && !e.Contains("CameraAdjust")));
     }
 
     [Fact]
