@@ -39,6 +39,8 @@ public static partial class Scenes
         HeadInMap head = MapHead(MapRoot(roots, "UIHead"));
         MapsManager maps = MapManager(MapRoot(roots, "MapsManager"));
         OnClick(head._taskImgGo, maps, "ShowTaskManager");
+        // the menu (music, sound, quit): on the map it starts the map's music; only the level reads its gifts board
+        Menu(MapRoot(roots, "MeunCanvas").transform);
 
         foreach (GameObject root in roots)
         {
@@ -208,7 +210,9 @@ public static partial class Scenes
         Set(maps, "mapBGs", new Transform[] { Object("MapBG0", background.transform).transform, Object("MapBG1", background.transform).transform, Object("MapBG2", background.transform).transform });
 
         Transform ui = Object("UI", t).transform;
-        Set(maps, "m_HeadImg", MapAdd<Image>("HeadImg", ui));
+        Image headImg = MapAdd<Image>("HeadImg", ui);
+        headImg.sprite = MapSprite("headGuest");   // the guest's head, until a Facebook picture replaces it
+        Set(maps, "m_HeadImg", headImg);
         Set(maps, "headFrameBig", MapAdd<Image>("HeadFrameBig", ui));
         Set(maps, "headFrameSmall", MapAdd<Image>("HeadFrameSmall", ui));
         Set(maps, "headFrameSprite", MapSprites("headFrame", 4));
@@ -415,7 +419,10 @@ public static partial class Scenes
         Set(popup, "_titleBg_B", MapAdd<Image>("TitleBg_B", level));
         Set(popup, "GetMore", GetMorePrefab());
         Set(popup, "_imgNoGift", Object("ImgNoGift", level, typeof(Image)));
+        // the free boosters gift: it comes in ("RC"; the popup waits for its end to take a press) and is the video button
         GameObject gift = Object("Gift", level, typeof(MeshRenderer), typeof(SkeletonAnimation));
+        Set(gift.GetComponent<SkeletonAnimation>(), "_animationName", "RC");
+        OnClick(gift, popup, "ui_btnGift");
         Set(popup, "_aniGift", gift.GetComponent<SkeletonAnimation>());
         Set(popup, "_buttonClose", level.Find("Button_Close").GetComponent<Image>());
         Set(popup, "_titleBgs", MapMany<Image>("TitleBg", level, 2));

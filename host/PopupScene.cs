@@ -83,7 +83,7 @@ public static partial class Scenes
     // The menu of the map and level scenes (MeunManager): the main button turning the button row, the
     // music, sound and quit switches (each an Image with an "Image" child: the off mark) and the FPS text
     // (FPS2, shown in test mode). The level scene adds its "Tools" row (Tool1..Tool5 with ToolManager)
-    // and ExitLevelCanvas; the map sets _activeGifts.
+    // and ExitLevelCanvas and _activeGifts (only the level reads them); the map adds nothing.
     public static MeunManager Menu(Transform parent)
     {
         GameObject go = Object("Menu", parent);

@@ -1,9 +1,12 @@
 // Ads on the stand-ins: the ads SDK comes up and keeps asking, no ad ever fills, so nothing is
-// shown and no rewarded video is ever granted.
+// shown and no rewarded video is ever granted: a video button runs its caller's not-ready path.
 using System;
+using System.Linq;
 using FENNERA;
 using SDKAds;
 using UnityEngine;
+using UnityEngine.EventSystems;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AdsTests : GameTest
@@ -63,5 +66,31 @@ public class AdsTests : GameTest
         Assert.False(aux.hasAdVideo(true));
         Application.logMessageReceived -= collect;
         Assert.Contains("今天次数用完", log);
+    }
+
+    [Fact]
+    public void TheLevelStartGiftsVideoButtonShowsTheNoVideoNoticeAndGivesNoBooster()
+    {
+        M_GameData.setLastLevel(5);
+        M_GameData.rwIsFirstGift = false;   // the first gift was opened: the gift comes in with its own animation
+        SceneManager.LoadScene("MapSence");
+        Engine.Run(2f);
+        Press(GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true).Single(b => b.rwIndex == 4).gameObject);
+        Engine.Run(2f);
+        Transform level = UnityEngine.Object.FindObjectOfType<PopupManager>().transform.Find("Scaler/Scaler/Background_Level");
+        int videosLeft = PlayerPrefs.GetInt("rwAdsVideoLeft");
+
+        Press(level.Find("Gift").gameObject);
+        Assert.True(level.Find("NoNetwork").gameObject.activeSelf);   // PopupManager.ui_btnGift: no video ready
+        Engine.Run(1.5f);
+        Assert.False(level.Find("NoNetwork").gameObject.activeSelf);
+        Assert.DoesNotContain(true, M_GameData.m_PreItemUse);
+        Assert.Equal(videosLeft, PlayerPrefs.GetInt("rwAdsVideoLeft"));   // no video was asked for
+    }
+
+    static void Press(GameObject go)
+    {
+        Assert.True(ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
+        Engine.Frame();
     }
 }

@@ -12,9 +12,10 @@ using Xunit;
 public class SdkTests : GameTest
 {
     [Fact]
-    public void FacebookSignInAnswersNotLoggedInAndTheTitleStaysGuest()
+    public void FacebookSignInAnswersNotLoggedInAndTheTitleAndMapStayGuest()
     {
         M_GameData.IsPrivacyProvided = true;
+        M_GameData.setLastLevel(5);
         SceneManager.LoadScene(0);
         Engine.Run(1.5f);
         Transform scaler = Object.FindObjectOfType<TilteManager>().transform.Find("Scaler");
@@ -31,6 +32,12 @@ public class SdkTests : GameTest
         Assert.True(scaler.Find("Button_Guest").gameObject.activeSelf);
         Assert.False(scaler.Find("Button_Play").gameObject.activeSelf);
         Assert.False(scaler.Find("Button_Logout").gameObject.activeSelf);
+
+        // as a guest on to the map: its head (MapsManager.InitHeadImg) keeps the guest's picture
+        ExecuteEvents.Execute(scaler.Find("Button_Guest").gameObject, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Engine.Run(6f);
+        Assert.Equal("MapSence", SceneManager.GetActiveScene().name);
+        Assert.Equal("headGuest", GameObject.Find("MapsManager").transform.Find("UI/HeadImg").GetComponent<Image>().sprite.name);
     }
 
     [Fact]

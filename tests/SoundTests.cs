@@ -46,7 +46,7 @@ public class SoundTests : GameTest
     [Fact]
     public void MenuSwitchesTurnMusicAndSoundOffAndTheSaveKeepsThem()
     {
-        Engine.SceneBuilder = name => Scenes.Menu(null);
+        M_GameData.setLastLevel(3);
         SceneManager.LoadScene("MapSence");
         Engine.Frame();
         Engine.Frame();
