@@ -41,16 +41,6 @@ public class ActivityTests : GameTest
         return Scenes.ActivityManager(null);
     }
 
-    static void Press(GameObject button)
-    {
-        ExecuteEvents.Execute(button, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
-    static T Popup<T>() where T : MonoBehaviour
-    {
-        return UnityEngine.Object.FindObjectOfType<T>();
-    }
-
     static GameObject Child(Component c, string path)
     {
         return c.transform.Find(path).gameObject;

@@ -75,22 +75,16 @@ public class AdsTests : GameTest
         M_GameData.rwIsFirstGift = false;   // the first gift was opened: the gift comes in with its own animation
         SceneManager.LoadScene("MapSence");
         Engine.Run(2f);
-        Press(GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true).Single(b => b.rwIndex == 4).gameObject);
+        Click(GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true).Single(b => b.rwIndex == 4).gameObject);
         Engine.Run(2f);
         Transform level = UnityEngine.Object.FindObjectOfType<PopupManager>().transform.Find("Scaler/Scaler/Background_Level");
         int videosLeft = PlayerPrefs.GetInt("rwAdsVideoLeft");
 
-        Press(level.Find("Gift").gameObject);
+        Click(level.Find("Gift").gameObject);
         Assert.True(level.Find("NoNetwork").gameObject.activeSelf);   // PopupManager.ui_btnGift: no video ready
         Engine.Run(1.5f);
         Assert.False(level.Find("NoNetwork").gameObject.activeSelf);
         Assert.DoesNotContain(true, M_GameData.m_PreItemUse);
         Assert.Equal(videosLeft, PlayerPrefs.GetInt("rwAdsVideoLeft"));   // no video was asked for
-    }
-
-    static void Press(GameObject go)
-    {
-        Assert.True(ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
-        Engine.Frame();
     }
 }

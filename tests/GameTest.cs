@@ -3,6 +3,7 @@
 using System.Collections;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -14,6 +15,24 @@ public abstract class GameTest
         Engine.Reset();
         Scenes.Install();
         ClearGameStatics();
+    }
+
+    // A touch on a button: the event system hands the click to what the game registered on it.
+    protected static void Press(GameObject go)
+    {
+        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+    }
+
+    // A touch, then the frame in which the game answers it.
+    protected static void Click(GameObject go)
+    {
+        Press(go);
+        Engine.Frame();
+    }
+
+    protected static T Popup<T>() where T : Object
+    {
+        return Object.FindObjectOfType<T>();
     }
 
     // The game's statics that outlive a scene (as they outlive it in Unity) and that Engine.Reset does not know:

@@ -23,17 +23,6 @@ public abstract class LevelTest : GameTest
         };
     }
 
-    protected static void Click(GameObject go)
-    {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        Engine.Frame();
-    }
-
-    protected static T Popup<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
-    }
-
     protected static GameObject Part(Component popup, string path)
     {
         return popup.transform.Find(path).gameObject;

@@ -28,12 +28,6 @@ public abstract class MapTest : GameTest
         Engine.Run(seconds);
     }
 
-    protected static void Click(GameObject go)
-    {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-        Engine.Frame();
-    }
-
     protected static Transform Hud(string path)
     {
         return GameObject.Find("UIHead").transform.Find(path);
@@ -42,11 +36,6 @@ public abstract class MapTest : GameTest
     protected static string HudText(string path)
     {
         return Hud(path).GetComponent<Text>().text;
-    }
-
-    protected static T Popup<T>() where T : Object
-    {
-        return Object.FindObjectOfType<T>();
     }
 
     // Claims what the reward popup shows, with its claim button.

@@ -15,8 +15,7 @@ public class PopupTests : GameTest
 {
     static void Click(GameObject root, string path)
     {
-        GameObject go = root.transform.Find(path).gameObject;
-        Assert.True(ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
+        Press(root.transform.Find(path).gameObject);
     }
 
     static GameObject Child(GameObject root, string path)

@@ -10,11 +10,6 @@ public class ShopTests : GameTest
     const string SweetPack = "com.candy.bomb.crush.free.sweetpack";
     const string VipWeek = "com.candy.bomb.crush.free.vip.week499";
 
-    static void Click(GameObject go)
-    {
-        ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
-    }
-
     // opened as HeadInMap, GetMoreManager and BuyMovesManager open it
     static GameObject Open(GameObject prefab)
     {
@@ -32,7 +27,7 @@ public class ShopTests : GameTest
         GameObject shop = Open(Scenes.ShopPopup());
         GameObject buy = shop.transform.Find("Scaler/Buttons/Button_sweetpack").gameObject;
 
-        Click(buy);
+        Press(buy);
         Engine.Run(1.2f);
         Assert.Equal(new[] { SweetPack }, FENNERA_IAPManager.GetInstance().PurchaseRequests);
         Assert.Null(Object.FindObjectOfType<RewardClaimPopup>());
@@ -41,10 +36,10 @@ public class ShopTests : GameTest
         Assert.True(M_GameData.GetIsPlayAds());
 
         FENNERA_IAPManager.SetPaidForTest(SweetPack);
-        Click(buy);
+        Press(buy);
         RewardClaimPopup popup = Object.FindObjectOfType<RewardClaimPopup>();
         Assert.NotNull(popup);
-        Click(popup._claimButton.gameObject);
+        Press(popup._claimButton.gameObject);
         Engine.Run(2f);
         Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
         Assert.Equal(hammers + 2, M_GameData.getToolCount(M_Tool_Type.Hammer));
@@ -52,7 +47,7 @@ public class ShopTests : GameTest
         Assert.False(M_GameData.GetIsPlayAds());
         Assert.Equal((gold + 200).ToString(), shop.transform.Find("Scaler/Top/Text_Gold").GetComponent<UnityEngine.UI.Text>().text);
 
-        Click(buy);
+        Press(buy);
         Engine.Run(2f);
         Assert.Equal(3, FENNERA_IAPManager.GetInstance().PurchaseRequests.Count);
         Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
@@ -64,7 +59,7 @@ public class ShopTests : GameTest
         GameObject offer = Open(Scenes.SpecialOfferPopup());
         GameObject buy = offer.transform.Find("Scaler/Scaler/BUY").gameObject;
 
-        Click(buy);
+        Press(buy);
         Engine.Run(0.5f);
         Assert.Equal(new[] { VipWeek }, FENNERA_IAPManager.GetInstance().PurchaseRequests);
         Assert.Equal(VIPState.Not_Subscribed, M_GameData.GetVIPState());
@@ -73,7 +68,7 @@ public class ShopTests : GameTest
         Assert.Null(Object.FindObjectOfType<PopupBonus>());
 
         FENNERA_IAPManager.SetPaidForTest(VipWeek);
-        Click(buy);
+        Press(buy);
         Engine.Run(1f);
         Assert.Equal(VIPState.Subscribe, M_GameData.GetVIPState());
         Assert.True(M_GameData.IsVIPPlayer);

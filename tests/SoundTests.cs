@@ -85,9 +85,4 @@ public class SoundTests : GameTest
         Assert.True(bgm.isPlaying);
         Assert.Equal(1f, snd.volume);
     }
-
-    static void Press(GameObject go)
-    {
-        Assert.True(ExecuteEvents.Execute(go, new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler));
-    }
 }

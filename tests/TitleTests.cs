@@ -31,7 +31,7 @@ public class TitleTests : GameTest
 
     static void Press(string name)
     {
-        ExecuteEvents.Execute(GameObject.Find(name), new PointerEventData(EventSystem.current), ExecuteEvents.pointerClickHandler);
+        Press(GameObject.Find(name));
     }
 
     [Fact]
