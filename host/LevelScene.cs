@@ -71,6 +71,19 @@ public static partial class Scenes
         {
             specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
         }
+        // What the prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
+        // blocks [1] the rope, [11..16] the coloured stones, [17] the jelly; special items [6] the macaroon plate.
+        blocks[1].AddComponent<LockManager>();
+        for (int i = 0; i < 6; i++)
+        {
+            blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;
+        }
+        blocks[17].GetComponent<ItemManager>().ItemType = M_ItemType.Jelly;
+        MacaroonManager macaroon = specialItems[6].AddComponent<MacaroonManager>();
+        Set(macaroon, "m_MacaroonPlateAnim", specialItems[6].transform.Find("Item").GetComponent<SkeletonAnimation>());
+        GameObject cake = Prefab("LevelScene/MacaroonCake", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MacaroonCake));
+        Set(cake.GetComponent<MacaroonCake>(), "cakeAnim", cake.GetComponent<SkeletonAnimation>());
+        Set(macaroon, "macaroonCake", cake);
 
         // The camera (CameraAdjust fits it to the level's map before the board places itself).
         GameObject cameraGo = new GameObject("Main Camera");
@@ -148,8 +161,20 @@ public static partial class Scenes
         }
         level.m_ScoreShow = Prefab("LevelScene/ScoreShow", typeof(ScoreShowManager));
         level.m_GoldKey = Prefab("LevelScene/GoldKey", typeof(GoldKeyManager));
-        level.m_PassDoor = Prefab("LevelScene/PassDoor", typeof(SpriteRenderer));
+        level.m_PassDoor = Prefab("LevelScene/PassDoor", typeof(SpriteRenderer), typeof(PassDoor));
+        foreach (string part in new[] { "_goIn", "_particalIn", "_particalOut", "_goOut" })
+        {
+            GameObject g = Object(part, level.m_PassDoor.transform);
+            g.SetActive(false);
+            Set(level.m_PassDoor.GetComponent<PassDoor>(), part, g);
+        }
         level.m_PassLine = Prefab("LevelScene/PassLine", typeof(PassLine));
+        foreach (string part in new[] { "_normalGo", "_normal_bgRect", "_normal_dirRect", "_pivotGo", "_pivotRect", "_pivot_dirParRect", "_effectDoor", "_enterParGo" })
+        {
+            GameObject g = Object(part, level.m_PassLine.transform);
+            Set(level.m_PassLine.GetComponent<PassLine>(), part, part.EndsWith("Rect") ? g.GetComponent<RectTransform>() : (object)g);
+        }
+        Set(level.m_PassLine.GetComponent<PassLine>(), "_noNullDirs", new GameObject[0]);
         level.m_PendingItem_Sun = Prefab("LevelScene/PendingItem_Sun", typeof(PendItemManager));
         level.m_PendingItem_Cloud = Prefab("LevelScene/PendingItem_Cloud", typeof(PendItemManager));
         level.m_LevelTarget = LevelTargetPrefab();

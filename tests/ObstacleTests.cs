@@ -1,0 +1,158 @@
+// The level's obstacles and specials from the map file (levels 4, 5, 7...: copies of level 1 with one family each),
+// on the level scene: built on the board by the game's own reader, then hit by a swap that lines up three beside
+// or over them, as the game's own match and blast code does it.
+using UnityEngine;
+using Xunit;
+
+public class ObstacleTests : GameTest
+{
+    const M_ItemColor G = M_ItemColor.Color_G;
+    const M_ItemColor Y = M_ItemColor.Color_Y;
+    const M_ItemColor O = M_ItemColor.Color_O;
+
+    // Lines up three of a colour on row y from x0 to x0 + 2 by sliding the one above the last into place.
+    static void LineUp(M_GamePlay board, int x0, int y, M_ItemColor c)
+    {
+        LevelBoard.Paint(board, (x, yy) => (yy == y && (x == x0 || x == x0 + 1)) || (x == x0 + 2 && yy == y + 1) ? c : Safe(x, yy, c));
+        LevelBoard.Swap(board, new Cell(x0 + 2, y + 1), new Cell(x0 + 2, y));
+        Engine.Run(4f);
+    }
+
+    // Lines up three of a colour in column x from y0 to y0 + 2 by sliding the one beside the top into place.
+    static void LineUpColumn(M_GamePlay board, int x, int y0, M_ItemColor c)
+    {
+        LevelBoard.Paint(board, (xx, y) => (xx == x && (y == y0 || y == y0 + 1)) || (xx == x + 1 && y == y0 + 2) ? c : Safe(xx, y, c));
+        LevelBoard.Swap(board, new Cell(x + 1, y0 + 2), new Cell(x, y0 + 2));
+        Engine.Run(4f);
+    }
+
+    [Fact]
+    public void AStoneTakesAHitPerMatchBesideItAndAColouredStoneBreaksOnlyForItsColour()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(4);
+        Assert.Equal(M_SquareState.Block2, board.FloorPool[0, 0].SquareState);
+        GameObject stone = board.ItemPool[0, 0];
+        Assert.Equal(M_ItemType.Stone, stone.GetComponent<ItemManager>().ItemType);
+        GameObject colourStone = board.ItemPool[8, 0];
+        Assert.Equal(M_ItemType.Stone_G, colourStone.GetComponent<ItemManager>().ItemType);
+
+        LineUp(board, 0, 1, Y);          // above the stone
+        Assert.Equal(M_SquareState.Block1, board.FloorPool[0, 0].SquareState);
+        Assert.Same(stone, board.ItemPool[0, 0]);
+        LineUp(board, 0, 1, Y);
+        Assert.True(stone == null);
+        Assert.Equal(M_SquareState.Normal, board.FloorPool[0, 0].SquareState);
+
+        LineUp(board, 6, 1, Y);          // a yellow line over the green stone leaves it
+        Assert.Same(colourStone, board.ItemPool[8, 0]);
+        LineUp(board, 6, 1, G);          // a green one breaks it
+        Assert.True(colourStone == null);
+        Assert.True(LevelBoard.IsFull(board));
+    }
+
+    [Fact]
+    public void IceOfTwoLayersUnderAMatchLosesALayerEachTime()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(5);
+        Assert.Equal(M_SquareState.Frozen2, board.FloorPool[3, 1].SquareState_Down);
+        LineUp(board, 2, 1, Y);
+        Assert.Equal(M_SquareState.Frozen1, board.FloorPool[3, 1].SquareState_Down);
+        Assert.Equal(M_SquareState.Frozen2, board.FloorPool[5, 1].SquareState_Down);
+        LineUp(board, 2, 1, Y);
+        Assert.False(board.FloorPool[3, 1].isFrozen);
+        Assert.Equal(M_SquareState.Frozen2, board.FloorPool[5, 1].SquareState_Down);
+    }
+
+    [Fact]
+    public void AMacaroonLosesACakePerMatchBesideIt()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(7);
+        MacaroonManager plate = Object.FindObjectOfType<MacaroonManager>();
+        Assert.NotNull(plate);
+        Assert.Equal(M_SquareState.Macaroon, board.FloorPool[4, 4].SquareState);
+        Assert.Null(board.ItemPool[4, 4]);
+        int cakes = plate.GetComponentsInChildren<MacaroonCake>().Length;
+        LineUp(board, 0, 3, Y);          // ends at (2,3), beside the plate
+        Assert.Equal(cakes - 1, plate.GetComponentsInChildren<MacaroonCake>().Length);
+    }
+
+    [Fact]
+    public void ALockedItemCannotBeSwappedAndAMatchThroughItOpensTheLock()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(8);
+        Assert.Equal(M_SquareState.Lock1, board.FloorPool[3, 1].SquareState_Top);
+        Assert.True(board.FloorPool[3, 1].isLock);
+        int moves = LevelManager.Instance.getSteps();
+
+        // sliding a free item onto a locked one, to line up three: nothing moves
+        GameObject locked = board.ItemPool[4, 1], free = board.ItemPool[4, 2];
+        LineUp(board, 2, 1, Y);
+        Assert.Same(locked, board.ItemPool[4, 1]);
+        Assert.Same(free, board.ItemPool[4, 2]);
+        Assert.Equal(moves, LevelManager.Instance.getSteps());
+        Assert.True(board.FloorPool[4, 1].isLock);
+
+        // a line through the locked item (slid in from above): the lock opens, the item stays
+        LineUpColumn(board, 3, 1, Y);
+        Assert.False(board.FloorPool[3, 1].isLock);
+        Assert.Equal(M_SquareState.Normal, board.FloorPool[3, 1].SquareState_Top);
+        Assert.True(board.FloorPool[4, 1].isLock);
+    }
+
+    [Fact]
+    public void JellyBreaksUnderAMatchBesideIt()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(11);
+        GameObject jelly = board.ItemPool[4, 0];
+        Assert.Equal(M_ItemType.Jelly, jelly.GetComponent<ItemManager>().ItemType);
+        LineUp(board, 2, 1, Y);
+        Assert.True(jelly == null);
+    }
+
+    [Fact]
+    public void ItemsFallThroughAPassDoorIntoTheColumnBelowTheGap()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(9);
+        Assert.True(board.FloorPool[4, 5].isDoorIn);
+        Assert.True(board.FloorPool[4, 3].isDoorOut);
+        Assert.False(board.FloorPool[4, 4].CanMove);
+        Assert.True(LevelBoard.IsFull(board));
+
+        GameObject aboveTheDoor = board.ItemPool[4, 5];
+        LineUpColumn(board, 4, 0, Y);    // column 4 from row 0 to 2, below the gap
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Same(aboveTheDoor, board.ItemPool[4, 1]);   // through the door, past the gap, down to the fallen line
+    }
+
+    [Fact]
+    public void APassLineMovesItsItemsOneSquareAlongAfterAMove()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(10);
+        GameObject[] row = new GameObject[9];
+        for (int x = 0; x < 9; x++)
+        {
+            row[x] = board.ItemPool[x, 4];
+        }
+        LineUp(board, 0, 7, O);          // far above the line: nothing on it falls (orange: the rest keeps NoLines, no line after the shift)
+        for (int x = 0; x < 8; x++)
+        {
+            Assert.Same(row[x], board.ItemPool[x + 1, 4]);
+        }
+        Assert.Same(row[8], board.ItemPool[0, 4]);   // from its out back to its in
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    // NoLines, but never the given colour.
+    static M_ItemColor Safe(int x, int y, M_ItemColor avoid)
+    {
+        M_ItemColor c = LevelBoard.NoLines(x, y);
+        return c == avoid ? (M_ItemColor)(1 + ((int)c + 2) % 5) : c;
+    }
+}
