@@ -1,28 +1,25 @@
 // The timed activities, driven from a plain map: the activity manager as the map scene carries it, and
 // the map's own calls to it (MapsManager.UpdateActivity / UpdateActivityEnergy at the map's start, then
-// its popup chain), with the popups' own buttons pressed.
+// its popup chain), with the popups' own buttons pressed. The levels they lead to are played on the level
+// scene (LevelTest): the energy gifts fly into the next level, and a won ice level goes back through the
+// victory popup's Next to the map scene, whose start opens the activity's popup.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
-public class ActivityTests : GameTest
+public class ActivityTests : LevelTest
 {
     MapsManager map;
-    readonly List<string> errors = new List<string>();
 
     // The map as the activities call back to it: MapsManager (the popup chain) and HeadInMap (gold and
     // hearts); their own Awake/Start belong to the map scene and do not run here.
     ActivityManage Map(int lastLevel)
     {
-        Application.logMessageReceived += (c, s, t) =>
-        {
-            if (t == LogType.Exception)
-                errors.Add(c + "\n" + s);
-        };
         M_GameData.setLastLevel(lastLevel);
         GameObject idle = new GameObject("Map");
         idle.SetActive(false);
@@ -123,18 +120,30 @@ public class ActivityTests : GameTest
     }
 
     [Fact]
-    public void Ice_prize_at_the_last_level_is_given_once_and_ends_the_activity()
+    public void Ice_last_level_won_brings_the_player_back_to_its_popup_which_gives_the_prize_once_and_ends_it()
     {
         ActivityManage manage = Map(1);
         Schedule(ActivityName.Ice);
+        PlayerPrefs.SetInt("TurnRewardTime", (int)(Now / M_Functions.DayOnSeconds));   // today's daily bonus taken
         int gold = M_GameData.GetPlayerGold();
         int hammers = M_GameData.getToolCount(M_Tool_Type.Hammer);
-        // the fifth level won, as the victory popup leaves it: the prize is due
-        M_GameData.SetIsInActivity(true);
-        M_GameData.SetActivityLevel(6);
-        M_GameData.SetActivityTakePrize(true);
-        M_GameData.SetActivityWin(true);
-        BackOnMap();
+        // four levels won: the popup's Play starts the fifth, the last (the activity's copy of level 1), which is won
+        M_GameData.SetActivityLevel(5);
+        Press(Child(manage, "ActivityButton"));
+        Engine.Run(0.5f);
+        Press(Child(Popup<ActivityIce>(), "Scaler/Button_Play"));
+        Engine.Run(7f);
+        Assert.Equal(110005, M_GameData.getMapLevel());
+        WinLevelOne(M_GamePlay.Instance);
+        Engine.Run(30f);
+        Assert.Equal(6, M_GameData.GetActivityLevel());
+        Assert.True(M_GameData.GetActivityTakePrize());
+        Assert.Equal(12, M_GameData.getLastLevel());   // an activity level leaves the map's levels alone
+
+        // Next: the map's start and its popup chain open the ice popup, whose prize is given
+        Click(Part(Popup<PopupManager_Victory>(), "Scaler/Scaler/Button_Next"));
+        Engine.Run(2f);
+        Assert.Equal("MapSence", Scene());
         Assert.NotNull(Popup<ActivityIce>());
         Engine.Run(5f);
         Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
@@ -142,11 +151,12 @@ public class ActivityTests : GameTest
         Assert.True(M_GameData.GetActivityIsEnd());
         Assert.False(M_GameData.GetActivityTakePrize());
         Assert.Null(Popup<ActivityIce>());
-        Assert.False(Child(manage, "ActivityButton").activeSelf);
+        Assert.False(Child(ActivityManage.Instance, "ActivityButton").activeSelf);
 
         // the ended activity does not open again nor give its prize twice
+        map = MapsManager._inst;
         BackOnMap();
-        manage.OpenActivityPopup(true);
+        ActivityManage.Instance.OpenActivityPopup(true);
         Engine.Run(3f);
         Assert.Null(Popup<ActivityIce>());
         Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
@@ -297,6 +307,38 @@ public class ActivityTests : GameTest
     }
 
     [Fact]
+    public void Challenge_lost_behind_the_simulated_players_gives_nothing_and_the_next_activity_takes_its_place()
+    {
+        ActivityManage manage = Map(1);
+        Schedule(ActivityName.Challenge);
+        map.VIPPopupShowEnd();
+        ActivityChallenge challenge = Popup<ActivityChallenge>();
+        Engine.Run(0.5f);
+        Press(Child(challenge, "Scaler/Start/Button_Ok"));
+        Engine.Run(1f);
+        Assert.True(M_GameData.GetActivityIsInChallenge());
+        Assert.Null(Popup<ActivityChallenge>());
+
+        // one simulated player got ahead of the player; the challenge ends, the ice is open to follow it
+        M_GameData.setActivityChallengeNpc1Level(25);
+        Activity_Configuration.Inst.activity[(int)ActivityName.Ice].unlockLevel = 12;
+        M_GameData.SetActivityEndTimeStamp(Now - 1);
+        int gold = M_GameData.GetPlayerGold();
+        Engine.Run(1.5f);
+        challenge = Popup<ActivityChallenge>();
+        Assert.True(Child(challenge, "Scaler/Fail").activeSelf);
+        Assert.False(Child(challenge, "Scaler/Win").activeSelf);
+        Press(Child(challenge, "Scaler/Fail/Button_Ok"));
+        Engine.Run(3f);
+        Assert.Null(Popup<ActivityChallenge>());
+        Assert.Equal(gold, M_GameData.GetPlayerGold());
+        Assert.False(M_GameData.GetActivityIsInChallenge());
+        Assert.Equal((int)ActivityName.Ice, M_GameData.GetActivityIndex());
+        Assert.True(Child(manage, "ActivityButton").activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void Energy_total_wins_milestone_gives_unlimited_lives_once()
     {
         ScheduleEnergy(ActivityEnergyName.TotalWin);
@@ -324,28 +366,44 @@ public class ActivityTests : GameTest
     }
 
     [Fact]
-    public void Energy_win_streak_moves_on_and_its_gifts_wait_for_the_next_level_and_a_fail_resets_it()
+    public void Energy_win_streak_moves_on_its_gifts_fly_into_the_next_level_and_a_fail_resets_it()
     {
         ScheduleEnergy(ActivityEnergyName.OneWin);
         PressClose<ActivityEnergyOneWin>();
-        // a level started (the level popup resets the streak until the level is won) and won
+        // the fourth level in a row started (the level popup resets the streak until the level is won) and won
         M_GameData.SetIsOpenActvivtyEnergyPopup(true);
-        M_GameData.SetActivityEnergyOneWinBefLv(0);
-        M_GameData.SetActivityEnergyOneWinCurLv(1);
+        M_GameData.SetActivityEnergyOneWinBefLv(3);
+        M_GameData.SetActivityEnergyOneWinCurLv(4);
         M_GameData.SetActivityEnergyTakePrize(true);
         BackOnMap();
         ActivityEnergyOneWin win = Popup<ActivityEnergyOneWin>();
         Engine.Run(3.5f);
-        Assert.Equal(0, M_GameData.GetActivityEnergyOneWinGetReward());
-        Assert.True(M_GameData.GetIsHaveMapsActivtyEnergyReward());
-        Assert.Equal(new[] { ActivityEnergyItemType.ItemMove }, Array.ConvertAll(M_GameData.GetMapsActivtyEnergyReward(), i => i.type));
+        Assert.Equal(3, M_GameData.GetActivityEnergyOneWinGetReward());
+        Assert.Equal(new[] { ActivityEnergyItemType.ItemMove, ActivityEnergyItemType.ItemCol, ActivityEnergyItemType.ItemCross, ActivityEnergyItemType.ItemFive },
+            Array.ConvertAll(M_GameData.GetMapsActivtyEnergyReward(), i => i.type));
         Transform head = win.transform.Find("Scaler/HeadGo");
-        Assert.Equal(win.transform.Find("Scaler/Stops/Stop1").position, head.position);
+        Assert.Equal(win.transform.Find("Scaler/Stops/Stop4").position, head.position);
 
-        // the next level lost: back to the start
-        PressClose<ActivityEnergyOneWin>();
+        // the next level: the gift board opens over it and SetActivityPreItem puts each gift in: three moves more
+        // than the level's 20, a line, a cross and a five-match item on the board; the gifts are used up
+        M_GamePlay board = LevelBoard.Open(M_GameData.getLastLevel());
+        Engine.Run(1f);
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+        Assert.Equal(23, LevelManager.Instance.getSteps());
+        List<M_ItemType> given = new List<M_ItemType>();
+        foreach (GameObject item in board.ItemPool)
+        {
+            M_ItemType type = item.GetComponent<ItemManager>().ItemType;
+            if (type != M_ItemType.Normal)
+                given.Add(type == M_ItemType.FourMarch_Row ? M_ItemType.FourMarch_Column : type);
+        }
+        Assert.Equal(new[] { M_ItemType.FourMarch_Column, M_ItemType.FiveMarch, M_ItemType.CrossMarch }.OrderBy(t => t), given.OrderBy(t => t));
+        Assert.False(M_GameData.GetIsHaveMapsActivtyEnergyReward());
+
+        // that level lost: back on the map, the streak goes back to the start
+        Map(M_GameData.getLastLevel());
         M_GameData.SetIsOpenActvivtyEnergyPopup(true);
-        M_GameData.SetActivityEnergyOneWinBefLv(1);
+        M_GameData.SetActivityEnergyOneWinBefLv(4);
         M_GameData.SetActivityEnergyOneWinCurLv(0);
         BackOnMap();
         win = Popup<ActivityEnergyOneWin>();

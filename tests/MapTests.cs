@@ -8,6 +8,10 @@ using Xunit;
 
 // The map scene as the game starts it: MapsManager's Awake/Start build the level buttons from the
 // save and chain the popups; the HUD (HeadInMap, "UIHead") shows gold, hearts and their countdown.
+// The features that come at their levels: the joker's gift (Map_GiftJoker, the gift box and its pack,
+// PopupPackInMap), the new items on the level buttons (NewItemInMap), the daily gold chests the joker
+// drops (Map_GoldChest), the map guide of the level-start gift (GuideManager_Map), and the per-level
+// moves offset that MapOffsetTest reads for the level.
 public abstract class MapTest : GameTest
 {
     protected readonly List<string> errors = new List<string>();
@@ -36,6 +40,28 @@ public abstract class MapTest : GameTest
     protected static string HudText(string path)
     {
         return Hud(path).GetComponent<Text>().text;
+    }
+
+    // What a player back from a level who has had today's daily bonus has: the map does not roll it again.
+    protected static void BackFromALevelWithTodaysBonusTaken()
+    {
+        M_GameData.CanDailyBonusShow = true;
+        PlayerPrefs.SetInt("TurnRewardTime", (int)(M_Functions.GetTimeStampToInt64() / M_Functions.DayOnSeconds));
+    }
+
+    // The activities' popups that come before the map steps on (the day's first energy activity, a new
+    // activity's start): the player closes each (its close, or its OK where it has no close).
+    protected static void CloseTheActivityPopups()
+    {
+        for (int i = 0; i < 4; i++)
+        {
+            MonoBehaviour popup = Object.FindObjectsOfType<MonoBehaviour>().FirstOrDefault(m => m.transform.parent == null && m.GetType().Name.StartsWith("Activity") && !(m is ActivityManage));
+            Transform button = popup == null ? null : popup.GetComponentsInChildren<Transform>().FirstOrDefault(t => t.name == "Button_Close" || t.name == "Button_Ok");
+            if (button == null)
+                return;
+            Click(button.gameObject);
+            Engine.Run(1.5f);
+        }
     }
 
     // Claims what the reward popup shows, with its claim button.
@@ -135,6 +161,137 @@ public class MapTests : MapTest
 
         Click(Hud("Scaler/Head/Golds").gameObject);
         Assert.NotNull(Popup<ShopManager>());
+        Assert.Empty(errors);
+    }
+
+    // What a win leaves in the save for the map: the new last level, opened and to be stepped to.
+    static void AfterAWinOpens(int level)
+    {
+        M_GameData.setLastLevel(level);
+        M_GameData.setLevelStar(level - 1, 2);
+        M_GameData.setTurnNextLevel(true);
+        M_GameData.setIsOpenNewLevel(true);
+        BackFromALevelWithTodaysBonusTaken();
+    }
+
+    static Transform Maps(string path)
+    {
+        return GameObject.Find("MapsManager").transform.Find(path);
+    }
+
+    static Map_GiftJoker Joker()
+    {
+        return GameObject.Find("MapsManager").GetComponentsInChildren<Map_GiftJoker>(true).Single();
+    }
+
+    static int[] NewItemLevels()
+    {
+        return GameObject.Find("MapsManager").GetComponentsInChildren<NewItemInMap>(true).Select(t => t.transform.parent.GetComponent<Map_BtnLevel>().rwIndex + 1).OrderBy(l => l).ToArray();
+    }
+
+    [Fact]
+    public void AtTheGiftLevelTheJokersGiftBoxOpensItsPackOnceThenTheJokerJumpsOnAndTheLevelOpens()
+    {
+        AfterAWinOpens(Vals.Inst._giftStartLevel);
+        OpenMap(8f);
+        Assert.True(Maps("GiftBox").gameObject.activeSelf);   // the joker threw its gift box: the map waits for it
+        Assert.True(Joker().gameObject.activeSelf);
+        Click(Button(3).gameObject);   // meanwhile the map takes no level press
+        Assert.Empty(Object.FindObjectsOfType<PopupManager>());
+
+        Click(Maps("GiftBox").gameObject);
+        Engine.Run(2f);
+        Assert.Null(Maps("GiftBox"));
+        PopupPackInMap pack = Popup<PopupPackInMap>();
+        Assert.NotNull(pack);
+        Assert.Equal(Vals.Inst._giftStartLevel, M_GameData.GiftLevel);
+        Assert.Empty(Object.FindObjectsOfType<PopupManager>());
+
+        Click(pack.transform.Find("Scaler/Button_Close").gameObject);
+        Engine.Run(10f);
+        Assert.Null(Popup<PopupPackInMap>());
+        Assert.Same(Button(Vals.Inst._giftGoldLevel).rwOnCloud.transform, Joker().transform.parent);   // it waits at the next gift
+        Assert.Equal("Level " + Vals.Inst._giftStartLevel, StartPopupLevel());
+
+        AfterAWinOpens(Vals.Inst._giftStartLevel);   // the same level opened again: its gift was given
+        OpenMap(12f);
+        Assert.False(Maps("GiftBox").gameObject.activeSelf);
+        Assert.Null(Popup<PopupPackInMap>());
+        Assert.Equal("Level " + Vals.Inst._giftStartLevel, StartPopupLevel());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ANewItemShowsOnItsLevelsAndIsUnlockedOnceWhenItsLevelOpens()
+    {
+        int level = Vals.Inst._toolUnlockLevels[0];
+        AfterAWinOpens(level);
+        OpenMap(2f);
+        Assert.Equal(new[] { 8, 9, 11, 12, 13, 17, 21 }, NewItemLevels());
+        Assert.Equal("NewItem" + level, Button(level).gameObject.GetComponentsInChildren<NewItemInMap>(true).Single().transform.Find("Icon").GetComponent<Image>().sprite.name);
+
+        CloseTheActivityPopups();
+        Engine.Run(6f);
+        Assert.Equal(new[] { 9, 11, 12, 13, 17, 21 }, NewItemLevels());
+        Assert.Equal("Level " + level, StartPopupLevel());
+
+        M_GameData.setTurnNextLevel(false);   // back on the map: the unlocked item does not show again
+        OpenMap(2f);
+        Assert.Equal(new[] { 9, 11, 12, 13, 17, 21 }, NewItemLevels());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void OnceADayTheJokerDropsThreeGoldChestsOnTheLevelsAhead()
+    {
+        M_GameData.GameMapID = 1;
+        M_GameData.setLastLevel(35);
+        BackFromALevelWithTodaysBonusTaken();
+        OpenMap(3f);
+        CloseTheActivityPopups();
+        Engine.Run(12f);
+        Map_GoldChest[] chests = GameObject.Find("MapsManager").GetComponentsInChildren<Map_GoldChest>(true);
+        Assert.Equal(new[] { 1, 2, 3 }, chests.Select(c => c.m_index).OrderBy(i => i));
+
+        OpenMap(12f);   // the same day: no chests
+        Assert.Empty(GameObject.Find("MapsManager").GetComponentsInChildren<Map_GoldChest>(true));
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void TheFirstLevelStartGiftShowsTheMapGuideATapEndsItAndItDoesNotComeAgain()
+    {
+        M_GameData.setLastLevel(Vals.Inst._giftAdsLevel + 1);
+        OpenMap();
+        Click(Button(Vals.Inst._giftAdsLevel).gameObject);
+        Engine.Run(2f);
+        GuideManager_Map guide = Popup<GuideManager_Map>();
+        Assert.Equal(LanguageManager.GetInstance().GetGameText(LanguageText.Guide_Booster_Ads), guide.transform.Find("Canvas_Active/Scaler_NO/HeroUI/GuideText/Text").GetComponent<Text>().text);
+
+        Input.PressMouseButton(0);
+        Engine.Frame();
+        Input.ReleaseMouseButton(0);
+        Engine.Run(1f);
+        Assert.Null(Popup<GuideManager_Map>());
+        Assert.True(M_GameData.HasGiftAdsGuided);
+
+        OpenMap();
+        Click(Button(Vals.Inst._giftAdsLevel).gameObject);
+        Engine.Run(2f);
+        Assert.NotNull(Popup<PopupManager>());
+        Assert.Null(Popup<GuideManager_Map>());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
+    public void ALevelsMovesTakeItsMapOffsetAndACutIsKeptToAFifth()
+    {
+        // the offsets the map file lists per level (level 1 has 20 moves, level 2 has 25)
+        Engine.RegisterResource("LevelRes/Maps/MapLevelInfo/LevelOffset", new TextAsset("1 : 3\n2 : -10\n"));
+        LevelBoard.Open(1);
+        Assert.Equal(23, LevelManager.Instance.getSteps());
+        LevelBoard.Open(2);
+        Assert.Equal(20, LevelManager.Instance.getSteps());   // -10 of 25 is more than a fifth: only 5 are cut
         Assert.Empty(errors);
     }
 }

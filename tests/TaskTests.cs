@@ -83,4 +83,27 @@ public class TaskTests : MapTest
         Assert.Equal(0, Tasks.GetTaskData(request.DataType, true));
         Assert.Equal(request.Count, Tasks.GetTaskData(request.DataType, false));
     }
+
+    [Fact]
+    public void AtTheTaskLevelItsNewItemFliesToTheHudsTaskButtonAndTheBoardOpens()
+    {
+        M_GameData.setLastLevel(Vals.Inst._taskStartLevel);   // a win has opened the task level
+        M_GameData.setTurnNextLevel(true);
+        M_GameData.setIsOpenNewLevel(true);
+        BackFromALevelWithTodaysBonusTaken();
+        OpenMap(2f);
+        Assert.False(Hud("Scaler/Task").gameObject.activeSelf);
+
+        CloseTheActivityPopups();
+        Engine.Run(6f);
+        Assert.True(Hud("Scaler/Task").gameObject.activeSelf);
+        Assert.NotNull(Popup<TaskManager>());
+        Assert.True(M_GameData.IsTaskOpen);
+
+        M_GameData.setTurnNextLevel(false);   // back on the map: the board waits for the task button
+        OpenMap(2f);
+        Assert.True(Hud("Scaler/Task").gameObject.activeSelf);
+        Assert.Null(Popup<TaskManager>());
+        Assert.Empty(errors);
+    }
 }

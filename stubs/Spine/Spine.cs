@@ -32,7 +32,12 @@ namespace Spine
                 keys = new List<KeyValuePair<float, string>>();
                 events[animationName] = keys;
             }
-            keys.Add(new KeyValuePair<float, string>(time, eventName));
+            KeyValuePair<float, string> key = new KeyValuePair<float, string>(time, eventName);
+            if (keys.Contains(key))
+            {
+                return;   // the art holds each event once, however often a scene is built
+            }
+            keys.Add(key);
             keys.Sort((x, y) => x.Key.CompareTo(y.Key));
         }
 
