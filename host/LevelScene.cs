@@ -40,6 +40,11 @@ public static partial class Scenes
             Spine.StandInArt.DefineEvent("TC", 0.5f, "YJ_tiao");
             // The hero's victory jump throws the sweets at "fang" (Anim_Victory).
             Spine.StandInArt.DefineEvent("win_TZ", 0.5f, "fang");
+            // The freed sun, leaving, clears the clouds at "yun", brings in the squares hidden under them at "diban_ruchang"
+            // and drops their items at "DL_yuanjian" (PendItemManager).
+            Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.2f, "yun");
+            Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.4f, "diban_ruchang");
+            Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.6f, "DL_yuanjian");
         }
 
         // Prefabs that the scene's fields hold (assets: out of the scene until instantiated).
@@ -49,6 +54,7 @@ public static partial class Scenes
         {
             items[i] = BoardItem("Item_" + (M_ItemColor)(i + 1), M_ItemType.Normal, (M_ItemColor)(i + 1));
         }
+        items[7] = DragonPrefab("Item_Dragon");   // the eighth drop rate (ITR) is the dragon egg's (LevelManager.addChangeIndex)
         GameObject[] multyItems =
         {
             BoardItem("Item_Cross4", M_ItemType.CrossMarch, M_ItemColor.Color_Null),
@@ -71,6 +77,7 @@ public static partial class Scenes
         {
             specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
         }
+        specialItems[1] = DragonPrefab("Special_Dragon");   // the dragon egg of the map and of the hen (CreateAnItemInStart, BearEgg)
         // What the prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
         // blocks [1] the rope, [11..16] the coloured stones, [17] the jelly; special items [6] the macaroon plate.
         blocks[1].AddComponent<LockManager>();
@@ -79,6 +86,9 @@ public static partial class Scenes
             blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;
         }
         blocks[17].GetComponent<ItemManager>().ItemType = M_ItemType.Jelly;
+        Array.Resize(ref blocks, 20);   // [18] a square of a hidden area, [19] the bomb that opens it (M_GamePlay.CreateExtendBlock)
+        blocks[18] = ExtendBlockPrefab();
+        blocks[19] = ExtendBombPrefab();
         MacaroonManager macaroon = specialItems[6].AddComponent<MacaroonManager>();
         Set(macaroon, "m_MacaroonPlateAnim", specialItems[6].transform.Find("Item").GetComponent<SkeletonAnimation>());
         GameObject cake = Prefab("LevelScene/MacaroonCake", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MacaroonCake));
@@ -160,7 +170,7 @@ public static partial class Scenes
             level.m_Edges[i] = Prefab("LevelScene/Edge_" + i, typeof(SpriteRenderer));
         }
         level.m_ScoreShow = Prefab("LevelScene/ScoreShow", typeof(ScoreShowManager));
-        level.m_GoldKey = Prefab("LevelScene/GoldKey", typeof(GoldKeyManager));
+        level.m_GoldKey = GoldKeyPrefab();
         level.m_PassDoor = Prefab("LevelScene/PassDoor", typeof(SpriteRenderer), typeof(PassDoor));
         foreach (string part in new[] { "_goIn", "_particalIn", "_particalOut", "_goOut" })
         {
@@ -175,8 +185,8 @@ public static partial class Scenes
             Set(level.m_PassLine.GetComponent<PassLine>(), part, part.EndsWith("Rect") ? g.GetComponent<RectTransform>() : (object)g);
         }
         Set(level.m_PassLine.GetComponent<PassLine>(), "_noNullDirs", new GameObject[0]);
-        level.m_PendingItem_Sun = Prefab("LevelScene/PendingItem_Sun", typeof(PendItemManager));
-        level.m_PendingItem_Cloud = Prefab("LevelScene/PendingItem_Cloud", typeof(PendItemManager));
+        level.m_PendingItem_Sun = PendingItemPrefab("PendItem_Sun");
+        level.m_PendingItem_Cloud = PendingItemPrefab("PendItem_Cloud");
         level.m_LevelTarget = LevelTargetPrefab();
         level.m_GuideCanvas = GuideCanvasPrefab();
         Set(level, "m_SkillBallFollower", Object("SkillBallFollower", levelGo.transform).transform);
@@ -200,8 +210,8 @@ public static partial class Scenes
         board.BuyMoves = BuyMovesPopup();
         board.m_Flag = Prefab("LevelScene/Flag", typeof(SpriteRenderer));
         Set(board, "background", Object("Background", boardGo.transform, typeof(SpriteRenderer)).transform);
-        Set(board, "Prefab_ItemMachine", Prefab("LevelScene/ItemMachine", typeof(ItemMachineManager)));
-        Set(board, "Prefab_StoneMaker", Prefab("LevelScene/StoneMaker", typeof(StoneMakerManager)));
+        Set(board, "Prefab_ItemMachine", ItemMachinePrefab());
+        Set(board, "Prefab_StoneMaker", StoneMakerPrefab());
         DefaultCurves(board);
         boardGo.AddComponent<MarchManager>();
         MoveEffectManager effects = boardGo.AddComponent<MoveEffectManager>();

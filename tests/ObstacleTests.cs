@@ -149,6 +149,103 @@ public class ObstacleTests : GameTest
         Assert.Equal(M_GameState.playing, board.m_gameState);
     }
 
+    [Fact]
+    public void AnItemMachineOverAColumnDropsItsItemAsEveryThirdItemFallsThroughIt()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(12);   // a machine over column 4 (MOD_IM 1021/3/4/8: a green cross every 3 items)
+        Assert.NotNull(Object.FindObjectOfType<ItemMachineManager>());
+        Assert.Equal(0, GreenCrosses(board, 4));
+        LineUpColumn(board, 4, 0, Y);    // three fall through the machine: the third is its cross
+        Assert.Equal(1, GreenCrosses(board, 4));
+        Assert.True(LevelBoard.IsFull(board));
+    }
+
+    [Fact]
+    public void ThreeDragonEggsInALineHatchIntoOneAndThreeGrownDragonsFlyToTheGoal()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(13);   // eggs at (0,1) (1,1) (2,2), grown dragons at (6,1) (7,1) (8,2); goal: one dragon
+        GameObject egg = board.ItemPool[2, 2];
+        Assert.Equal(M_ItemType.Dragon, egg.GetComponent<ItemManager>().ItemType);
+        LevelBoard.Swap(board, new Cell(2, 2), new Cell(2, 1));
+        Engine.Run(4f);
+        Assert.Same(egg, board.ItemPool[2, 1]);
+        Assert.Equal(M_ItemColor.Color_Dragon2, egg.GetComponent<ItemManager>().m_Color);
+        Assert.NotEqual(M_ItemType.Dragon, board.ItemPool[0, 1].GetComponent<ItemManager>().ItemType);
+        Assert.Equal(0f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+
+        LevelBoard.Swap(board, new Cell(8, 2), new Cell(8, 1));
+        Engine.Run(5f);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Assert.Same(egg, board.ItemPool[2, 1]);   // the half-hatched egg stays
+    }
+
+    [Fact]
+    public void AHiddenAreaOpensWhenItsBombHasCollectedItsColour()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(14);   // (3..5, 0) hidden; its bomb wants 3 greens (EXTEND 4/0/1/3)
+        Assert.False(board.FloorPool[4, 0].CanMove);
+        Assert.Null(board.ItemPool[4, 0]);
+        LineUp(board, 0, 4, Y);          // another colour: it stays shut
+        Assert.False(board.FloorPool[4, 0].CanMove);
+        LineUp(board, 0, 4, G);
+        for (int x = 3; x <= 5; x++)
+        {
+            Assert.Equal(M_SquareState.Normal, board.FloorPool[x, 0].SquareState);
+            Assert.NotNull(board.ItemPool[x, 0]);
+        }
+        Assert.True(LevelBoard.IsFull(board));
+    }
+
+    [Fact]
+    public void AKeyUnderIceIsCollectedWhenTheIceOverItIsGone()
+    {
+        Engine.FrameTime = 0.05f;
+        LevelBoard.Open(15);   // a small key under the ice at (4,0) (4,1); goal: that key
+        M_GamePlay board = M_GamePlay.Instance;
+        GoldKeyManager key = Object.FindObjectOfType<GoldKeyManager>();
+        Assert.NotNull(key);
+        LineUp(board, 2, 1, Y);          // the ice at (4,1) only: the key stays
+        Assert.False(key == null);
+        Assert.Equal(0f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        LineUp(board, 2, 0, Y);
+        Assert.True(key == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+    }
+
+    [Fact]
+    public void TheSunFreedFromTheIceBringsInTheHiddenSquares()
+    {
+        Engine.FrameTime = 0.05f;
+        M_GamePlay board = LevelBoard.Open(16);   // the sun under the ice at (2..3, 0..1); (6..8, 0) hidden
+        Assert.NotNull(Object.FindObjectOfType<PendItemManager>());
+        Assert.False(board.FloorPool[7, 0].CanMove);
+        LineUp(board, 0, 0, Y);          // (2,0)
+        LineUp(board, 1, 1, Y);          // (2,1) (3,1): one square still frozen, the squares stay hidden
+        Assert.False(board.FloorPool[7, 0].CanMove);
+        LineUp(board, 2, 0, Y);          // (3,0)
+        Assert.Null(Object.FindObjectOfType<PendItemManager>());
+        for (int x = 6; x <= 8; x++)
+        {
+            Assert.Equal(M_SquareState.Normal, board.FloorPool[x, 0].SquareState);
+            Assert.NotNull(board.ItemPool[x, 0]);
+        }
+    }
+
+    static int GreenCrosses(M_GamePlay board, int x)
+    {
+        int n = 0;
+        for (int y = 0; y < 9; y++)
+        {
+            ItemManager m = board.ItemPool[x, y] == null ? null : board.ItemPool[x, y].GetComponent<ItemManager>();
+            if (m != null && m.ItemType == M_ItemType.CrossMarch && m.m_Color == G)
+                n++;
+        }
+        return n;
+    }
+
     // NoLines, but never the given colour.
     static M_ItemColor Safe(int x, int y, M_ItemColor avoid)
     {
