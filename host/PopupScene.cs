@@ -55,31 +55,6 @@ public static partial class Scenes
         return go;
     }
 
-    // The update prompt: UpdateManager finds its close button and the update button.
-    public static GameObject UpdatePopup()
-    {
-        GameObject go = Prefab("Prefabs/Popup_Update", typeof(Canvas));
-        Transform inner = Object("Scaler", Object("Scaler", go.transform).transform).transform;
-        Object("Button_Close", inner, typeof(Image));
-        Transform level = Object("Background_Level", inner).transform;
-        Label("Text", level).text = "A new version is out!";
-        Object("Update", level, typeof(Image));
-        go.AddComponent<UpdateManager>();
-        return go;
-    }
-
-    // The redeem message: RedeemMessage with its text and the OK button that closes it.
-    public static GameObject RedeemPopup()
-    {
-        GameObject go = Prefab("Prefabs/RedeemMessage", typeof(Canvas));
-        Transform scaler = Object("Scaler", go.transform).transform;
-        Label("Text", scaler).text = "Redeemed!";
-        GameObject ok = Object("Button_OK", scaler, typeof(Image));
-        RedeemMessage redeem = go.AddComponent<RedeemMessage>();
-        OnClick(ok, redeem, "ui_destroy");
-        return go;
-    }
-
     // The menu of the map and level scenes (MeunManager): the main button turning the button row, the
     // music, sound and quit switches (each an Image with an "Image" child: the off mark) and the FPS text
     // (FPS2, shown in test mode). The level scene adds its "Tools" row (Tool1..Tool5 with ToolManager)

@@ -1,41 +1,22 @@
-// The timed activities, driven from a plain map: the activity manager as the map scene carries it, and
-// the map's own calls to it (MapsManager.UpdateActivity / UpdateActivityEnergy at the map's start, then
-// its popup chain), with the popups' own buttons pressed. The levels they lead to are played on the level
-// scene (LevelTest): the energy gifts fly into the next level, and a won ice level goes back through the
-// victory popup's Next to the map scene, whose start opens the activity's popup.
+// The timed activities from the map scene as the game starts it: the map's Start schedules them
+// (MapsManager.UpdateActivity / UpdateActivityEnergy call ActivityManage.RefreshActivity /
+// RefreshActivityEnergy) and its popup chain opens their popups; the player presses the activity
+// buttons the map shows and the popups' own buttons. What a level of an activity leaves in the save is
+// set as the level leaves it, then the map is opened again; an activity's end (time passing) is its saved
+// end time put in the past. The levels they lead to are played on the level scene (LevelTest): the energy
+// gifts fly into the next level, and a won ice level goes back through the victory popup's Next to the map.
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 
 public class ActivityTests : LevelTest
 {
-    MapsManager map;
-
-    // The map as the activities call back to it: MapsManager (the popup chain) and HeadInMap (gold and
-    // hearts); their own Awake/Start belong to the map scene and do not run here.
-    ActivityManage Map(int lastLevel)
+    static ActivityManage Manage
     {
-        M_GameData.setLastLevel(lastLevel);
-        GameObject idle = new GameObject("Map");
-        idle.SetActive(false);
-        map = idle.AddComponent<MapsManager>();
-        MapsManager._inst = map;
-        Scenes.Set(map, "_glbScaleTrans", new GameObject("GlbScale").transform);
-        HeadInMap hud = idle.AddComponent<HeadInMap>();
-        HeadInMap.Instance = hud;
-        foreach (string f in new[] { "m_Gold", "m_heart", "m_Timer", "_timerFullTxt" })
-            Scenes.Set(hud, f, new GameObject(f).AddComponent<Text>());
-        Scenes.Set(hud, "LifeUnlimitedImage", new GameObject("LifeUnlimitedImage"));
-        Scenes.Set(hud, "AddHeart_Image", new GameObject("AddHeart_Image"));
-        MapSource source = idle.AddComponent<MapSource>();
-        MapSource.Instance = source;
-        source.m_LoadingCanvas = Scenes.LoadingCanvasPrefab();
-        return Scenes.ActivityManager(null);
+        get { return ActivityManage.Instance; }
     }
 
     static GameObject Child(Component c, string path)
@@ -48,9 +29,9 @@ public class ActivityTests : LevelTest
         get { return M_Functions.GetTimeStampToInt64(); }
     }
 
-    // Only this activity is open (the others' unlock levels out of reach), the player at its unlock level,
-    // and the map's start schedules it.
-    void Schedule(ActivityName name)
+    // Only this activity can be scheduled (the others' unlock levels, the energy activities' too, out of
+    // reach); the player is at its unlock level and the map's start schedules it.
+    static void OpenMapWith(ActivityName name)
     {
         Activity[] all = Activity_Configuration.Inst.activity;
         for (int i = 0; i < all.Length; i++)
@@ -58,78 +39,72 @@ public class ActivityTests : LevelTest
             if (i != (int)name)
                 all[i].unlockLevel = 1000;
         }
+        foreach (ActivityEnergy energy in Activity_Configuration.Inst._activityEnergy)
+            energy.unlockLevel = 1000;
         M_GameData.setLastLevel(all[(int)name].unlockLevel);
-        map.UpdateActivity();
+        MapTest.OpenMap();
         Assert.Equal((int)name, M_GameData.GetActivityIndex());
     }
 
-    // Only this energy activity is open; the map's start schedules it and its popup opens the first time.
-    ActivityManage ScheduleEnergy(ActivityEnergyName name)
+    // Only this energy activity is open, the player at its unlock level: the map's start schedules it and
+    // its popup chain opens its popup the first time; the player closes it.
+    static void OpenMapWith(ActivityEnergyName name)
     {
-        ActivityManage manage = Map(1);
         ActivityEnergy[] all = Activity_Configuration.Inst._activityEnergy;
         all[3 - (int)name].unlockLevel = 1000;
         M_GameData.setLastLevel(all[(int)name].unlockLevel);
-        map.UpdateActivityEnergy();
+        MapTest.OpenMap();
         Assert.Equal((int)name, M_GameData.GetActivityEnergyIndex());
-        Assert.True(Child(manage, "ActivityEnergyButton").activeSelf);
-        map.VIPPopupShowEnd();
-        Engine.Run(0.5f);
+        Assert.True(Child(Manage, "ActivityEnergyButton").activeSelf);
         Assert.True(M_GameData.GetIsInActivityEnergy());
-        return manage;
+        Click(Child((Component)Popup<ActivityEnergyOneWin>() ?? Popup<ActivityEnergyTotalWin>(), "Scaler/Button_Close"));
+        Engine.Run(1.5f);
+        Assert.Null(Popup<ActivityEnergyOneWin>());
+        Assert.Null(Popup<ActivityEnergyTotalWin>());
     }
 
-    void PressClose<T>() where T : MonoBehaviour
+    // Back from a level: the level allows the daily bonus, already taken today.
+    static void TodaysBonusTaken()
     {
-        Press(Child(Popup<T>(), "Scaler/Button_Close"));
-        Engine.Run(0.5f);
-        Assert.Empty(errors);
-        Assert.Null(Popup<T>());
-    }
-
-    // Back on the map after a level of the activity: the map's start and its popup chain.
-    void BackOnMap()
-    {
-        map.UpdateActivity();
-        map.VIPPopupShowEnd();
+        PlayerPrefs.SetInt("TurnRewardTime", (int)(Now / M_Functions.DayOnSeconds));
     }
 
     [Fact]
     public void Scheduler_picks_an_unlocked_activity_counts_down_and_replaces_it_once_ended()
     {
-        ActivityManage manage = Map(16);   // ice (12) and pearl (15) are open, rich man (18) and challenge (21) not
-        map.UpdateActivity();
+        M_GameData.setLastLevel(16);   // ice (12) and pearl (15) are open, rich man (18) and challenge (21) not
+        MapTest.OpenMap();
         int first = M_GameData.GetActivityIndex();
         Assert.True(first == (int)ActivityName.Ice || first == (int)ActivityName.Pearl);
         Assert.True(M_GameData.GetActivityEndTimeStamp() > Now + 24 * 3600);
-        GameObject button = Child(manage, "ActivityButton");
+        GameObject button = Child(Manage, "ActivityButton");
         Assert.True(button.activeSelf);
-        Engine.Run(0.1f);
-        Text time = Child(button.GetComponent<Component>(), "Text_Time").GetComponent<Text>();
+        Text time = Child(button.transform, "Text_Time").GetComponent<Text>();
         Assert.Matches(@"^\d\d:\d\d:\d\d$", time.text);
 
         // past its end the button stops counting, and the map's next start puts the other activity in its place
         M_GameData.SetActivityEndTimeStamp(Now - 1);
         Engine.Run(1.1f);
         Assert.False(time.gameObject.activeSelf);
-        map.UpdateActivity();
+        MapTest.OpenMap();
         Assert.Equal(1 - first, M_GameData.GetActivityIndex());
         Assert.False(M_GameData.GetActivityIsEnd());
         Assert.True(M_GameData.GetActivityEndTimeStamp() > Now);
+        Click(Child(Manage, "ActivityButton"));
+        Assert.NotNull(first == (int)ActivityName.Ice ? (MonoBehaviour)Popup<ActivityPearl>() : Popup<ActivityIce>());
         Assert.Empty(errors);
     }
 
     [Fact]
     public void Ice_last_level_won_brings_the_player_back_to_its_popup_which_gives_the_prize_once_and_ends_it()
     {
-        ActivityManage manage = Map(1);
-        Schedule(ActivityName.Ice);
-        PlayerPrefs.SetInt("TurnRewardTime", (int)(Now / M_Functions.DayOnSeconds));   // today's daily bonus taken
+        OpenMapWith(ActivityName.Ice);
+        TodaysBonusTaken();
         int gold = M_GameData.GetPlayerGold();
         int hammers = M_GameData.getToolCount(M_Tool_Type.Hammer);
         // four levels won: the popup's Play starts the fifth, the last (the activity's copy of level 1), which is won
         M_GameData.SetActivityLevel(5);
-        Press(Child(manage, "ActivityButton"));
+        Click(Child(Manage, "ActivityButton"));
         Engine.Run(0.5f);
         Press(Child(Popup<ActivityIce>(), "Scaler/Button_Play"));
         Engine.Run(7f);
@@ -151,13 +126,11 @@ public class ActivityTests : LevelTest
         Assert.True(M_GameData.GetActivityIsEnd());
         Assert.False(M_GameData.GetActivityTakePrize());
         Assert.Null(Popup<ActivityIce>());
-        Assert.False(Child(ActivityManage.Instance, "ActivityButton").activeSelf);
+        Assert.False(Child(Manage, "ActivityButton").activeSelf);
 
-        // the ended activity does not open again nor give its prize twice
-        map = MapsManager._inst;
-        BackOnMap();
-        ActivityManage.Instance.OpenActivityPopup(true);
-        Engine.Run(3f);
+        // the ended activity does not open again nor give its prize twice: the map's next start hides its button
+        MapTest.OpenMap(3f);
+        Assert.False(Child(Manage, "ActivityButton").activeSelf);
         Assert.Null(Popup<ActivityIce>());
         Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
         Assert.Empty(errors);
@@ -166,24 +139,22 @@ public class ActivityTests : LevelTest
     [Fact]
     public void Ice_fail_sends_the_player_back_to_the_first_level()
     {
-        ActivityManage manage = Map(1);
-        Schedule(ActivityName.Ice);
+        OpenMapWith(ActivityName.Ice);
         int hearts = M_GameData.getHeart();
-        // the third level lost: its heart is spent when the map counts the hearts
+        // the third level lost, as it leaves the save: its heart is spent when the map counts the hearts
         M_GameData.SetIsInActivity(true);
         M_GameData.SetActivityLevel(3);
         M_GameData.setHeartUse(true);
-        BackOnMap();
+        MapTest.OpenMap(0.2f);
         Assert.Equal(1, M_GameData.GetActivityLevel());
         Assert.Equal(hearts - 1, M_GameData.getHeart());
-        Assert.Equal(3, map.lastActivityLevel);
-        Assert.True(manage.activityIsFail);
+        Assert.Equal(3, MapsManager._inst.lastActivityLevel);
+        Assert.True(Manage.activityIsFail);
         ActivityIce ice = Popup<ActivityIce>();
         GameObject play = Child(ice, "Scaler/Button_Play");
-        Engine.Run(0.1f);
         Assert.False(play.activeSelf);
         Engine.Run(8f);
-        Assert.False(manage.activityIsFail);
+        Assert.False(Manage.activityIsFail);
         Assert.True(play.activeSelf);
         Assert.Equal("Level0", Child(ice, "Scaler/Levels/Level0/Step").transform.parent.name);
         Assert.Empty(errors);
@@ -192,19 +163,17 @@ public class ActivityTests : LevelTest
     [Fact]
     public void Pearl_prize_midway_is_claimed_once_then_the_next_activity_level_starts()
     {
-        ActivityManage manage = Map(1);
-        Schedule(ActivityName.Pearl);
+        OpenMapWith(ActivityName.Pearl);
         int gold = M_GameData.GetPlayerGold();
-        // the third level won: the first of three prizes is due
+        // the third level won, as it leaves the save: the first of three prizes is due
         M_GameData.SetIsInActivity(true);
         M_GameData.SetActivityLevel(4);
         M_GameData.SetActivityTakePrize(true);
         M_GameData.SetActivityWin(true);
-        BackOnMap();
+        MapTest.OpenMap(0.5f);
         ActivityPearl pearl = Popup<ActivityPearl>();
         Engine.Run(0.6f);
-        RewardClaimPopup claim = Popup<RewardClaimPopup>();
-        Press(claim._claimButton.gameObject);
+        Press(Popup<RewardClaimPopup>()._claimButton.gameObject);
         Engine.Run(3f);   // the popup's own claim after its delay finds it claimed
         Assert.Equal(gold + 50, M_GameData.GetPlayerGold());
         Assert.Equal(1, M_GameData.GetActivityNextRewardIndex());
@@ -216,18 +185,17 @@ public class ActivityTests : LevelTest
         Assert.Equal(210004, M_GameData.getMapLevel());
         Assert.NotNull(Popup<LoadingManager>());
         Engine.Run(3f);
-        Assert.Equal("LevelScene", SceneManager.GetActiveScene().name);
+        Assert.Equal("LevelScene", Scene());
     }
 
     [Fact]
     public void RichMan_dice_moves_the_pawn_opens_the_prize_box_on_its_way_and_the_close_waits()
     {
-        ActivityManage manage = Map(1);
-        Schedule(ActivityName.RichMan);
+        OpenMapWith(ActivityName.RichMan);
         Assert.Equal(0, PlayerPrefs.GetInt(M_Functions.LastPoint_RichMan));
         PlayerPrefs.SetInt(M_Functions.LastPoint_RichMan, 6);   // one point before the first prize box
         int gold = M_GameData.GetPlayerGold();
-        Press(Child(manage, "ActivityButton"));
+        Click(Child(Manage, "ActivityButton"));
         ActivityRichMan rich = Popup<ActivityRichMan>();
         Engine.Run(0.1f);
         Transform points = rich.transform.Find("Scaler/LevelPoints");
@@ -257,24 +225,21 @@ public class ActivityTests : LevelTest
         Assert.Empty(errors);
     }
 
+    // The challenge scheduled: the map's popup chain opens its start, whose OK starts the race.
+    static void StartTheChallenge()
+    {
+        OpenMapWith(ActivityName.Challenge);
+        Click(Child(Popup<ActivityChallenge>(), "Scaler/Start/Button_Ok"));
+        Assert.True(M_GameData.GetActivityIsInChallenge());
+        Assert.False(Child(Manage, "ActivityButton").activeSelf);
+    }
+
     [Fact]
     public void Challenge_race_against_two_simulated_players_and_the_winners_reward_is_claimed_once()
     {
-        ActivityManage manage = Map(1);
-        Activity_Configuration.Inst.activity[0].unlockLevel = 1000;
-        Activity_Configuration.Inst.activity[1].unlockLevel = 1000;
-        Activity_Configuration.Inst.activity[2].unlockLevel = 1000;
-        M_GameData.setLastLevel(21);
-        map.UpdateActivity();
-        Assert.Equal((int)ActivityName.Challenge, M_GameData.GetActivityIndex());
-        map.VIPPopupShowEnd();
-        ActivityChallenge challenge = Popup<ActivityChallenge>();
-        Engine.Run(0.5f);
-        Press(Child(challenge, "Scaler/Start/Button_Ok"));
-        Assert.True(M_GameData.GetActivityIsInChallenge());
+        StartTheChallenge();
         Assert.Equal(21, M_GameData.getActivityChallengeNpc1Level());
-        ActivityChallengeRank rank = Popup<ActivityChallengeRank>();
-        Assert.NotNull(rank);
+        Assert.NotNull(Popup<ActivityChallengeRank>());
 
         // the simulated players pass levels as minutes go by
         Engine.FrameTime = 1f;
@@ -283,40 +248,33 @@ public class ActivityTests : LevelTest
         Assert.True(M_GameData.getActivityChallengeNpc2Level() > 21);
 
         // the player got ahead of both; the challenge ends and its reward is claimed, a second press gives nothing more
-        Engine.FrameTime = 1f / 60f;
+        Engine.FrameTime = 1f / 20f;
         M_GameData.setLastLevel(59);
         M_GameData.SetActivityEndTimeStamp(Now - 1);
         int gold = M_GameData.GetPlayerGold();
         Engine.Run(1.5f);
-        challenge = Popup<ActivityChallenge>();
+        ActivityChallenge challenge = Popup<ActivityChallenge>();
         Assert.True(Child(challenge, "Scaler/Win").activeSelf);
         Assert.Null(Popup<ActivityChallengeRank>());
         Press(Child(challenge, "Scaler/Win/Button_Claim"));
-        Engine.Run(3f);
+        Engine.Run(5f);
         int won = Activity_Configuration.Inst.activity[3].activityReward[M_GameData.getActivityChallengeRewardNum()].activityReward[0].number;
         Assert.Equal(gold + won, M_GameData.GetPlayerGold());
         Assert.False(M_GameData.GetActivityIsInChallenge());
         Assert.Null(Popup<ActivityChallenge>());
-        Assert.Empty(errors);
 
         // back on the map, the ended challenge gives nothing more
-        BackOnMap();
-        Engine.Run(3f);
+        MapTest.OpenMap(3f);
         Assert.Null(Popup<ActivityChallenge>());
         Assert.Equal(gold + won, M_GameData.GetPlayerGold());
+        Assert.Empty(errors);
     }
 
     [Fact]
     public void Challenge_lost_behind_the_simulated_players_gives_nothing_and_the_next_activity_takes_its_place()
     {
-        ActivityManage manage = Map(1);
-        Schedule(ActivityName.Challenge);
-        map.VIPPopupShowEnd();
-        ActivityChallenge challenge = Popup<ActivityChallenge>();
-        Engine.Run(0.5f);
-        Press(Child(challenge, "Scaler/Start/Button_Ok"));
-        Engine.Run(1f);
-        Assert.True(M_GameData.GetActivityIsInChallenge());
+        StartTheChallenge();
+        Engine.Run(2f);
         Assert.Null(Popup<ActivityChallenge>());
 
         // one simulated player got ahead of the player; the challenge ends, the ice is open to follow it
@@ -325,40 +283,39 @@ public class ActivityTests : LevelTest
         M_GameData.SetActivityEndTimeStamp(Now - 1);
         int gold = M_GameData.GetPlayerGold();
         Engine.Run(1.5f);
-        challenge = Popup<ActivityChallenge>();
+        ActivityChallenge challenge = Popup<ActivityChallenge>();
         Assert.True(Child(challenge, "Scaler/Fail").activeSelf);
         Assert.False(Child(challenge, "Scaler/Win").activeSelf);
         Press(Child(challenge, "Scaler/Fail/Button_Ok"));
-        Engine.Run(3f);
+        Engine.Run(2f);
         Assert.Null(Popup<ActivityChallenge>());
         Assert.Equal(gold, M_GameData.GetPlayerGold());
         Assert.False(M_GameData.GetActivityIsInChallenge());
         Assert.Equal((int)ActivityName.Ice, M_GameData.GetActivityIndex());
-        Assert.True(Child(manage, "ActivityButton").activeSelf);
+        Assert.True(Child(Manage, "ActivityButton").activeSelf);
         Assert.Empty(errors);
     }
 
     [Fact]
     public void Energy_total_wins_milestone_gives_unlimited_lives_once()
     {
-        ScheduleEnergy(ActivityEnergyName.TotalWin);
-        PressClose<ActivityEnergyTotalWin>();
+        OpenMapWith(ActivityEnergyName.TotalWin);
         // two levels won, as the level leaves it: the milestone at 2 is due
         M_GameData.SetIsOpenActvivtyEnergyPopup(true);
         M_GameData.SetActivityEnergyTotalWinBefLv(1);
         M_GameData.SetActivityEnergyTotalWinCurLv(2);
         M_GameData.SetActivityEnergyTakePrize(true);
-        BackOnMap();
+        MapTest.OpenMap(0.5f);
+        Assert.NotNull(Popup<ActivityEnergyTotalWin>());
         Assert.False(M_GameData.IsLifeUnlimited());
         Engine.Run(6f);
         Assert.True(M_GameData.IsLifeUnlimited());
         Assert.InRange(M_GameData.GetLifeUnlimitedTimeLeft(), 30 * 60 - 10, 30 * 60);
         Assert.False(M_GameData.GetActivityEnergyTakePrize());
 
-        // opened again, the track shows the same step and gives nothing more
-        PressClose<ActivityEnergyTotalWin>();
-        BackOnMap();
-        ActivityManage.Instance.ActivityEnergyButtonClick();
+        // opened again from the map's button, the track shows the same step and gives nothing more
+        MapTest.OpenMap();
+        Click(Child(Manage, "ActivityEnergyButton"));
         Engine.Run(5f);
         Assert.NotNull(Popup<ActivityEnergyTotalWin>());
         Assert.InRange(M_GameData.GetLifeUnlimitedTimeLeft(), 30 * 60 - 20, 30 * 60);
@@ -368,14 +325,13 @@ public class ActivityTests : LevelTest
     [Fact]
     public void Energy_win_streak_moves_on_its_gifts_fly_into_the_next_level_and_a_fail_resets_it()
     {
-        ScheduleEnergy(ActivityEnergyName.OneWin);
-        PressClose<ActivityEnergyOneWin>();
-        // the fourth level in a row started (the level popup resets the streak until the level is won) and won
+        OpenMapWith(ActivityEnergyName.OneWin);
+        // the fourth level in a row won, as the level leaves it
         M_GameData.SetIsOpenActvivtyEnergyPopup(true);
         M_GameData.SetActivityEnergyOneWinBefLv(3);
         M_GameData.SetActivityEnergyOneWinCurLv(4);
         M_GameData.SetActivityEnergyTakePrize(true);
-        BackOnMap();
+        MapTest.OpenMap(0.5f);
         ActivityEnergyOneWin win = Popup<ActivityEnergyOneWin>();
         Engine.Run(3.5f);
         Assert.Equal(3, M_GameData.GetActivityEnergyOneWinGetReward());
@@ -383,11 +339,20 @@ public class ActivityTests : LevelTest
             Array.ConvertAll(M_GameData.GetMapsActivtyEnergyReward(), i => i.type));
         Transform head = win.transform.Find("Scaler/HeadGo");
         Assert.Equal(win.transform.Find("Scaler/Stops/Stop4").position, head.position);
+        Click(Child(win, "Scaler/Button_Close"));
+        Engine.Run(1.5f);
 
-        // the next level: the gift board opens over it and SetActivityPreItem puts each gift in: three moves more
-        // than the level's 20, a line, a cross and a five-match item on the board; the gifts are used up
-        M_GamePlay board = LevelBoard.Open(M_GameData.getLastLevel());
-        Engine.Run(1f);
+        // the next level from the map's button and its popup's Play (which resets the streak until the level is
+        // won): the gift board opens over it and SetActivityPreItem puts each gift in: three moves more than the
+        // level's 20, a line, a cross and a five-match item on the board; the gifts are used up
+        Click(MapTest.Button(M_GameData.getLastLevel()).gameObject);
+        Engine.Run(1.5f);
+        Click(Part(Popup<PopupManager>(), "Scaler/Scaler/Background_Level/Play"));
+        while (Scene() != "LevelScene")
+            Engine.Frame();
+        UnityEngine.Random.InitState(7);   // the popup seeds the level from the clock as it loads it
+        Engine.Run(5f);
+        M_GamePlay board = M_GamePlay.Instance;
         Assert.Equal(M_GameState.playing, board.m_gameState);
         Assert.Equal(23, LevelManager.Instance.getSteps());
         List<M_ItemType> given = new List<M_ItemType>();
@@ -401,11 +366,8 @@ public class ActivityTests : LevelTest
         Assert.False(M_GameData.GetIsHaveMapsActivtyEnergyReward());
 
         // that level lost: back on the map, the streak goes back to the start
-        Map(M_GameData.getLastLevel());
-        M_GameData.SetIsOpenActvivtyEnergyPopup(true);
-        M_GameData.SetActivityEnergyOneWinBefLv(4);
-        M_GameData.SetActivityEnergyOneWinCurLv(0);
-        BackOnMap();
+        TodaysBonusTaken();
+        MapTest.OpenMap(0.5f);
         win = Popup<ActivityEnergyOneWin>();
         Engine.Run(0.5f);
         Assert.Equal(win.transform.Find("Scaler/Stops/Stop0").position, win.transform.Find("Scaler/HeadGo").position);

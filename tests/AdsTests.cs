@@ -1,12 +1,10 @@
 // Ads on the stand-ins: the ads SDK comes up and keeps asking, no ad ever fills, so nothing is
 // shown and no rewarded video is ever granted: a video button runs its caller's not-ready path.
 using System;
-using System.Linq;
 using FENNERA;
 using SDKAds;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 public class AdsTests : GameTest
@@ -73,9 +71,8 @@ public class AdsTests : GameTest
     {
         M_GameData.setLastLevel(5);
         M_GameData.rwIsFirstGift = false;   // the first gift was opened: the gift comes in with its own animation
-        SceneManager.LoadScene("MapSence");
-        Engine.Run(2f);
-        Click(GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true).Single(b => b.rwIndex == 4).gameObject);
+        MapTest.OpenMap();
+        Click(MapTest.Button(5).gameObject);
         Engine.Run(2f);
         Transform level = UnityEngine.Object.FindObjectOfType<PopupManager>().transform.Find("Scaler/Scaler/Background_Level");
         int videosLeft = PlayerPrefs.GetInt("rwAdsVideoLeft");

@@ -38,23 +38,15 @@ public class HeartTests : MapTest
     }
 
     [Fact]
-    public void WithTooLittleGoldTheShopOpensInstead()
-    {
-        Start(0, 199);
-        Click(GetMore("Background_Level/RefillLives"));
-        Assert.Equal(199, M_GameData.GetPlayerGold());
-        Assert.Equal(0, M_GameData.getHeart());
-        Assert.Null(Popup<RewardClaimPopup>());
-        Assert.NotNull(Popup<ShopManager>());
-    }
-
-    [Fact]
-    public void VipPaysTwentyPercentLess()
+    public void VipPaysTwentyPercentLessAndWithTooLittleGoldTheShopOpensInstead()
     {
         M_GameData.SetVIPState(VIPState.Subscribe);
-        Start(3, 500);
+        Start(3, 63);
         Assert.Equal("64", GetMore("Background_Level/RefillLives/Text_Golds").GetComponent<Text>().text);
         Click(GetMore("Background_Level/RefillLives"));
-        Assert.Equal(436, M_GameData.GetPlayerGold());
+        Assert.Equal(63, M_GameData.GetPlayerGold());
+        Assert.Equal(3, M_GameData.getHeart());
+        Assert.Null(Popup<RewardClaimPopup>());
+        Assert.NotNull(Popup<ShopManager>());
     }
 }

@@ -15,10 +15,7 @@ public class HudTests : LevelTest
     [Fact]
     public void GoalsMovesScoreAndTheHerosCountFollowTheLevel()
     {
-        Random.InitState(7);
-        M_GameData.setMapLevel(1);
-        Application.LoadLevel(2);
-        Engine.Run(1.5f);
+        M_GamePlay board = LevelBoard.Open(1, seconds: 1.5f);
         LevelTargetManager goals = Popup<LevelTargetManager>();
         Assert.Equal(LevelManager.Instance.m_levelGoals, Part(goals, "Scaler/Text_Goals").GetComponent<Text>().text);
         Assert.True(Part(goals, "Scaler/Target1").activeSelf);
@@ -31,11 +28,7 @@ public class HudTests : LevelTest
         Assert.Equal("0", Head("Score_Text"));
         Assert.Equal("0/60", heroCount.text);
 
-        M_GamePlay board = M_GamePlay.Instance;
-        M_ItemColor G = M_ItemColor.Color_G;
-        LevelBoard.Paint(board, (x, y) => (y == 4 && (x == 0 || x == 1)) || (x == 2 && y == 5) ? G : LevelBoard.NoLines(x, y));
-        LevelBoard.Swap(board, new Cell(2, 5), new Cell(2, 4));
-        Engine.Run(0.6f);
+        LevelBoard.LineUp(board, 0, 4, M_ItemColor.Color_G, 0.6f);
         ScoreShowManager shown = Popup<ScoreShowManager>();
         Assert.Equal("60", Part(shown, "Text_Score").GetComponent<Text>().text);   // three in a line: 3 x 2 x 10
         Engine.Run(4f);

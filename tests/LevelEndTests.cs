@@ -37,9 +37,7 @@ public abstract class LevelTest : GameTest
     protected static void WinLevelOne(M_GamePlay board)
     {
         LevelManager.Instance.m_UIHeadManager.addOwnCount(1, 11);
-        M_ItemColor G = M_ItemColor.Color_G;
-        LevelBoard.Paint(board, (x, y) => (y == 4 && (x == 0 || x == 1)) || (x == 2 && y == 5) ? G : LevelBoard.NoLines(x, y));
-        LevelBoard.Swap(board, new Cell(2, 5), new Cell(2, 4));
+        LevelBoard.LineUp(board, 0, 4, M_ItemColor.Color_G, 0f);
     }
 
     // Two moves left, both played: the moves run out before the goals are met.
@@ -84,8 +82,10 @@ public class LevelEndTests : LevelTest
 
         M_GameData.setHeart(5);
         Click(next);
+        Assert.True(M_GameData.getIsOpenNewLevel());
         Engine.Run(10f);   // the loading screen, then the map opens the new level's lock and its popup
         Assert.Equal("MapSence", Scene());
+        Assert.False(M_GameData.getIsOpenNewLevel());
         PopupManager start = Popup<PopupManager>();
         Assert.Equal("Level 2", Part(start, "Scaler/Scaler/Background_Level/Text_Level0").GetComponent<Text>().text);
         Assert.Empty(errors);

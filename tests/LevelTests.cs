@@ -58,12 +58,12 @@ public struct Cell
 public static class LevelBoard
 {
     // The level scene for the given level, built, its items in and play started.
-    public static M_GamePlay Open(int level, int seed = 7)
+    public static M_GamePlay Open(int level, int seed = 7, float seconds = 4f)
     {
         Random.InitState(seed);
         M_GameData.setMapLevel(level);
         Application.LoadLevel(2);
-        Engine.Run(4f);
+        Engine.Run(seconds);
         return M_GamePlay.Instance;
     }
 
@@ -162,5 +162,28 @@ public static class LevelBoard
     public static M_ItemColor NoLines(int x, int y)
     {
         return (M_ItemColor)(1 + (x + 2 * y) % 5);
+    }
+
+    // NoLines, but never the given colour.
+    public static M_ItemColor Safe(int x, int y, M_ItemColor avoid)
+    {
+        M_ItemColor c = NoLines(x, y);
+        return c == avoid ? (M_ItemColor)(1 + ((int)c + 2) % 5) : c;
+    }
+
+    // Lines up three of a colour on row y from x0 to x0 + 2 by sliding the one above the last into place.
+    public static void LineUp(M_GamePlay board, int x0, int y, M_ItemColor c, float seconds = 4f)
+    {
+        Paint(board, (x, yy) => (yy == y && (x == x0 || x == x0 + 1)) || (x == x0 + 2 && yy == y + 1) ? c : Safe(x, yy, c));
+        Swap(board, new Cell(x0 + 2, y + 1), new Cell(x0 + 2, y));
+        Engine.Run(seconds);
+    }
+
+    // Lines up three of a colour in column x from y0 to y0 + 2 by sliding the one beside the top into place.
+    public static void LineUpColumn(M_GamePlay board, int x, int y0, M_ItemColor c)
+    {
+        Paint(board, (xx, y) => (xx == x && (y == y0 || y == y0 + 1)) || (xx == x + 1 && y == y0 + 2) ? c : Safe(xx, y, c));
+        Swap(board, new Cell(x + 1, y0 + 2), new Cell(x, y0 + 2));
+        Engine.Run(4f);
     }
 }

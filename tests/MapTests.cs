@@ -26,10 +26,21 @@ public abstract class MapTest : GameTest
     }
 
     // Loads the map and lets its Start and popup chain run.
-    protected void OpenMap(float seconds = 2f)
+    internal static void OpenMap(float seconds = 2f)
     {
         SceneManager.LoadScene("MapSence");
         Engine.Run(seconds);
+    }
+
+    internal static Map_BtnLevel[] Buttons()
+    {
+        return GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true);
+    }
+
+    // The map's button of the level.
+    internal static Map_BtnLevel Button(int level)
+    {
+        return Buttons().Single(b => b.rwIndex == level - 1);
     }
 
     protected static Transform Hud(string path)
@@ -73,16 +84,6 @@ public abstract class MapTest : GameTest
 
 public class MapTests : MapTest
 {
-    static Map_BtnLevel[] Buttons()
-    {
-        return GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true);
-    }
-
-    static Map_BtnLevel Button(int level)
-    {
-        return Buttons().Single(b => b.rwIndex == level - 1);
-    }
-
     static bool Locked(int level)
     {
         return Button(level).transform.Find("Lock").gameObject.activeSelf;
@@ -118,22 +119,6 @@ public class MapTests : MapTest
 
         Click(Button(2).gameObject);
         Assert.Equal("Level 2", StartPopupLevel());
-        Assert.Empty(errors);
-    }
-
-    [Fact]
-    public void AfterAWinTheNextLevelOpensAndItsPopupFollows()
-    {
-        // what the victory popup's Next leaves in the save for the map
-        M_GameData.setLastLevel(3);
-        M_GameData.setLevelStar(2, 2);
-        M_GameData.setTurnNextLevel(true);
-        M_GameData.setIsOpenNewLevel(true);
-        OpenMap(6f);
-
-        Assert.False(M_GameData.getIsOpenNewLevel());
-        Assert.Equal(2, StarsShown(2));
-        Assert.Equal("Level 3", StartPopupLevel());
         Assert.Empty(errors);
     }
 

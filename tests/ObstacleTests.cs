@@ -4,32 +4,15 @@
 using UnityEngine;
 using Xunit;
 
-public class ObstacleTests : GameTest
+public class ObstacleTests : LevelTest
 {
     const M_ItemColor G = M_ItemColor.Color_G;
     const M_ItemColor Y = M_ItemColor.Color_Y;
     const M_ItemColor O = M_ItemColor.Color_O;
 
-    // Lines up three of a colour on row y from x0 to x0 + 2 by sliding the one above the last into place.
-    static void LineUp(M_GamePlay board, int x0, int y, M_ItemColor c)
-    {
-        LevelBoard.Paint(board, (x, yy) => (yy == y && (x == x0 || x == x0 + 1)) || (x == x0 + 2 && yy == y + 1) ? c : Safe(x, yy, c));
-        LevelBoard.Swap(board, new Cell(x0 + 2, y + 1), new Cell(x0 + 2, y));
-        Engine.Run(4f);
-    }
-
-    // Lines up three of a colour in column x from y0 to y0 + 2 by sliding the one beside the top into place.
-    static void LineUpColumn(M_GamePlay board, int x, int y0, M_ItemColor c)
-    {
-        LevelBoard.Paint(board, (xx, y) => (xx == x && (y == y0 || y == y0 + 1)) || (xx == x + 1 && y == y0 + 2) ? c : Safe(xx, y, c));
-        LevelBoard.Swap(board, new Cell(x + 1, y0 + 2), new Cell(x, y0 + 2));
-        Engine.Run(4f);
-    }
-
     [Fact]
     public void AStoneTakesAHitPerMatchBesideItAndAColouredStoneBreaksOnlyForItsColour()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(4);
         Assert.Equal(M_SquareState.Block2, board.FloorPool[0, 0].SquareState);
         GameObject stone = board.ItemPool[0, 0];
@@ -37,16 +20,16 @@ public class ObstacleTests : GameTest
         GameObject colourStone = board.ItemPool[8, 0];
         Assert.Equal(M_ItemType.Stone_G, colourStone.GetComponent<ItemManager>().ItemType);
 
-        LineUp(board, 0, 1, Y);          // above the stone
+        LevelBoard.LineUp(board, 0, 1, Y);          // above the stone
         Assert.Equal(M_SquareState.Block1, board.FloorPool[0, 0].SquareState);
         Assert.Same(stone, board.ItemPool[0, 0]);
-        LineUp(board, 0, 1, Y);
+        LevelBoard.LineUp(board, 0, 1, Y);
         Assert.True(stone == null);
         Assert.Equal(M_SquareState.Normal, board.FloorPool[0, 0].SquareState);
 
-        LineUp(board, 6, 1, Y);          // a yellow line over the green stone leaves it
+        LevelBoard.LineUp(board, 6, 1, Y);          // a yellow line over the green stone leaves it
         Assert.Same(colourStone, board.ItemPool[8, 0]);
-        LineUp(board, 6, 1, G);          // a green one breaks it
+        LevelBoard.LineUp(board, 6, 1, G);          // a green one breaks it
         Assert.True(colourStone == null);
         Assert.True(LevelBoard.IsFull(board));
     }
@@ -54,13 +37,12 @@ public class ObstacleTests : GameTest
     [Fact]
     public void IceOfTwoLayersUnderAMatchLosesALayerEachTime()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(5);
         Assert.Equal(M_SquareState.Frozen2, board.FloorPool[3, 1].SquareState_Down);
-        LineUp(board, 2, 1, Y);
+        LevelBoard.LineUp(board, 2, 1, Y);
         Assert.Equal(M_SquareState.Frozen1, board.FloorPool[3, 1].SquareState_Down);
         Assert.Equal(M_SquareState.Frozen2, board.FloorPool[5, 1].SquareState_Down);
-        LineUp(board, 2, 1, Y);
+        LevelBoard.LineUp(board, 2, 1, Y);
         Assert.False(board.FloorPool[3, 1].isFrozen);
         Assert.Equal(M_SquareState.Frozen2, board.FloorPool[5, 1].SquareState_Down);
     }
@@ -68,21 +50,19 @@ public class ObstacleTests : GameTest
     [Fact]
     public void AMacaroonLosesACakePerMatchBesideIt()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(7);
         MacaroonManager plate = Object.FindObjectOfType<MacaroonManager>();
         Assert.NotNull(plate);
         Assert.Equal(M_SquareState.Macaroon, board.FloorPool[4, 4].SquareState);
         Assert.Null(board.ItemPool[4, 4]);
         int cakes = plate.GetComponentsInChildren<MacaroonCake>().Length;
-        LineUp(board, 0, 3, Y);          // ends at (2,3), beside the plate
+        LevelBoard.LineUp(board, 0, 3, Y);          // ends at (2,3), beside the plate
         Assert.Equal(cakes - 1, plate.GetComponentsInChildren<MacaroonCake>().Length);
     }
 
     [Fact]
     public void ALockedItemCannotBeSwappedAndAMatchThroughItOpensTheLock()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(8);
         Assert.Equal(M_SquareState.Lock1, board.FloorPool[3, 1].SquareState_Top);
         Assert.True(board.FloorPool[3, 1].isLock);
@@ -90,14 +70,14 @@ public class ObstacleTests : GameTest
 
         // sliding a free item onto a locked one, to line up three: nothing moves
         GameObject locked = board.ItemPool[4, 1], free = board.ItemPool[4, 2];
-        LineUp(board, 2, 1, Y);
+        LevelBoard.LineUp(board, 2, 1, Y);
         Assert.Same(locked, board.ItemPool[4, 1]);
         Assert.Same(free, board.ItemPool[4, 2]);
         Assert.Equal(moves, LevelManager.Instance.getSteps());
         Assert.True(board.FloorPool[4, 1].isLock);
 
         // a line through the locked item (slid in from above): the lock opens, the item stays
-        LineUpColumn(board, 3, 1, Y);
+        LevelBoard.LineUpColumn(board, 3, 1, Y);
         Assert.False(board.FloorPool[3, 1].isLock);
         Assert.Equal(M_SquareState.Normal, board.FloorPool[3, 1].SquareState_Top);
         Assert.True(board.FloorPool[4, 1].isLock);
@@ -106,18 +86,16 @@ public class ObstacleTests : GameTest
     [Fact]
     public void JellyBreaksUnderAMatchBesideIt()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(11);
         GameObject jelly = board.ItemPool[4, 0];
         Assert.Equal(M_ItemType.Jelly, jelly.GetComponent<ItemManager>().ItemType);
-        LineUp(board, 2, 1, Y);
+        LevelBoard.LineUp(board, 2, 1, Y);
         Assert.True(jelly == null);
     }
 
     [Fact]
     public void ItemsFallThroughAPassDoorIntoTheColumnBelowTheGap()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(9);
         Assert.True(board.FloorPool[4, 5].isDoorIn);
         Assert.True(board.FloorPool[4, 3].isDoorOut);
@@ -125,7 +103,7 @@ public class ObstacleTests : GameTest
         Assert.True(LevelBoard.IsFull(board));
 
         GameObject aboveTheDoor = board.ItemPool[4, 5];
-        LineUpColumn(board, 4, 0, Y);    // column 4 from row 0 to 2, below the gap
+        LevelBoard.LineUpColumn(board, 4, 0, Y);    // column 4 from row 0 to 2, below the gap
         Assert.True(LevelBoard.IsFull(board));
         Assert.Same(aboveTheDoor, board.ItemPool[4, 1]);   // through the door, past the gap, down to the fallen line
     }
@@ -133,14 +111,13 @@ public class ObstacleTests : GameTest
     [Fact]
     public void APassLineMovesItsItemsOneSquareAlongAfterAMove()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(10);
         GameObject[] row = new GameObject[9];
         for (int x = 0; x < 9; x++)
         {
             row[x] = board.ItemPool[x, 4];
         }
-        LineUp(board, 0, 7, O);          // far above the line: nothing on it falls (orange: the rest keeps NoLines, no line after the shift)
+        LevelBoard.LineUp(board, 0, 7, O);          // far above the line: nothing on it falls (orange: the rest keeps NoLines, no line after the shift)
         for (int x = 0; x < 8; x++)
         {
             Assert.Same(row[x], board.ItemPool[x + 1, 4]);
@@ -152,11 +129,10 @@ public class ObstacleTests : GameTest
     [Fact]
     public void AnItemMachineOverAColumnDropsItsItemAsEveryThirdItemFallsThroughIt()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(12);   // a machine over column 4 (MOD_IM 1021/3/4/8: a green cross every 3 items)
         Assert.NotNull(Object.FindObjectOfType<ItemMachineManager>());
         Assert.Equal(0, GreenCrosses(board, 4));
-        LineUpColumn(board, 4, 0, Y);    // three fall through the machine: the third is its cross
+        LevelBoard.LineUpColumn(board, 4, 0, Y);    // three fall through the machine: the third is its cross
         Assert.Equal(1, GreenCrosses(board, 4));
         Assert.True(LevelBoard.IsFull(board));
     }
@@ -164,7 +140,6 @@ public class ObstacleTests : GameTest
     [Fact]
     public void ThreeDragonEggsInALineHatchIntoOneAndThreeGrownDragonsFlyToTheGoal()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(13);   // eggs at (0,1) (1,1) (2,2), grown dragons at (6,1) (7,1) (8,2); goal: one dragon
         GameObject egg = board.ItemPool[2, 2];
         Assert.Equal(M_ItemType.Dragon, egg.GetComponent<ItemManager>().ItemType);
@@ -184,13 +159,12 @@ public class ObstacleTests : GameTest
     [Fact]
     public void AHiddenAreaOpensWhenItsBombHasCollectedItsColour()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(14);   // (3..5, 0) hidden; its bomb wants 3 greens (EXTEND 4/0/1/3)
         Assert.False(board.FloorPool[4, 0].CanMove);
         Assert.Null(board.ItemPool[4, 0]);
-        LineUp(board, 0, 4, Y);          // another colour: it stays shut
+        LevelBoard.LineUp(board, 0, 4, Y);          // another colour: it stays shut
         Assert.False(board.FloorPool[4, 0].CanMove);
-        LineUp(board, 0, 4, G);
+        LevelBoard.LineUp(board, 0, 4, G);
         for (int x = 3; x <= 5; x++)
         {
             Assert.Equal(M_SquareState.Normal, board.FloorPool[x, 0].SquareState);
@@ -202,15 +176,14 @@ public class ObstacleTests : GameTest
     [Fact]
     public void AKeyUnderIceIsCollectedWhenTheIceOverItIsGone()
     {
-        Engine.FrameTime = 0.05f;
         LevelBoard.Open(15);   // a small key under the ice at (4,0) (4,1); goal: that key
         M_GamePlay board = M_GamePlay.Instance;
         GoldKeyManager key = Object.FindObjectOfType<GoldKeyManager>();
         Assert.NotNull(key);
-        LineUp(board, 2, 1, Y);          // the ice at (4,1) only: the key stays
+        LevelBoard.LineUp(board, 2, 1, Y);          // the ice at (4,1) only: the key stays
         Assert.False(key == null);
         Assert.Equal(0f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
-        LineUp(board, 2, 0, Y);
+        LevelBoard.LineUp(board, 2, 0, Y);
         Assert.True(key == null);
         Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
     }
@@ -218,14 +191,13 @@ public class ObstacleTests : GameTest
     [Fact]
     public void TheSunFreedFromTheIceBringsInTheHiddenSquares()
     {
-        Engine.FrameTime = 0.05f;
         M_GamePlay board = LevelBoard.Open(16);   // the sun under the ice at (2..3, 0..1); (6..8, 0) hidden
         Assert.NotNull(Object.FindObjectOfType<PendItemManager>());
         Assert.False(board.FloorPool[7, 0].CanMove);
-        LineUp(board, 0, 0, Y);          // (2,0)
-        LineUp(board, 1, 1, Y);          // (2,1) (3,1): one square still frozen, the squares stay hidden
+        LevelBoard.LineUp(board, 0, 0, Y);          // (2,0)
+        LevelBoard.LineUp(board, 1, 1, Y);          // (2,1) (3,1): one square still frozen, the squares stay hidden
         Assert.False(board.FloorPool[7, 0].CanMove);
-        LineUp(board, 2, 0, Y);          // (3,0)
+        LevelBoard.LineUp(board, 2, 0, Y);          // (3,0)
         Assert.Null(Object.FindObjectOfType<PendItemManager>());
         for (int x = 6; x <= 8; x++)
         {
@@ -244,12 +216,5 @@ public class ObstacleTests : GameTest
                 n++;
         }
         return n;
-    }
-
-    // NoLines, but never the given colour.
-    static M_ItemColor Safe(int x, int y, M_ItemColor avoid)
-    {
-        M_ItemColor c = LevelBoard.NoLines(x, y);
-        return c == avoid ? (M_ItemColor)(1 + ((int)c + 2) % 5) : c;
     }
 }

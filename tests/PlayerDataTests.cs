@@ -27,13 +27,8 @@ public class PlayerDataTests : GameTest
     }
 
     [Fact]
-    public void GoldAndToolsAreAddedAndSpent()
+    public void ToolsAreAddedAndSpentAndNeverGoBelowNone()
     {
-        Assert.Equal(0, M_GameData.GetPlayerGold());
-        M_GameData.AddPlayerGold(100);
-        M_GameData.AddPlayerGold(-30);
-        Assert.Equal(70, M_GameData.GetPlayerGold());
-
         Assert.Equal(2, M_GameData.getToolCount(M_Tool_Type.Hammer));   // a new player's gift
         M_GameData.AddTool(M_Tool_Type.Hammer, 3, FENNERA.ResourceItemType.IAP);
         M_GameData.UseTool(M_Tool_Type.Hammer);

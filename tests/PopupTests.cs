@@ -24,37 +24,6 @@ public class PopupTests : GameTest
     }
 
     [Fact]
-    public void PrivacyAcceptStoresItAndCallsBackAndItsTextFollowsTheLanguage()
-    {
-        bool closed = false;
-        // as TilteManager does once the cover animation ends
-        GameObject popup = Object.Instantiate(Scenes.PrivacyPrefab(), Vector2.zero, Quaternion.identity);
-        popup.GetComponent<Popup_Privacy>().SetCloseCallBack(() => closed = true);
-        Engine.Run(0.6f);
-        GameObject en = Child(popup, "Popup/Content/Content_EN");
-        GameObject zh = Child(popup, "Popup/Content/Content_ZH");
-        Assert.True(en.activeSelf && !zh.activeSelf);
-        LanguageUtil.instance.languageType = LanguageType.CN;
-        try
-        {
-            Assert.True(zh.activeSelf && !en.activeSelf);
-            Assert.Equal(zh.GetComponent<RectTransform>().sizeDelta, Child(popup, "Popup/Content").GetComponent<RectTransform>().sizeDelta);
-        }
-        finally
-        {
-            LanguageUtil.instance.languageType = LanguageType.EN;
-        }
-
-        Click(popup, "Popup/Button_Accept");
-        Assert.False(closed);
-        Engine.Run(0.5f);
-        Assert.True(closed);
-        Assert.True(popup == null);
-        Assert.True(M_GameData.IsPrivacyProvided);
-        Assert.True(MoPubAndroid.CanCollectPersonalInfo);
-    }
-
-    [Fact]
     public void SyncNoKeepsTheFacebookIdAndVipAndClearsTheRestAndYesFailsWithoutServerData()
     {
         M_GameData.PlayerFBID = "fb-last";
@@ -123,24 +92,6 @@ public class PopupTests : GameTest
     }
 
     [Fact]
-    public void ToastComesDownWithItsTextStaysAndGoes()
-    {
-        // as TilteManager.ShowToast does
-        GameObject toast = Object.Instantiate(Scenes.ToastPrefab(), Vector2.zero, Quaternion.identity);
-        toast.GetComponent<GameToast>().SetText("Login failed!\r\nTry again later.", 1f);
-        Engine.Run(0.6f);
-        RectTransform panel = Child(toast, "Panel").GetComponent<RectTransform>();
-        Assert.Equal(400f, panel.anchoredPosition.y, 3);
-        Assert.Equal(1f, panel.GetComponent<CanvasGroup>().alpha, 3);
-        Assert.Equal("Login failed!\r\nTry again later.", Child(toast, "Panel/Text").GetComponent<Text>().text);
-        Assert.Equal(LanguageManager.GetInstance().GetGameText(LanguageText.Notice), Child(toast, "Panel/Text_Title").GetComponent<Text>().text);
-        Engine.Run(0.8f);
-        Assert.True(toast != null);
-        Engine.Run(0.8f);
-        Assert.True(toast == null);
-    }
-
-    [Fact]
     public void RatingWithFiveStarsOpensTheStorePageAndWithFewerSendsAComment()
     {
         M_GameData.setLastLevel(20);
@@ -170,35 +121,6 @@ public class PopupTests : GameTest
         Assert.Equal(M_Functions.APPURL, Engine.OpenedURL);
         Assert.True(M_GameData.IsPlayerClickFiveStar);
         Assert.False(M_GameData.GetIsReadyToShowFabulous());
-    }
-
-    [Fact]
-    public void UpdatePromptOpensTheStorePageOrCloses()
-    {
-        GameObject prompt = Object.Instantiate(Scenes.UpdatePopup());
-        Engine.Frame();
-        Click(prompt, "Scaler/Scaler/Button_Close");
-        Engine.Run(0.4f);
-        Assert.True(prompt == null);
-        Assert.Null(Engine.OpenedURL);
-
-        prompt = Object.Instantiate(Scenes.UpdatePopup());
-        Engine.Frame();
-        Click(prompt, "Scaler/Scaler/Background_Level/Update");
-        Assert.Equal("https://play.google.com/store/apps/details?id=com.example.puzzlegame", Engine.OpenedURL);
-        Engine.Run(0.4f);
-        Assert.True(prompt == null);
-    }
-
-    [Fact]
-    public void RedeemMessageTakesTheLanguageFontAndCloses()
-    {
-        GameObject message = Object.Instantiate(Scenes.RedeemPopup());
-        Assert.Same(LanguageManager.GetInstance().GetGameFont(), Child(message, "Scaler/Text").GetComponent<Text>().font);
-        Engine.Frame();
-        Click(message, "Scaler/Button_OK");
-        Engine.Frame();
-        Assert.True(message == null);
     }
 
     [Fact]

@@ -1,7 +1,6 @@
 // The level-start popup (PopupManager.InitLevel) from the map: Play needs a heart (none: the hearts popup opens),
 // then the level loads and the items the free-boosters gift chose are spent and placed on the board
 // (M_GamePlay.PreItemsIn); the first move puts the heart at stake.
-using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -12,10 +11,8 @@ public class PreLevelTests : LevelTest
     public void PlayNeedsAHeartLoadsTheLevelAndPlacesTheGiftsItems()
     {
         M_GameData.setLastLevel(5);
-        SceneManager.LoadScene("MapSence");
-        Engine.Run(2f);
-        Map_BtnLevel button = GameObject.Find("MapsManager").GetComponentsInChildren<Map_BtnLevel>(true).Single(b => b.rwIndex == 4);
-        Click(button.gameObject);
+        MapTest.OpenMap();
+        Click(MapTest.Button(5).gameObject);
         Engine.Run(1.5f);
         PopupManager start = Popup<PopupManager>();
         Assert.Equal("x3", Part(start, "Scaler/Scaler/Background_Level/Text_GiftCount").GetComponent<UnityEngine.UI.Text>().text);

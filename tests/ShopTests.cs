@@ -1,16 +1,16 @@
-// The shop and the VIP offer: purchases go to the billing stand-in, which answers unpaid unless the
-// test's own call sets the product paid.
+// The shop (from the map's gold button) and the VIP offer: purchases go to the billing stand-in, which answers
+// unpaid unless the test's own call sets the product paid.
 using FENNERA;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-public class ShopTests : GameTest
+public class ShopTests : MapTest
 {
     const string SweetPack = "com.candy.bomb.crush.free.sweetpack";
     const string VipWeek = "com.candy.bomb.crush.free.vip.week499";
 
-    // opened as HeadInMap, GetMoreManager and BuyMovesManager open it
+    // the weekly offer, opened as MapsManager's popup chain and HeadInMap's offer button open it
     static GameObject Open(GameObject prefab)
     {
         GameObject go = (GameObject)Object.Instantiate(prefab, Vector2.zero, Quaternion.identity);
@@ -24,7 +24,11 @@ public class ShopTests : GameTest
         int gold = M_GameData.GetPlayerGold();
         int hammers = M_GameData.getToolCount(M_Tool_Type.Hammer);
         int brooms = M_GameData.getToolCount(M_Tool_Type.FlyBroom);
-        GameObject shop = Open(Scenes.ShopPopup());
+        M_GameData.setLastLevel(3);
+        OpenMap();
+        Click(Hud("Scaler/Head/Golds").gameObject);   // the map's gold button
+        Engine.Run(1.2f);
+        GameObject shop = Popup<ShopManager>().gameObject;
         GameObject buy = shop.transform.Find("Scaler/Buttons/Button_sweetpack").gameObject;
 
         Press(buy);

@@ -39,7 +39,7 @@ public class TaskTests : MapTest
     }
 
     [Fact]
-    public void PlayCountsTowardATaskAndClaimingGivesItsRewards()
+    public void PlayCountsTowardATaskClaimingGivesItsRewardsAndANewDayBringsItBack()
     {
         M_GameData.setLastLevel(Vals.Inst._taskStartLevel + 1);
         SG_Task task = Tasks.GetTasks(SG_TaskType.Daily_Normal).Single();
@@ -64,24 +64,17 @@ public class TaskTests : MapTest
         Assert.True(Tasks.GetIsTaskComplete(task.ID));
         Assert.Single(Rows());
         Assert.Empty(Tasks.GetTasks(SG_TaskType.Daily_Normal));
-    }
 
-    [Fact]
-    public void ANewDayBringsTheDailyTasksAndTheirCountsBack()
-    {
-        M_GameData.setLastLevel(Vals.Inst._taskStartLevel + 1);
-        SG_Task task = Tasks.GetTasks(SG_TaskType.Daily_Normal).Single();
+        // a new day brings the daily task and its count back
         SG_Task_Request request = task.RequestList.Single();
-        PlayInALevel(request);
-        Tasks.SetTaskComplete(task.ID, true);
-        Assert.Empty(Tasks.GetTasks(SG_TaskType.Daily_Normal));
-
+        int total = Tasks.GetTaskData(request.DataType, false);
+        Assert.True(total >= request.Count);
         PlayerPrefs.SetInt("todaysDate", PlayerPrefs.GetInt("todaysDate") - 1);   // the refresh hour has passed
         SG_Task today = Tasks.GetTasks(SG_TaskType.Daily_Normal).Single();
         Assert.Equal(SG_Task_State.Normal, today.State);
         Assert.False(Tasks.GetIsTaskComplete(task.ID));
         Assert.Equal(0, Tasks.GetTaskData(request.DataType, true));
-        Assert.Equal(request.Count, Tasks.GetTaskData(request.DataType, false));
+        Assert.Equal(total, Tasks.GetTaskData(request.DataType, false));   // the all-time count is kept
     }
 
     [Fact]

@@ -19,10 +19,6 @@ public class MarchManager : MonoBehaviour
 	private ArrayList m_NormalItemList = new ArrayList();
 	//祝福目标列表
 	private ArrayList m_BlessTargetList = new ArrayList();
-	//开局随机棋盘连续没有可走步的次数
-	private int m_NoMarchCount;
-	//开局随机棋盘最多重试的次数，超过后接受当前棋盘（游戏中没有可走步时会重置棋盘）
-	private int MaxNoMarchCount = 200;
 
 	/*---连线的形状---*/
 	private class MarchShape
@@ -61,10 +57,6 @@ public class MarchManager : MonoBehaviour
 	public bool checkMatch(bool isRecord)
 	{
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return false;
-		}
 
 		/*---道具（锤子等）砸块---*/
 		if (isRecord && m_gamePlay.m_toolDestryItem.Count > 0 &&
@@ -522,10 +514,6 @@ public class MarchManager : MonoBehaviour
 	{
 		ArrayList m_result = new ArrayList();
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return m_result;
-		}
 		int[,] m_colors = GetColorGrid();
 		int width = m_colors.GetLength(0);
 		int height = m_colors.GetLength(1);
@@ -627,39 +615,18 @@ public class MarchManager : MonoBehaviour
 	/// </summary>
 	public bool IfHasMarch(int[,] m_itemIndex, ArrayList m_multyItems, ArrayList m_fiveMarchs)
 	{
-		bool isHas = HasMarchInIndex(m_itemIndex, m_multyItems, m_fiveMarchs);
-		if (isHas)
-		{
-			m_NoMarchCount = 0;
-			return true;
-		}
-		m_NoMarchCount++;
-		if (m_NoMarchCount >= MaxNoMarchCount)
-		{
-			Debug.Log("开局棋盘多次随机都没有可走的步，使用当前棋盘");
-			m_NoMarchCount = 0;
-			return true;
-		}
-		return false;
-	}
-
-	private bool HasMarchInIndex(int[,] m_itemIndex, ArrayList m_multyItems, ArrayList m_fiveMarchs)
-	{
-		if (m_fiveMarchs != null && m_fiveMarchs.Count > 0)
+		if (m_fiveMarchs.Count > 0)
 		{
 			return true;
 		}
-		if (m_multyItems != null)
+		for (int i = 0; i < m_multyItems.Count; i++)
 		{
-			for (int i = 0; i < m_multyItems.Count; i++)
+			for (int j = i + 1; j < m_multyItems.Count; j++)
 			{
-				for (int j = i + 1; j < m_multyItems.Count; j++)
+				Vector2 m_distance = (Vector2)m_multyItems[i] - (Vector2)m_multyItems[j];
+				if (Mathf.Abs(m_distance.x) + Mathf.Abs(m_distance.y) < 1.5f)
 				{
-					Vector2 m_distance = (Vector2)m_multyItems[i] - (Vector2)m_multyItems[j];
-					if (Mathf.Abs(m_distance.x) + Mathf.Abs(m_distance.y) < 1.5f)
-					{
-						return true;
-					}
+					return true;
 				}
 			}
 		}
@@ -667,7 +634,7 @@ public class MarchManager : MonoBehaviour
 		int height = m_itemIndex.GetLength(1);
 		int[,] m_colors = new int[width, height];
 		bool[,] m_canSwap = new bool[width, height];
-		SquareManager[,] m_floors = M_GamePlay.Instance != null ? M_GamePlay.Instance.FloorPool : null;
+		SquareManager[,] m_floors = M_GamePlay.Instance.FloorPool;
 		for (int x = 0; x < width; x++)
 		{
 			for (int y = 0; y < height; y++)
@@ -677,7 +644,7 @@ public class MarchManager : MonoBehaviour
 				{
 					continue;
 				}
-				SquareManager m_floor = m_floors != null && x < m_floors.GetLength(0) && y < m_floors.GetLength(1) ? m_floors[x, y] : null;
+				SquareManager m_floor = m_floors[x, y];
 				if (m_floor != null && m_floor.isEmpty)
 				{
 					continue;
@@ -701,7 +668,7 @@ public class MarchManager : MonoBehaviour
 	}
 
 	/// <param name="m_checkedPoses">已经在爆炸里的位置（不再加入，本次的位置会加进去）</param>
-	/// <param name="isChain">范围内的其它多消道具是否现在就一起加入爆炸列表（否则由M_GamePlay逐个连爆）</param>
+	/// <param name="isChain">调用者都传false：范围内的其它多消道具由M_GamePlay逐个连爆</param>
 	/// <param name="isRecord">是否记到M_GamePlay.m_MultyExplosionList/m_MultyExplosionMarch</param>
 	public ArrayList checkMultyExplosion(GameObject m_item, Vector2 m_pos, ArrayList m_checkedPoses, bool isChain, bool isRecord)
 	{
@@ -709,10 +676,6 @@ public class MarchManager : MonoBehaviour
 		if (m_item == null)
 		{
 			return m_result;
-		}
-		if (m_checkedPoses == null)
-		{
-			m_checkedPoses = new ArrayList();
 		}
 		ArrayList m_explosionList = new ArrayList();
 		ArrayList m_explosionMarch = new ArrayList();
@@ -722,27 +685,10 @@ public class MarchManager : MonoBehaviour
 			return m_result;
 		}
 
-		if (isChain)
-		{
-			ArrayList m_centers = new ArrayList();
-			m_centers.Add(m_pos);
-			for (int i = 0; i < m_explosionMarch.Count; i++)
-			{
-				Vector2 m_chainPos = (Vector2)m_explosionMarch[i];
-				GameObject m_chainItem = GetItem(m_chainPos);
-				if (m_chainItem == null || m_centers.Contains(m_chainPos))
-				{
-					continue;
-				}
-				m_centers.Add(m_chainPos);
-				AddExplosion(m_chainItem, m_chainPos, m_checkedPoses, m_explosionList, m_explosionMarch);
-			}
-		}
-
 		m_result.Add(m_explosionList);
 		m_result.Add(m_explosionMarch);
 
-		if (isRecord && M_GamePlay.Instance != null)
+		if (isRecord)
 		{
 			M_GamePlay m_gamePlay = M_GamePlay.Instance;
 			m_gamePlay.m_MultyExplosionList.Clear();
@@ -759,10 +705,6 @@ public class MarchManager : MonoBehaviour
 	private bool AddExplosion(GameObject m_item, Vector2 m_pos, ArrayList m_checkedPoses, ArrayList m_explosionList, ArrayList m_explosionMarch)
 	{
 		ItemManager m_itemManager = m_item.GetComponent<ItemManager>();
-		if (m_itemManager == null)
-		{
-			return false;
-		}
 		int x = (int)m_pos.x;
 		int y = (int)m_pos.y;
 		int type;
@@ -833,10 +775,6 @@ public class MarchManager : MonoBehaviour
 	public void checkExchangeExplosion(GameObject m_item1, GameObject m_item2)
 	{
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return;
-		}
 		m_gamePlay.m_MultyExplosionList.Clear();
 		m_gamePlay.m_MultyExplosionMarch.Clear();
 		m_gamePlay.m_FiveMarchMultyExploList.Clear();
@@ -1005,10 +943,6 @@ public class MarchManager : MonoBehaviour
 		}
 		ItemManager m_manager1 = m_item1.GetComponent<ItemManager>();
 		ItemManager m_manager2 = m_item2.GetComponent<ItemManager>();
-		if (m_manager1 == null || m_manager2 == null)
-		{
-			return false;
-		}
 		bool isMulty1 = IsMultyType(m_manager1.ItemType);
 		bool isMulty2 = IsMultyType(m_manager2.ItemType);
 		if (isMulty1 && isMulty2)
@@ -1096,10 +1030,6 @@ public class MarchManager : MonoBehaviour
 	/// </summary>
 	public void tryGatherMarch(ArrayList m_wholeMarch, ArrayList m_march, ArrayList m_gathered)
 	{
-		if (m_wholeMarch == null || m_march == null)
-		{
-			return;
-		}
 		for (int i = 0; i < m_march.Count; i++)
 		{
 			object m_pos = m_march[i];
@@ -1119,10 +1049,6 @@ public class MarchManager : MonoBehaviour
 	/// </summary>
 	public void tryRemoveCreatePoint(ArrayList m_wholeMarch, ArrayList m_createPoints)
 	{
-		if (m_wholeMarch == null || m_createPoints == null)
-		{
-			return;
-		}
 		for (int i = 0; i < m_createPoints.Count; i++)
 		{
 			while (m_wholeMarch.Contains(m_createPoints[i]))
@@ -1141,10 +1067,6 @@ public class MarchManager : MonoBehaviour
 	{
 		m_NormalItemList.Clear();
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return;
-		}
 		for (int x = 0; x < m_gamePlay.ItemPool.GetLength(0); x++)
 		{
 			for (int y = 0; y < m_gamePlay.ItemPool.GetLength(1); y++)
@@ -1172,10 +1094,6 @@ public class MarchManager : MonoBehaviour
 	{
 		m_BlessTargetList.Clear();
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return;
-		}
 		int blessColor = LevelManager.Instance != null ? (int)LevelManager.Instance.m_CollegeCollection : 0;
 		bool isColor = blessColor >= 1 && blessColor <= 7;
 		for (int x = 0; x < m_gamePlay.ItemPool.GetLength(0); x++)
@@ -1226,10 +1144,6 @@ public class MarchManager : MonoBehaviour
 	public Vector2 FindSquareMarchTarget(int n = 0)
 	{
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return Vector2.one * 10000;
-		}
 		ArrayList m_best = new ArrayList();
 		int bestRank = 0;
 		for (int x = 0; x < m_gamePlay.ItemPool.GetLength(0); x++)
@@ -1318,10 +1232,6 @@ public class MarchManager : MonoBehaviour
 	{
 		ArrayList m_targets = new ArrayList();
 		M_GamePlay m_gamePlay = M_GamePlay.Instance;
-		if (m_gamePlay == null)
-		{
-			return m_targets;
-		}
 		for (int x = 0; x < m_gamePlay.ItemPool.GetLength(0); x++)
 		{
 			for (int y = 0; y < m_gamePlay.ItemPool.GetLength(1); y++)

@@ -4,8 +4,8 @@ namespace DataNet
     // (M_GameData.SetFBID hands on the Facebook id). No server is reached from here.
     public static class DataNetManager
     {
-        public static string ServerUrl = string.Empty;
-        public static string PlayerID = string.Empty;
+        private static string ServerUrl = string.Empty;
+        private static string PlayerID = string.Empty;
 
         public static void Init(string serverUrl, string playerID)
         {

@@ -5,8 +5,9 @@ using UnityEngine;
 // How the popups come and go. A popup's panel moves in: it is shown, grows to its own scale and
 // fades in through a CanvasGroup (the popups read that CanvasGroup's alpha to fade their Spine
 // animations along). It moves out the other way and is then hidden. UI_MoveOut closes the popup
-// for good: once out, the popup it belongs to (the root of its hierarchy, as popups are
-// instantiated without a parent) is destroyed, which fires the popup's OnDisable/OnDestroy.
+// for good: a second after it is out (the callers' own delayed steps run first), the popup it belongs
+// to (the root of its hierarchy, as popups are instantiated without a parent) is destroyed, which
+// fires the popup's OnDisable/OnDestroy.
 // UI_MoveOut_Popup and UI_MoveOut_Paper only hide the panel: the popup's script goes on (the
 // level popup still loads the level once the loading screen asks it to).
 public class UIMovement
@@ -96,7 +97,7 @@ public class UIMovement
             if (isClose)
             {
                 restScales.Remove(go);
-                Object.Destroy(go.transform.root.gameObject);
+                Object.Destroy(go.transform.root.gameObject, 1f);
             }
         });
     }

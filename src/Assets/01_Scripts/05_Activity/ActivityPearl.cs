@@ -32,20 +32,14 @@ public class ActivityPearl : MonoBehaviour
 
     public void NewPopupProcess(bool isOpen)
     {
-        if (isOpen && m_Scaler != null)
+        if (isOpen)
         {
             UIMovement.GetInstance().UI_MoveIn(m_Scaler);
         }
         isEnd = false;
         canPlay = true;
-        if (playButton != null)
-        {
-            playButton.SetActive(true);
-        }
-        if (levelText != null)
-        {
-            levelText.text = M_GameData.GetActivityLevel().ToString();
-        }
+        playButton.SetActive(true);
+        levelText.text = M_GameData.GetActivityLevel().ToString();
     }
 
     public void playButtonClick()

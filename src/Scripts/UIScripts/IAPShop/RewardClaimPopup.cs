@@ -21,26 +21,20 @@ public class RewardClaimPopup : MonoBehaviour
 
     public void Init(RewardClaimItemData[] rewards, Action<RewardClaimItemData[]> onClaim, float delay = 0.5f, bool isAutoClaim = false)
     {
-        _rewards = rewards ?? new RewardClaimItemData[0];
+        _rewards = rewards;
         _onClaim = onClaim;
         _isClaimed = false;
 
-        if (_itemPrefab != null)
+        _itemPrefab.gameObject.SetActive(false);
+        int shown = 0;
+        for (int i = 0; i < _rewards.Length; i++)
         {
-            _itemPrefab.gameObject.SetActive(false);
-            int shown = 0;
-            for (int i = 0; i < _rewards.Length; i++)
+            if (_rewards[i] != null) // PopupBonus leaves the entry of a bonus type it has no reward for empty
             {
-                if (_rewards[i] != null)
-                {
-                    ShowItem(_rewards[i], delay + 0.1f * shown++);
-                }
+                ShowItem(_rewards[i], delay + 0.1f * shown++);
             }
         }
-        if (_claimButton != null)
-        {
-            _claimButton.onClick.AddListener(Claim);
-        }
+        _claimButton.onClick.AddListener(Claim);
         if (isAutoClaim)
         {
             this.delayCall(Claim, delay + AutoClaimTime);
@@ -65,19 +59,13 @@ public class RewardClaimPopup : MonoBehaviour
     {
         RewardClaimItem item = Instantiate(_itemPrefab, _itemPrefab.transform.parent);
         item.gameObject.SetActive(true);
-        if (item._rewardImage != null && (int)data.type < _rewardSprites.Length)
+        if ((int)data.type < _rewardSprites.Length)
         {
             item._rewardImage.sprite = _rewardSprites[(int)data.type];
         }
-        if (item._rewardText != null)
-        {
-            item._rewardText.text = ItemText(data);
-        }
-        if (item._canvasGroup != null)
-        {
-            item._canvasGroup.alpha = 0f;
-            item._canvasGroup.DOFade(1f, 0.3f).SetDelay(delay);
-        }
+        item._rewardText.text = ItemText(data);
+        item._canvasGroup.alpha = 0f;
+        item._canvasGroup.DOFade(1f, 0.3f).SetDelay(delay);
     }
 
     // counts read "x3"; the free (timed) rewards count minutes

@@ -41,9 +41,9 @@ public class SG_Task : ScriptableObject
         foreach (SG_Task_Request request in RequestList)
         {
             int data = SG_TaskManager.GetInstance().GetTaskData(request.DataType, request.isDaily);
-            rate += request.Count <= 0 ? 1f : Mathf.Min(1f, (float)data / request.Count);
+            rate += Mathf.Min(1f, (float)data / request.Count);
         }
-        ExecutionRate = RequestList.Count == 0 ? 1f : rate / RequestList.Count;
+        ExecutionRate = rate / RequestList.Count;
 
         if (SG_TaskManager.GetInstance().GetIsTaskComplete(ID))
         {
@@ -78,13 +78,9 @@ public class SG_Task : ScriptableObject
         {
             return pairs;
         }
-        foreach (string item in text.Split(new char[] { ';', '|' }, StringSplitOptions.RemoveEmptyEntries))
+        foreach (string item in text.Split(new char[] { ';' }, StringSplitOptions.RemoveEmptyEntries))
         {
-            string[] parts = item.Split(new char[] { ',', ':' });
-            if (parts.Length < 2 || parts[0].Trim().Length == 0)
-            {
-                continue;
-            }
+            string[] parts = item.Split(',');
             pairs.Add(new int[] { int.Parse(parts[0].Trim()), int.Parse(parts[1].Trim()) });
         }
         return pairs;

@@ -11,11 +11,6 @@ public class Map_GoldChest : MonoBehaviour
     {
         m_index = index;
         transform.SetParent(joker.parent, true);
-        transform.position = joker.position;
-        Renderer chestRenderer = GetComponent<Renderer>();
-        if (chestRenderer != null)
-        {
-            chestRenderer.sortingOrder = sortingOrder - 1;
-        }
+        GetComponent<Renderer>().sortingOrder = sortingOrder - 1;
     }
 }

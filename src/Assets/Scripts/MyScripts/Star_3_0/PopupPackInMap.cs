@@ -11,8 +11,7 @@ public class PopupPackInMap : MonoBehaviour
     public void InitPack()
     {
         M_GameData.GiftLevel = M_GameData.getLastLevel();
-        Transform scaler = transform.Find("Scaler");
-        m_Scaler = scaler != null ? scaler.gameObject : gameObject;
+        m_Scaler = transform.Find("Scaler").gameObject;
         UIMovement.GetInstance().UI_MoveIn(m_Scaler);
     }
 
