@@ -19,10 +19,6 @@ public static partial class Scenes
     static partial void ActivityPrefabs()
     {
         ActivityConfiguration();
-        if (Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup") == null)
-        {
-            RewardClaimPrefab();
-        }
     }
 
     // The component's serialized fields, as the prefab keeps them.
@@ -48,17 +44,6 @@ public static partial class Scenes
         Activity_Configuration cfg = go.AddComponent<Activity_Configuration>();
         cfg.activity = data.activity;
         cfg._activityEnergy = data._activityEnergy;
-    }
-
-    // The popup that hands out rewards (ActivityManage.OpenActivityGiftPack, the energy total-wins milestones).
-    static void RewardClaimPrefab()
-    {
-        GameObject go = new GameObject("RewardClaimPopup", typeof(RectTransform));
-        Engine.RegisterResource("LevelRes/RewardClaimPopup/RewardClaimPopup", go);
-        go.AddComponent<Canvas>();
-        RewardClaimPopup popup = go.AddComponent<RewardClaimPopup>();
-        Transform scaler = Object("Scaler", go.transform).transform;
-        popup._claimButton = Object("Button_Claim", scaler, typeof(Image), typeof(Button)).GetComponent<Button>();
     }
 
     static Sprite[] ActSprites(int n)

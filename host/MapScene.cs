@@ -276,10 +276,7 @@ public static partial class Scenes
     static partial void MapPrefabs()
     {
         MapSourcesPrefab();
-        if (Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup") == null)
-        {
-            MapRewardClaimPopup();
-        }
+        MapRewardClaimPopup();
     }
 
     // The map's art per chapter and the icons of the levels that unlock something (tools, tasks,

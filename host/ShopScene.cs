@@ -28,10 +28,6 @@ public static partial class Scenes
     {
         AuxAndroidPrefab();
         AdsSdkPrefab();
-        if (Resources.Load<GameObject>("LevelRes/RewardClaimPopup/RewardClaimPopup") == null)
-        {
-            RewardClaimPopupPrefab();
-        }
     }
 
     // A buy button's persistent call: ShopManager.ui_btnBuy with the button's product id (kept over
@@ -88,23 +84,6 @@ public static partial class Scenes
         sdk.adsUnits_IOS = new SG_AdsSDK.AdsUnits();
         sdk.adsUnits_Test = new SG_AdsSDK.AdsUnits();
         go.AddComponent(Type.GetType("SDKAds.SG_AdsListener, Assembly-CSharp", true));
-    }
-
-    // "LevelRes/RewardClaimPopup/RewardClaimPopup": the rewards' row (an item to clone) and the claim button.
-    static void RewardClaimPopupPrefab()
-    {
-        GameObject go = new GameObject("RewardClaimPopup", typeof(RectTransform));
-        Engine.RegisterResource("LevelRes/RewardClaimPopup/RewardClaimPopup", go);
-        go.AddComponent<Canvas>();
-        Transform row = Object("Rewards", go.transform).transform;
-        RewardClaimItem item = Object("Item", row, typeof(CanvasGroup)).AddComponent<RewardClaimItem>();
-        item._rewardImage = Object("Icon", item.transform, typeof(Image)).GetComponent<Image>();
-        item._rewardText = Object("Count", item.transform, typeof(Text)).GetComponent<Text>();
-        item._canvasGroup = item.GetComponent<CanvasGroup>();
-        Button claim = Object("Button_Claim", go.transform, typeof(Image), typeof(Button)).GetComponent<Button>();
-        RewardClaimPopup popup = go.AddComponent<RewardClaimPopup>();
-        popup._itemPrefab = item;
-        popup._claimButton = claim;
     }
 
     // HeadInMap.Shop, GetMoreManager.Shop, BuyMovesManager.Shop, GetMoreTool.Shop: ShopManager with its

@@ -83,7 +83,7 @@ public class LevelRuleTests : GameTest
         M_GamePlay board = LevelBoard.Open(1);
         // rows of 1 2 1 2... and 3 4 3 4...: no swap lines up three
         LevelBoard.Paint(board, (x, y) => (M_ItemColor)(1 + x % 2 + 2 * (y % 2)));
-        Assert.Equal(0, MarchManager.Instance.findNextMove().Count);
+        Assert.Empty(MarchManager.Instance.findNextMove());
         Engine.Run(8f);
 
         Assert.True(MarchManager.Instance.findNextMove().Count > 1);

@@ -92,6 +92,12 @@ public class TaskTests : MapTest
         Assert.True(Hud("Scaler/Task").gameObject.activeSelf);
         Assert.NotNull(Popup<TaskManager>());
         Assert.True(M_GameData.IsTaskOpen);
+        bool closed = false;
+        Popup<TaskManager>().InitCallBacks(() => closed = true);   // as the map's chain hands on its next step
+        Click(Popup<TaskManager>().transform.Find("Scaler/Button_Close").gameObject);
+        Engine.Run(2f);
+        Assert.True(closed);
+        Assert.Null(Popup<TaskManager>());
 
         M_GameData.setTurnNextLevel(false);   // back on the map: the board waits for the task button
         OpenMap(2f);
