@@ -447,24 +447,11 @@ public static partial class Scenes
         return go;
     }
 
-    static bool s_GiftArtKeyed;
-    static bool s_GiftArtHooked;
-
     // The level scene's board for the energy gifts (MeunManager._activeGifts): four gifts (a move, a
-    // line, a cross and a colour bomb) that fly from the board "RC" into the level when it says "jieshu"
-    // (keyed once: keys add up, and the level scene is loaded again for each level).
+    // line, a cross and a colour bomb) that fly from the board "RC" into the level when it says "jieshu".
     public static ActiveGifts ActiveGiftsBoard(Transform parent)
     {
-        if (!s_GiftArtHooked)
-        {
-            s_GiftArtHooked = true;
-            Engine.Resetting += () => s_GiftArtKeyed = false;
-        }
-        if (!s_GiftArtKeyed)
-        {
-            s_GiftArtKeyed = true;
-            Spine.StandInArt.DefineEvent("RC", 0.5f, "jieshu");
-        }
+        Spine.StandInArt.DefineEvent("RC", 0.5f, "jieshu");
         GameObject go = Object("ActiveGifts", parent);
         go.SetActive(false);
         ActiveGifts board = go.AddComponent<ActiveGifts>();

@@ -10,42 +10,29 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static bool s_LevelArtKeyed;
-    static bool s_LevelArtHooked;
-
     static partial void Level()
     {
         LevelEndArt();
-        // The Spine events that the level's logic waits for, keyed within their animations (1 s each), once
-        // (they add up: the level scene is loaded again on Replay and Next).
-        if (!s_LevelArtHooked)
+        // The Spine events that the level's logic waits for, keyed within their animations (1 s each).
+        // The five-match lightning hands each struck item on at "launch" (MultyExPlosionEffect).
+        Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.lighting_5, 0.4f, "launch");
+        // The hero's shot replaces its target at "tihuan" (college skills).
+        Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.CollegeSkill_ShootItem, 0.5f, "tihuan");
+        // The five-match item's blast sends out its shine at "yuanjian_tiao" (MultyExPlosionEffect_5).
+        foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
         {
-            s_LevelArtHooked = true;
-            Engine.Resetting += () => s_LevelArtKeyed = false;
+            Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
+            Spine.StandInArt.DefineEvent("L_baozha" + colour, 0.2f, "zhen");
         }
-        if (!s_LevelArtKeyed)
-        {
-            s_LevelArtKeyed = true;
-            // The five-match lightning hands each struck item on at "launch" (MultyExPlosionEffect).
-            Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.lighting_5, 0.4f, "launch");
-            // The hero's shot replaces its target at "tihuan" (college skills).
-            Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.CollegeSkill_ShootItem, 0.5f, "tihuan");
-            // The five-match item's blast sends out its shine at "yuanjian_tiao" (MultyExPlosionEffect_5).
-            foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
-            {
-                Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
-                Spine.StandInArt.DefineEvent("L_baozha" + colour, 0.2f, "zhen");
-            }
-            // The colour bomb goes off at "YJ_tiao" in its "TC" (ColorBombManager).
-            Spine.StandInArt.DefineEvent("TC", 0.5f, "YJ_tiao");
-            // The hero's victory jump throws the sweets at "fang" (Anim_Victory).
-            Spine.StandInArt.DefineEvent("win_TZ", 0.5f, "fang");
-            // The freed sun, leaving, clears the clouds at "yun", brings in the squares hidden under them at "diban_ruchang"
-            // and drops their items at "DL_yuanjian" (PendItemManager).
-            Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.2f, "yun");
-            Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.4f, "diban_ruchang");
-            Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.6f, "DL_yuanjian");
-        }
+        // The colour bomb goes off at "YJ_tiao" in its "TC" (ColorBombManager).
+        Spine.StandInArt.DefineEvent("TC", 0.5f, "YJ_tiao");
+        // The hero's victory jump throws the sweets at "fang" (Anim_Victory).
+        Spine.StandInArt.DefineEvent("win_TZ", 0.5f, "fang");
+        // The freed sun, leaving, clears the clouds at "yun", brings in the squares hidden under them at "diban_ruchang"
+        // and drops their items at "DL_yuanjian" (PendItemManager).
+        Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.2f, "yun");
+        Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.4f, "diban_ruchang");
+        Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.6f, "DL_yuanjian");
 
         // Prefabs that the scene's fields hold (assets: out of the scene until instantiated).
         GameObject[] floors = { BoardFloor("Floor_0"), BoardFloor("Floor_1") };
