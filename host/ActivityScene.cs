@@ -46,62 +46,9 @@ public static partial class Scenes
         cfg._activityEnergy = data._activityEnergy;
     }
 
-    static Sprite[] ActSprites(int n)
-    {
-        Sprite[] s = new Sprite[n];
-        for (int i = 0; i < n; i++)
-        {
-            s[i] = new Sprite();
-        }
-        return s;
-    }
-
-    static Image ActImage(string name, Transform parent)
-    {
-        return Object(name, parent, typeof(Image)).GetComponent<Image>();
-    }
-
-    static Image[] ActImages(string name, Transform parent, int n)
-    {
-        Image[] a = new Image[n];
-        for (int i = 0; i < n; i++)
-        {
-            a[i] = ActImage(name + i, parent);
-        }
-        return a;
-    }
-
-    static Text ActText(string name, Transform parent)
-    {
-        return Object(name, parent, typeof(Text)).GetComponent<Text>();
-    }
-
-    static Text[] ActTexts(string name, Transform parent, int n)
-    {
-        Text[] a = new Text[n];
-        for (int i = 0; i < n; i++)
-        {
-            a[i] = ActText(name + i, parent);
-        }
-        return a;
-    }
-
     static GameObject ActPrefab(string name)
     {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        Engine.RegisterResource("Prefabs/" + name, go);
-        go.AddComponent<Canvas>();
-        return go;
-    }
-
-    // A button whose onClick calls target.method (the Inspector's persistent call).
-    static GameObject ActButton(string name, Transform parent, MonoBehaviour target, string method)
-    {
-        GameObject go = Object(name, parent, typeof(Image), typeof(Button));
-        PersistentCall call = go.AddComponent<PersistentCall>();
-        call.target = target;
-        call.method = method;
-        return go;
+        return Prefab("Prefabs/" + name, typeof(Canvas));
     }
 
     // An effect as the energy popups hold it: child 0 / child 0 carries the ParticleSystem.
@@ -127,10 +74,10 @@ public static partial class Scenes
     // Sets the head frame fields that the activity popups share (the player's picture and its VIP frame).
     static void ActHead(MonoBehaviour popup, Transform scaler, string img, string big, string small, string sprites)
     {
-        Set(popup, img, ActImage("Head", scaler));
-        Set(popup, big, ActImage("HeadFrameBig", scaler));
-        Set(popup, small, ActImage("HeadFrameSmall", scaler));
-        Set(popup, sprites, ActSprites(4));
+        Set(popup, img, Add<Image>("Head", scaler));
+        Set(popup, big, Add<Image>("HeadFrameBig", scaler));
+        Set(popup, small, Add<Image>("HeadFrameSmall", scaler));
+        Set(popup, sprites, BlankSprites(4));
     }
 
     // The map scene's activity manager: the activity and energy entry buttons (ActivityButton), the
@@ -146,11 +93,11 @@ public static partial class Scenes
         Set(manage, "_activityEnergyButton", energyButton);
         Set(manage, "activityPopups", new[] { IcePopup(), PearlPopup(), RichManPopup(), ChallengePopup() });
         Set(manage, "activityEnergyPopups", new[] { null, OneWinPopup(), TotalWinPopup() });
-        Set(manage, "activitySprite", ActSprites(4));
-        Set(manage, "activityEnergySprite", ActSprites(3));
-        Set(manage, "activityEnergySpriteBg", ActSprites(3));
-        Set(manage, "activityBtnBgSprites", ActSprites(2));
-        Set(manage, "activityTimeBgSprites", ActSprites(2));
+        Set(manage, "activitySprite", BlankSprites(4));
+        Set(manage, "activityEnergySprite", BlankSprites(3));
+        Set(manage, "activityEnergySpriteBg", BlankSprites(3));
+        Set(manage, "activityBtnBgSprites", BlankSprites(2));
+        Set(manage, "activityTimeBgSprites", BlankSprites(2));
         manage.activityIconCurve = new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(0.5f, 1.03f), new Keyframe(1f, 1f));
         Set(manage, "activityRankRoot", Object("ActivityRankRoot", go.transform));
         Set(manage, "activityRankPrefab", ChallengeRankPrefab());
@@ -162,13 +109,13 @@ public static partial class Scenes
 
     static GameObject ActivityEntry(string name, Transform parent, ActivityManage manage, string method)
     {
-        GameObject go = ActButton(name, parent, manage, method);
+        GameObject go = OnClick(Object(name, parent, typeof(Image)), manage, method);
         ActivityButton entry = go.AddComponent<ActivityButton>();
         Set(entry, "_activityBtn", go.GetComponent<Button>());
-        Set(entry, "_bgImg", ActImage("Bg", go.transform));
-        Set(entry, "_activityImg", ActImage("Icon", go.transform));
-        Set(entry, "_timeBgImg", ActImage("TimeBg", go.transform));
-        Set(entry, "_timeText", ActText("Text_Time", go.transform));
+        Set(entry, "_bgImg", Add<Image>("Bg", go.transform));
+        Set(entry, "_activityImg", Add<Image>("Icon", go.transform));
+        Set(entry, "_timeBgImg", Add<Image>("TimeBg", go.transform));
+        Set(entry, "_timeText", Add<Text>("Text_Time", go.transform));
         // the energy progress: [0] four win marks under child 1, [1] a bar under child 1
         GameObject marks = Object("OneWinValue", go.transform);
         Object("Bg", marks.transform);
@@ -188,7 +135,7 @@ public static partial class Scenes
         ActivityIce ice = go.AddComponent<ActivityIce>();
         Transform scaler = Object("Scaler", go.transform, typeof(CanvasGroup)).transform;
         Transform row = Object("Levels", scaler).transform;
-        Image[] level = ActImages("Level", row, levels);
+        Image[] level = Many<Image>("Level", row, levels);
         for (int i = 0; i < levels; i++)
         {
             level[i].transform.localPosition = new Vector3(i * 150f, 0f, 0f);
@@ -199,17 +146,17 @@ public static partial class Scenes
         GameObject snow = ActPrefab("SnowSugar");
         snow.AddComponent<SkeletonAnimation>();
         Set(ice, "m_Scaler", scaler.gameObject);
-        Set(ice, "levelSprite", ActSprites(3));
+        Set(ice, "levelSprite", BlankSprites(3));
         Set(ice, "level", level);
         Set(ice, "snowAnimGo", snow);
         Set(ice, "giftPackAnim", gift.GetComponent<SkeletonAnimation>());
-        Set(ice, "countDown", ActText("Text_CountDown", scaler));
+        Set(ice, "countDown", Add<Text>("Text_CountDown", scaler));
         Set(ice, "snowAnimCurve", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
         ActHead(ice, scaler, "m_HeadImg", "headFrameBig", "headFrameSmall", "headFrameSprite");
         Set(ice, "step", Object("Step", scaler, typeof(Image)));
         Set(ice, "curtain1", Object("Curtain", go.transform, typeof(Image)));
-        Set(ice, "playButton", ActButton("Button_Play", scaler, ice, "playButtonClick"));
-        ActButton("Button_Close", scaler, ice, "CloseButtonClick");
+        Set(ice, "playButton", OnClick(Object("Button_Play", scaler, typeof(Image)), ice, "playButtonClick"));
+        OnClick(Object("Button_Close", scaler, typeof(Image)), ice, "CloseButtonClick");
         return go;
     }
 
@@ -220,9 +167,9 @@ public static partial class Scenes
         ActivityPearl pearl = go.AddComponent<ActivityPearl>();
         Transform scaler = Object("Scaler", go.transform, typeof(CanvasGroup)).transform;
         Set(pearl, "m_Scaler", scaler.gameObject);
-        Set(pearl, "playButton", ActButton("Button_Play", scaler, pearl, "playButtonClick"));
-        Set(pearl, "levelText", ActText("Text_Level", scaler));
-        ActButton("Button_Close", scaler, pearl, "CloseButtonClick");
+        Set(pearl, "playButton", OnClick(Object("Button_Play", scaler, typeof(Image)), pearl, "playButtonClick"));
+        Set(pearl, "levelText", Add<Text>("Text_Level", scaler));
+        OnClick(Object("Button_Close", scaler, typeof(Image)), pearl, "CloseButtonClick");
         return go;
     }
 
@@ -238,22 +185,22 @@ public static partial class Scenes
             Object("Shut", p.transform, typeof(Image));
             Object("Open", p.transform, typeof(Image)).SetActive(false);
         }
-        GameObject dice = ActButton("Button_Dice", scaler, rich, "ClickDice");
-        GameObject play = ActButton("Button_Play", scaler, rich, "PlayStart");
+        GameObject dice = OnClick(Object("Button_Dice", scaler, typeof(Image)), rich, "ClickDice");
+        GameObject play = OnClick(Object("Button_Play", scaler, typeof(Image)), rich, "PlayStart");
         play.SetActive(false);
         Set(rich, "m_Scaler", scaler.gameObject);
         Set(rich, "levelPoints", points);
         Set(rich, "smallPerson", Object("SmallPerson", scaler, typeof(Image)));
-        Set(rich, "countDown", ActText("Text_CountDown", scaler));
+        Set(rich, "countDown", Add<Text>("Text_CountDown", scaler));
         Set(rich, "diceButton", dice.GetComponent<Button>());
         Set(rich, "PlayButton", play);
-        Set(rich, "diceAnimationFrame", ActSprites(3));
+        Set(rich, "diceAnimationFrame", BlankSprites(3));
         foreach (string f in new[] { "diceResult1Frame", "diceResult2Frame", "diceResult3Frame", "diceResult4Frame", "diceResult5Frame", "diceResult6Frame" })
         {
-            Set(rich, f, ActSprites(2));
+            Set(rich, f, BlankSprites(2));
         }
         ActHead(rich, scaler, "profileImage", "profileOutsideImage", "profileInsideImage", "profileFrameSprite");
-        ActButton("Button_Close", scaler, rich, "CloseButtonClick");
+        OnClick(Object("Button_Close", scaler, typeof(Image)), rich, "CloseButtonClick");
         return go;
     }
 
@@ -268,33 +215,33 @@ public static partial class Scenes
         GameObject fail = Object("Fail", scaler);
         Set(ch, "m_Scaler", scaler.gameObject);
         Set(ch, "m_Shade", Object("Shade", go.transform, typeof(Image)));
-        Set(ch, "_giftSprite", ActSprites(5));
+        Set(ch, "_giftSprite", BlankSprites(5));
         Set(ch, "_startObj", start);
         Set(ch, "_startLight", Object("Light", start.transform));
-        Set(ch, "_giftImg", ActImages("Gift", start.transform, 3));
-        Set(ch, "_giftNumText", ActTexts("GiftNum", start.transform, 3));
-        Set(ch, "_countDownText", ActText("Text_CountDown", start.transform));
-        ActButton("Button_Ok", start.transform, ch, "startOkButtonClick");
+        Set(ch, "_giftImg", Many<Image>("Gift", start.transform, 3));
+        Set(ch, "_giftNumText", Many<Text>("GiftNum", start.transform, 3));
+        Set(ch, "_countDownText", Add<Text>("Text_CountDown", start.transform));
+        OnClick(Object("Button_Ok", start.transform, typeof(Image)), ch, "startOkButtonClick");
         Set(ch, "_winObj", win);
         Set(ch, "_winLight", Object("Light", win.transform));
-        Set(ch, "_giftWinImg", ActImages("Gift", win.transform, 3));
-        Set(ch, "_giftWinNumText", ActTexts("GiftNum", win.transform, 3));
-        Set(ch, "_rankWinHeadImg", ActImages("Head", win.transform, 3));
-        Set(ch, "_rankWinHeadBgImg", ActImages("HeadBg", win.transform, 3));
-        Set(ch, "_rankWinLevelText", ActTexts("Level", win.transform, 3));
-        Set(ch, "_rankWinVipImg", ActImages("Vip", win.transform, 3));
-        ActButton("Button_Claim", win.transform, ch, "claimButtonClick");
+        Set(ch, "_giftWinImg", Many<Image>("Gift", win.transform, 3));
+        Set(ch, "_giftWinNumText", Many<Text>("GiftNum", win.transform, 3));
+        Set(ch, "_rankWinHeadImg", Many<Image>("Head", win.transform, 3));
+        Set(ch, "_rankWinHeadBgImg", Many<Image>("HeadBg", win.transform, 3));
+        Set(ch, "_rankWinLevelText", Many<Text>("Level", win.transform, 3));
+        Set(ch, "_rankWinVipImg", Many<Image>("Vip", win.transform, 3));
+        OnClick(Object("Button_Claim", win.transform, typeof(Image)), ch, "claimButtonClick");
         Set(ch, "_failObj", fail);
-        Set(ch, "_giftFailImg", ActImages("Gift", fail.transform, 3));
-        Set(ch, "_giftFailNumText", ActTexts("GiftNum", fail.transform, 3));
-        Set(ch, "_rankFailHeadImg", ActImages("Head", fail.transform, 3));
-        Set(ch, "_rankFailHeadBgImg", ActImages("HeadBg", fail.transform, 3));
-        Set(ch, "_rankFailLevelText", ActTexts("Level", fail.transform, 3));
-        Set(ch, "_rankFailVipImg", ActImages("Vip", fail.transform, 3));
+        Set(ch, "_giftFailImg", Many<Image>("Gift", fail.transform, 3));
+        Set(ch, "_giftFailNumText", Many<Text>("GiftNum", fail.transform, 3));
+        Set(ch, "_rankFailHeadImg", Many<Image>("Head", fail.transform, 3));
+        Set(ch, "_rankFailHeadBgImg", Many<Image>("HeadBg", fail.transform, 3));
+        Set(ch, "_rankFailLevelText", Many<Text>("Level", fail.transform, 3));
+        Set(ch, "_rankFailVipImg", Many<Image>("Vip", fail.transform, 3));
         Set(ch, "_failFlagRect", Object("Flag", fail.transform).GetComponent<RectTransform>());
-        ActButton("Button_Ok", fail.transform, ch, "failOkButtonClick");
-        Set(ch, "_headSprite", ActSprites(2));
-        Set(ch, "_headBgSprite", ActSprites(2));
+        OnClick(Object("Button_Ok", fail.transform, typeof(Image)), ch, "failOkButtonClick");
+        Set(ch, "_headSprite", BlankSprites(2));
+        Set(ch, "_headBgSprite", BlankSprites(2));
         Set(ch, "m_HeadSpr", new Sprite());
         return go;
     }
@@ -313,22 +260,22 @@ public static partial class Scenes
             pos[i] = Object("Pos" + i, par).GetComponent<RectTransform>();
             pos[i].localPosition = new Vector3(0f, 200f - 100f * i, 0f);
             words[i] = Object("Word", pos[i]);
-            wordTexts[i] = ActText("Text", words[i].transform);
+            wordTexts[i] = Add<Text>("Text", words[i].transform);
         }
         Set(rank, "_rankParRect", par.GetComponent<RectTransform>());
-        Set(rank, "_rankFlagFillImg", ActImage("Flag", go.transform));
-        Set(rank, "_rankHeadImg", new[] { ActImage("Head", pos[0]), ActImage("Head", pos[1]), ActImage("Head", pos[2]) });
-        Set(rank, "_rankLevelText", new[] { ActText("Level", pos[0]), ActText("Level", pos[1]), ActText("Level", pos[2]) });
-        Set(rank, "_headSprite", ActSprites(2));
+        Set(rank, "_rankFlagFillImg", Add<Image>("Flag", go.transform));
+        Set(rank, "_rankHeadImg", new[] { Add<Image>("Head", pos[0]), Add<Image>("Head", pos[1]), Add<Image>("Head", pos[2]) });
+        Set(rank, "_rankLevelText", new[] { Add<Text>("Level", pos[0]), Add<Text>("Level", pos[1]), Add<Text>("Level", pos[2]) });
+        Set(rank, "_headSprite", BlankSprites(2));
         Set(rank, "_rankWordObj", words);
         Set(rank, "_rankWordText", wordTexts);
-        Set(rank, "_rankHeadBgImg", new[] { ActImage("HeadBg", pos[0]), ActImage("HeadBg", pos[1]), ActImage("HeadBg", pos[2]) });
-        Set(rank, "_rankVipImg", new[] { ActImage("Vip", pos[0]), ActImage("Vip", pos[1]), ActImage("Vip", pos[2]) });
-        Set(rank, "_headBgSpr", ActSprites(2));
+        Set(rank, "_rankHeadBgImg", new[] { Add<Image>("HeadBg", pos[0]), Add<Image>("HeadBg", pos[1]), Add<Image>("HeadBg", pos[2]) });
+        Set(rank, "_rankVipImg", new[] { Add<Image>("Vip", pos[0]), Add<Image>("Vip", pos[1]), Add<Image>("Vip", pos[2]) });
+        Set(rank, "_headBgSpr", BlankSprites(2));
         Set(rank, "_rankPos", pos);
         Set(rank, "m_HeadSpr", new Sprite());
         Set(rank, "_leftUpCur", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(0.5f, 1f), new Keyframe(1f, 0f)));
-        ActButton("Button_Head", go.transform, rank, "HeadClick");
+        OnClick(Object("Button_Head", go.transform, typeof(Image)), rank, "HeadClick");
         return go;
     }
 
@@ -381,11 +328,11 @@ public static partial class Scenes
         Set(win, "Curve_MultyItemLoop_Scale", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
         Set(win, "Curve_Shine_MultyItemLoop", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f)));
         Set(win, "showMaterial", new Material((Shader)null));
-        Set(win, "giftPackAnim", Object("GiftPack", scaler, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
+        Set(win, "giftPackAnim", Add<SkeletonAnimation>("GiftPack", scaler));
         ActHead(win, scaler, "m_HeadImg", "headFrameBig", "headFrameSmall", "headFrameSprite");
-        Set(win, "countDown", ActText("Text_CountDown", scaler));
-        Set(win, "playButton", ActButton("Button_Play", scaler, win, "playButtonClick"));
-        Set(win, "closeButton", ActButton("Button_Close", scaler, win, "CloseButtonClick"));
+        Set(win, "countDown", Add<Text>("Text_CountDown", scaler));
+        Set(win, "playButton", OnClick(Object("Button_Play", scaler, typeof(Image)), win, "playButtonClick"));
+        Set(win, "closeButton", OnClick(Object("Button_Close", scaler, typeof(Image)), win, "CloseButtonClick"));
         Set(win, "_giftParGos", gifts);
         Set(win, "pathTrans", paths);
         return go;
@@ -430,18 +377,18 @@ public static partial class Scenes
         Set(total, "Curve_MultyItemLoop_Scale", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
         Set(total, "Curve_Shine_MultyItemLoop", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 0f)));
         Set(total, "showMaterial", new Material((Shader)null));
-        Set(total, "giftPackAnim", Object("GiftPack", scaler, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
-        Set(total, "countDown", ActText("Text_CountDown", scaler));
+        Set(total, "giftPackAnim", Add<SkeletonAnimation>("GiftPack", scaler));
+        Set(total, "countDown", Add<Text>("Text_CountDown", scaler));
         ActHead(total, scaler, "m_HeadImg", "headFrameBig", "headFrameSmall", "headFrameSprite");
         Set(total, "step", Object("Step", scaler));
-        Set(total, "playButton", ActButton("Button_Play", scaler, total, "playButtonClick"));
-        Set(total, "closeButton", ActButton("Button_Close", scaler, total, "CloseButtonClick"));
+        Set(total, "playButton", OnClick(Object("Button_Play", scaler, typeof(Image)), total, "playButtonClick"));
+        Set(total, "closeButton", OnClick(Object("Button_Close", scaler, typeof(Image)), total, "CloseButtonClick"));
         Set(total, "moveHeartGos", moveHearts);
         Set(total, "centerMoveGos", Object("Center", scaler));
         Transform heart = Object("Heart", scaler).transform;
         Set(total, "AddHeart_Image", Object("AddHeart_Image", heart, typeof(Image)));
-        Set(total, "m_Timer", ActText("Text_Timer", heart));
-        Set(total, "m_heart", ActText("Text_Heart", heart));
+        Set(total, "m_Timer", Add<Text>("Text_Timer", heart));
+        Set(total, "m_heart", Add<Text>("Text_Heart", heart));
         Set(total, "LifeUnlimitedImage", Object("LifeUnlimitedImage", heart, typeof(Image)));
         Set(total, "heartGo", heart.gameObject);
         return go;
@@ -468,9 +415,9 @@ public static partial class Scenes
             Set(gifts[i], "rectTrans", g.GetComponent<RectTransform>());
             Set(gifts[i], "Img_Gift", g.GetComponent<Image>());
             Set(gifts[i], "Curve_Scale", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
-            Set(gifts[i], "ColorSprites", ActSprites(12));
+            Set(gifts[i], "ColorSprites", BlankSprites(12));
         }
-        Set(board, "_Anim_giftBord", Object("GiftBoard", go.transform, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
+        Set(board, "_Anim_giftBord", Add<SkeletonAnimation>("GiftBoard", go.transform));
         Set(board, "_boneFollower", Object("BoneFollower", go.transform).transform);
         Set(board, "_gifts", gifts);
         return board;
@@ -491,8 +438,8 @@ public static partial class Scenes
         end.target = tips;
         end.method = "ui_destroy";
         Set(tips, "_out", new Tween[] { fade });
-        ActButton("Button_Yes", scaler, tips, "ui_btnYes");
-        ActButton("Button_No", scaler, tips, "ui_btnNo");
+        OnClick(Object("Button_Yes", scaler, typeof(Image)), tips, "ui_btnYes");
+        OnClick(Object("Button_No", scaler, typeof(Image)), tips, "ui_btnNo");
         return go;
     }
 

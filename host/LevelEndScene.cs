@@ -12,24 +12,11 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
-    static bool s_LevelEndArtKeyed;
-    static bool s_LevelEndArtHooked;
-
-    // The Spine events that the tools wait for, keyed once (they add up over scene loads): the hammer and the
-    // fly broom strike at "yuanjian_baozha" and stay until the items they struck are gone; the swapping hand puts
-    // its item down at "yuanjian_DL" and lets go at "yuanjian_R" as it moves out.
+    // The Spine events that the tools wait for: the hammer and the fly broom strike at "yuanjian_baozha" and
+    // stay until the items they struck are gone; the swapping hand puts its item down at "yuanjian_DL" and lets
+    // go at "yuanjian_R" as it moves out.
     static void LevelEndArt()
     {
-        if (!s_LevelEndArtHooked)
-        {
-            s_LevelEndArtHooked = true;
-            Engine.Resetting += () => s_LevelEndArtKeyed = false;
-        }
-        if (s_LevelEndArtKeyed)
-        {
-            return;
-        }
-        s_LevelEndArtKeyed = true;
         // (the board waits for the strike's lightnings while the tool is still there: the tools stay a while)
         Spine.StandInArt.Define(M_Functions.Tool_Hammer_Launch, 3f);
         Spine.StandInArt.Define(M_Functions.Tool_FlyBroom_Launch, 3f);
@@ -45,7 +32,7 @@ public static partial class Scenes
     public static GameObject FailPopup()
     {
         GameObject go = Prefab("LevelScene/PopupCanvas_Fail", typeof(Canvas));
-        Image curtain = Object("Curtain", go.transform, typeof(Image)).GetComponent<Image>();
+        Image curtain = Add<Image>("Curtain", go.transform);
         Transform scaler = Object("Scaler", Object("Scaler", go.transform).transform).transform;
         Transform level = Object("Background_Level", scaler).transform;
         Transform info = Object("LevelInfo", level).transform;
@@ -73,8 +60,8 @@ public static partial class Scenes
         OnClick(close, fail, "OnButtonClick", "Button_Close");
         Set(fail, "m_GetMovesPopup", GetMorePrefab());
         Set(fail, "Button_Close", close);
-        Set(fail, "Text_TryAgain", Label("Text", again.transform));
-        Set(fail, "Text_Level", Label("Text_Level", info));
+        Set(fail, "Text_TryAgain", Add<Text>("Text", again.transform));
+        Set(fail, "Text_Level", Add<Text>("Text_Level", info));
         Set(fail, "FailLight", light.GetComponent<SkeletonAnimation>());
         Set(fail, "LevelInfo", info);
         Set(fail, "LightBgPrefab", Prefab("LevelScene/FailLightBg", typeof(ParticleSystem)));
@@ -99,24 +86,24 @@ public static partial class Scenes
         Transform scaler = Object("Scaler", outer).transform;
         Transform level = Object("Background_Level", scaler).transform;
         Object("Button_Close", level, typeof(Image));
-        Text describe = Label("Text_Describe", level);
+        Text describe = Add<Text>("Text_Describe", level);
         GameObject playOn = Object("PlayOn", level, typeof(Image));
-        Label("Text", playOn.transform);
-        Label("Text_Count", Object("GoldBar", playOn.transform).transform);
+        Add<Text>("Text", playOn.transform);
+        Add<Text>("Text_Count", Object("GoldBar", playOn.transform).transform);
         GameObject goldNormal = Object("GoldImg_Normal", playOn.transform, typeof(Image));
         GameObject goldVip = Object("GoldImg_VIP", playOn.transform, typeof(Image));
         goldVip.SetActive(false);
         GameObject discount = Object("DiscountPlayOn", level, typeof(Image));
-        Text reviveGolds = Label("Text", discount.transform);
-        Label("Text_Count", Object("OldGoldBar", discount.transform).transform);
-        Label("Text_Count", Object("GoldBar", discount.transform).transform);
+        Text reviveGolds = Add<Text>("Text", discount.transform);
+        Add<Text>("Text_Count", Object("OldGoldBar", discount.transform).transform);
+        Add<Text>("Text_Count", Object("GoldBar", discount.transform).transform);
         discount.SetActive(false);
         Transform goals = Object("Goals", level).transform;
         for (int i = 1; i <= 3; i++)
         {
             Transform goal = Object("Goal" + i, goals).transform;
             Object("Target", goal, typeof(Image));
-            Label("Text_Count", goal);
+            Add<Text>("Text_Count", goal);
             Object("Image", goal, typeof(Image));
             Object("Image_Leak", goal, typeof(Image));
             Object("Image_Full", goal, typeof(Image));
@@ -124,7 +111,7 @@ public static partial class Scenes
         Object("GoalBoss", level);
         Transform newAds = Object("NewAds", Object("ads", outer).transform).transform;
         GameObject ads = Object("Ads", newAds, typeof(Image));
-        Text reviveAds = Label("Text", ads.transform);
+        Text reviveAds = Add<Text>("Text", ads.transform);
         Transform gold = Object("Gold", go.transform, typeof(Image)).transform;
         BuyMovesManager buy = go.AddComponent<BuyMovesManager>();
         buy.Shop = ShopPopup();
@@ -138,7 +125,7 @@ public static partial class Scenes
         Set(buy, "ActivityTips", ActivityTipsPopup());
         Set(buy, "ActivityEnergyTips", ActivityEnergyTipsPopup());
         Set(buy, "_goldRect", gold.GetComponent<RectTransform>());
-        Set(buy, "_text_gold", Label("Text_Gold", gold));
+        Set(buy, "_text_gold", Add<Text>("Text_Gold", gold));
         DefaultCurves(buy);
         return go;
     }
@@ -157,9 +144,9 @@ public static partial class Scenes
         Set(exit, "activityTips", ActivityTipsPopup());
         Set(exit, "activityEnergyTips", ActivityEnergyTipsPopup());
         Set(exit, "_out", new Tween[] { OutTween(scaler, exit, "ui_destroy") });
-        Set(exit, "Text_Title", Label("Text_Title", scaler));
-        Set(exit, "Text_Describe", Label("Text_Describe", scaler));
-        Set(exit, "Text_OK", Label("Text", ok.transform));
+        Set(exit, "Text_Title", Add<Text>("Text_Title", scaler));
+        Set(exit, "Text_Describe", Add<Text>("Text_Describe", scaler));
+        Set(exit, "Text_OK", Add<Text>("Text", ok.transform));
         return go;
     }
 
@@ -169,7 +156,7 @@ public static partial class Scenes
     {
         GameObject go = Prefab("LevelScene/ActivityTips", typeof(Canvas));
         Transform scaler = Object("Scaler", go.transform).transform;
-        Label("Text", scaler);
+        Add<Text>("Text", scaler);
         GameObject yes = Object("Button_Yes", scaler, typeof(Image));
         GameObject no = Object("Button_No", scaler, typeof(Image));
         ActivityTips tips = go.AddComponent<ActivityTips>();
@@ -202,9 +189,9 @@ public static partial class Scenes
         GameObject go = Object(name, parent, typeof(MeshRenderer), typeof(SkeletonAnimation));
         go.tag = "ToolButton";
         Object("Button", go.transform, typeof(Image));
-        Label("Text_Count", Object("suiliang_diban", go.transform, typeof(Image)).transform);
+        Add<Text>("Text_Count", Object("suiliang_diban", go.transform, typeof(Image)).transform);
         GameObject free = Object("FreeBoard", go.transform, typeof(Image));
-        Text freeTime = Label("Text_FreeTime", free.transform);
+        Text freeTime = Add<Text>("Text_FreeTime", free.transform);
         free.SetActive(false);
         ToolManager tool = go.AddComponent<ToolManager>();
         tool.m_ItemPark = getMore;
@@ -222,7 +209,7 @@ public static partial class Scenes
         Object("Button_Close", level, typeof(Image));
         Object("Image", Object("Item", level).transform, typeof(Image));
         GameObject buy = Object("Buy", level, typeof(Image));
-        Label("Text_Count", Object("GoldBar", buy.transform).transform);
+        Add<Text>("Text_Count", Object("GoldBar", buy.transform).transform);
         GameObject goldNormal = Object("GoldImg_Normal", buy.transform, typeof(Image));
         GameObject goldVip = Object("GoldImg_VIP", buy.transform, typeof(Image));
         goldVip.SetActive(false);
@@ -232,12 +219,12 @@ public static partial class Scenes
         Set(more, "Shop", ShopPopup());
         Set(more, "GoldImg_Normal", goldNormal);
         Set(more, "GoldImg_VIP", goldVip);
-        Set(more, "Text_Item", Label("Text_Item", level));
-        Set(more, "Text_Title", Label("Text_Title", scaler));
-        Set(more, "Text_Buy", Label("Text", buy.transform));
-        Set(more, "m_Text_Discribe", Label("Text_Describe", level));
+        Set(more, "Text_Item", Add<Text>("Text_Item", level));
+        Set(more, "Text_Title", Add<Text>("Text_Title", scaler));
+        Set(more, "Text_Buy", Add<Text>("Text", buy.transform));
+        Set(more, "m_Text_Discribe", Add<Text>("Text_Describe", level));
         Set(more, "_goldRect", gold.GetComponent<RectTransform>());
-        Set(more, "_text_gold", Label("Text_Gold", gold));
+        Set(more, "_text_gold", Add<Text>("Text_Gold", gold));
         DefaultCurves(more);
         return go;
     }
@@ -255,7 +242,7 @@ public static partial class Scenes
         }
         Object("Image_Button", scaler, typeof(Image));
         Transform hero = Object("HeroUI", scaler).transform;
-        Label("Text", Object("GuideText", hero, typeof(Image)).transform);
+        Add<Text>("Text", Object("GuideText", hero, typeof(Image)).transform);
         GameObject heroAnim = Object("Hero", hero, typeof(MeshRenderer), typeof(SkeletonAnimation));
         GameObject finger = Object("FingerRoot", scaler);
         SkeletonAnimation fingerAnim = Object("Finger", finger.transform, typeof(MeshRenderer), typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
@@ -280,7 +267,7 @@ public static partial class Scenes
         }
         scaler.Find("FlyPoint").localPosition = new Vector3(0f, -600f, 0f);
         GameObject replay = Object("Button_Replay", scaler, typeof(Image));
-        Label("Text", replay.transform);
+        Add<Text>("Text", replay.transform);
         GuiClickCall call = replay.AddComponent<GuiClickCall>();
         call.target = popup;
         call.method = "ui_btnReplay";

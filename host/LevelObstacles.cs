@@ -19,7 +19,7 @@ public static partial class Scenes
         GameObject flag = Object("Text_ItemFlag", go.transform, typeof(MeshRenderer), typeof(TextMesh));
         flag.SetActive(false);   // shown only for a bomb box (SetItemMachineItemSprite)
         Set(machine, "Text_ItemFlag", flag.GetComponent<TextMesh>());
-        Set(machine, "Image_Item", Object("Image_Item", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>());
+        Set(machine, "Image_Item", Add<SpriteRenderer>("Image_Item", go.transform));
         foreach (string sprites in new[] { "Sprite_CrossMarchItems", "Sprite_FourMarch_ColumnItems", "Sprite_FourMarch_RowItems", "Sprite_ColorBooks", "Sprite_NormalItems" })
         {
             Set(machine, sprites, BlankSprites(7));   // one per colour
@@ -50,8 +50,8 @@ public static partial class Scenes
         SpriteRenderer[] corners = new SpriteRenderer[4], frames = new SpriteRenderer[4];
         for (int i = 0; i < 4; i++)
         {
-            corners[i] = Object("Corner" + i, go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-            frames[i] = Object("Frame" + i, go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+            corners[i] = Add<SpriteRenderer>("Corner" + i, go.transform);
+            frames[i] = Add<SpriteRenderer>("Frame" + i, go.transform);
             frames[i].gameObject.SetActive(false);   // ChangeSprite shows the pieces the area's shape needs
         }
         Set(block, "spriteRenderer", corners);
@@ -77,9 +77,9 @@ public static partial class Scenes
     {
         GameObject go = Prefab("LevelScene/ExtendBomb", typeof(Canvas), typeof(Animation), typeof(ExtendBombManager));
         ExtendBombManager bomb = go.GetComponent<ExtendBombManager>();
-        Set(bomb, "targetItem", Object("TargetItem", go.transform, typeof(Image)).GetComponent<Image>());
-        Set(bomb, "frame", Object("Frame", go.transform, typeof(Image)).GetComponent<Image>());
-        Set(bomb, "needNumText", Object("NeedNum", go.transform, typeof(Text)).GetComponent<Text>());
+        Set(bomb, "targetItem", Add<Image>("TargetItem", go.transform));
+        Set(bomb, "frame", Add<Image>("Frame", go.transform));
+        Set(bomb, "needNumText", Add<Text>("NeedNum", go.transform));
         GameObject end = Object("EndImage", go.transform, typeof(Image));
         end.SetActive(false);
         Set(bomb, "endImage", end);

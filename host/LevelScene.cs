@@ -121,15 +121,15 @@ public static partial class Scenes
             Object("SkillType_Image", Object("SkillType", s).transform, typeof(Image));
         }
         Object("Step_Text", frame, typeof(Text));
-        Set(head, "m_ScoreText", Object("Score_Text", frame, typeof(Text)).GetComponent<Text>());
+        Set(head, "m_ScoreText", Add<Text>("Score_Text", frame));
         Set(head, "m_Stars", BlankSprites(4));
         Set(head, "m_SkillIcons", BlankSprites(16));
         Set(head, "m_StarGos", new[] { Object("Star1", bar, typeof(Image)), Object("Star2", bar, typeof(Image)), Object("Star3", bar, typeof(Image)) });
         Set(head, "m_Hero", Object("Hero", frame));
-        Set(head, "_jokerAni", Object("Joker", frame, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
+        Set(head, "_jokerAni", Add<SkeletonAnimation>("Joker", frame));
         Set(head, "m_collectionGroup", conditions.GetComponent<HorizontalLayoutGroup>());
-        Set(head, "skillShadowImage", Object("SkillShadow", frame, typeof(Image)).GetComponent<Image>());
-        Set(head, "Text_Rate", Object("Text_Rate", frame, typeof(Text)).GetComponent<Text>());
+        Set(head, "skillShadowImage", Add<Image>("SkillShadow", frame));
+        Set(head, "Text_Rate", Add<Text>("Text_Rate", frame));
         Set(head, "_imagePairs", new UIImg_Spr_Pairs[0]);
         Set(head, "_textPairs", new UIText_Color_Pairs[0]);
         Set(head, "_conditionFrame", conditions.GetComponent<RectTransform>());
@@ -231,20 +231,20 @@ public static partial class Scenes
         Set(menu, "_btnTestWin", Object("BtnTestWin", menuGo.transform, typeof(Button)));
         menu.ExitLevelCanvas = ExitLevelPopup();
         Set(menu, "_activeGifts", ActiveGiftsBoard(menu.transform));
-        SkillManManager hero = Object("SkillMan", menuGo.transform, typeof(SkillManManager)).GetComponent<SkillManManager>();
-        SkeletonAnimation heroAnim = Object("Anim_SkillMan", hero.transform, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
+        SkillManManager hero = Add<SkillManManager>("SkillMan", menuGo.transform);
+        SkeletonAnimation heroAnim = Add<SkeletonAnimation>("Anim_SkillMan", hero.transform);
         Set(heroAnim, "_animationName", "XH");   // the hero idles from the start (SkillManManager reads its loop as it collects)
         heroAnim.loop = true;
         Set(hero, "m_Anim_SkillMan", heroAnim);
         Set(hero, "m_scaler", Object("Scaler", hero.transform).transform);
-        Set(hero, "Text_CollectCount", Object("Text_CollectCount", hero.transform, typeof(Text)).GetComponent<Text>());
+        Set(hero, "Text_CollectCount", Add<Text>("Text_CollectCount", hero.transform));
         foreach (string image in new[] { "Image_CollectBar", "Image_CollectOrig", "Image_CollectFinal", "Image_CollectFill" })
         {
-            Set(hero, image, Object(image, hero.transform, typeof(Image)).GetComponent<Image>());
+            Set(hero, image, Add<Image>(image, hero.transform));
         }
         Set(head, "m_skillManager", hero);
         // The level's canvas moves the HUD in and out and plays the victory (PopupManager_Victory finds it by name).
-        UIHandler_Level ui = Object("GamePlayCanvas", null, typeof(UIHandler_Level)).GetComponent<UIHandler_Level>();
+        UIHandler_Level ui = Add<UIHandler_Level>("GamePlayCanvas", null);
         Set(ui, "_ui_Bottoms", new[] { tools });
         Set(ui, "_ui_Tops", new[] { uiHead.transform });
         Set(ui, "_ui_Hero", hero);
@@ -279,7 +279,7 @@ public static partial class Scenes
                     break;
                 case PoolType.Score_Show:
                     ScoreShowManager score = go.AddComponent<ScoreShowManager>();
-                    Set(score, "Text_Score", Object("Text_Score", go.transform, typeof(Text)).GetComponent<Text>());
+                    Set(score, "Text_Score", Add<Text>("Text_Score", go.transform));
                     Set(score, "m_animation", go.AddComponent<Animation>());
                     break;
             }
@@ -291,8 +291,8 @@ public static partial class Scenes
     {
         GameObject go = Prefab(name, typeof(SquareManager), typeof(SpriteRenderer));
         SquareManager square = go.GetComponent<SquareManager>();
-        square.m_lowerSpriteRender = Object("Lower", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
-        square.m_lowerSpriteRender2 = Object("Lower2", go.transform, typeof(SpriteRenderer)).GetComponent<SpriteRenderer>();
+        square.m_lowerSpriteRender = Add<SpriteRenderer>("Lower", go.transform);
+        square.m_lowerSpriteRender2 = Add<SpriteRenderer>("Lower2", go.transform);
         square.m_lowerSprites = BlankSprites(8);
         square.m_Blocks = new[] { Prefab("LevelScene/Lock", typeof(LockManager)) };
         Color[] colours = new Color[9];   // the floor flashes in the colour of what it clears (FloorShine: 0..8)
@@ -346,8 +346,8 @@ public static partial class Scenes
         }
         GameObject heroGo = Object("Hero", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation));
         LevelTargetManager target = go.AddComponent<LevelTargetManager>();
-        Set(target, "Title", Object("Title", scaler, typeof(Text)).GetComponent<Text>());
-        Set(target, "m_TextGoals", Object("Text_Goals", scaler, typeof(Text)).GetComponent<Text>());
+        Set(target, "Title", Add<Text>("Title", scaler));
+        Set(target, "m_TextGoals", Add<Text>("Text_Goals", scaler));
         Set(target, "_chaseAlpha", go.GetComponent<CanvasGroup>());
         Set(target, "_collectTarget", targets);
         Set(target, "_heroRender", heroGo.GetComponent<MeshRenderer>());
@@ -397,9 +397,9 @@ public static partial class Scenes
         Set(popup, "_starScale", Vector3.one);
         Set(popup, "_sndVictory", new AudioClip());
         Set(popup, "_btnNext", next);
-        Set(popup, "Text_Level", Object("Text_Level", part, typeof(Text)).GetComponent<Text>());
-        Set(popup, "Text_Next", Object("Text", next.transform, typeof(Text)).GetComponent<Text>());
-        Set(popup, "_curtain", Object("Curtain", go.transform, typeof(Image)).GetComponent<Image>());
+        Set(popup, "Text_Level", Add<Text>("Text_Level", part));
+        Set(popup, "Text_Next", Add<Text>("Text", next.transform));
+        Set(popup, "_curtain", Add<Image>("Curtain", go.transform));
         Set(popup, "goldenPig", pig);
         Set(popup, "progress", progress);
         Set(popup, "fallPoints", Object("FallPoints", scaler));
@@ -409,16 +409,6 @@ public static partial class Scenes
         DefaultCurves(popup);
         VictoryPigAndButtons(go);
         return go;
-    }
-
-    static Sprite[] BlankSprites(int count)
-    {
-        Sprite[] sprites = new Sprite[count];
-        for (int i = 0; i < count; i++)
-        {
-            sprites[i] = new Sprite();
-        }
-        return sprites;
     }
 
     // Unity's loader gives every serialized AnimationCurve a curve; the scene's are plain 0..1 ramps.

@@ -64,14 +64,7 @@ public static partial class Scenes
     // A prefab: a blank object taken out of the scene before its scripts are added.
     static GameObject MapPrefab(string name)
     {
-        GameObject go = Object(name, null);
-        Engine.RegisterResource(MapRes + name, go);
-        return go;
-    }
-
-    static T MapAdd<T>(string name, Transform parent) where T : Component
-    {
-        return Object(name, parent, typeof(T)).GetComponent<T>();
+        return Prefab(MapRes + name);
     }
 
     static Sprite MapSprite(string name)
@@ -89,21 +82,6 @@ public static partial class Scenes
         return sprites;
     }
 
-    static AnimationCurve MapCurve()
-    {
-        return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
-    }
-
-    static T[] MapMany<T>(string name, Transform parent, int count) where T : Component
-    {
-        T[] list = new T[count];
-        for (int i = 0; i < count; i++)
-        {
-            list[i] = MapAdd<T>(name + i, parent);
-        }
-        return list;
-    }
-
     // ---- the scene ----
 
     // The HUD at the top of the map: gold, hearts and their countdown, the golden pig and task buttons.
@@ -118,10 +96,10 @@ public static partial class Scenes
         Object("Add_button", heart, typeof(Image));
         Transform golds = Object("Golds", headTrans, typeof(Image)).transform;
 
-        Set(head, "m_Gold", MapAdd<Text>("Text_Gold", golds));
-        Set(head, "m_heart", MapAdd<Text>("Text_Heart", heart));
-        Set(head, "m_Timer", MapAdd<Text>("Text_Timer", heart));
-        Set(head, "_timerFullTxt", MapAdd<Text>("Text_Full", heart));
+        Set(head, "m_Gold", Add<Text>("Text_Gold", golds));
+        Set(head, "m_heart", Add<Text>("Text_Heart", heart));
+        Set(head, "m_Timer", Add<Text>("Text_Timer", heart));
+        Set(head, "_timerFullTxt", Add<Text>("Text_Full", heart));
         head._heartTrans = heart as RectTransform;
         head._goldTrans = golds as RectTransform;
         head._goldImgTrans = Object("GoldImg", golds, typeof(Image)).transform as RectTransform;
@@ -136,7 +114,7 @@ public static partial class Scenes
         GameObject pig = Object("GoldenPig", scaler, typeof(Image));
         Transform bar = Object("Bar", pig.transform, typeof(Image)).transform;
         Object("fill", bar, typeof(Image));
-        MapAdd<Text>("Text", bar);
+        Add<Text>("Text", bar);
         OnClick(pig, head, "ClickGoldenPigBtn");
         head._goldPig = pig;
 
@@ -151,7 +129,7 @@ public static partial class Scenes
         Set(head, "_FlyGold", flyGold);
         foreach (string curve in new string[] { "goldenPigButtonCurve", "goldenPigButtonScaleAppear", "goldenPigButtonRotApear", "_FlyGoldCurve", "_MoveCurve", "_ColorCurve", "_ScaleCurve" })
         {
-            Set(head, curve, MapCurve());
+            Set(head, curve, Ramp());
         }
         return head;
     }
@@ -164,7 +142,7 @@ public static partial class Scenes
         Transform t = go.transform;
 
         Set(maps, "_glbScaleTrans", Object("GlbScale", t).transform);
-        ScrollRect scroll = MapAdd<ScrollRect>("Scroll", t);
+        ScrollRect scroll = Add<ScrollRect>("Scroll", t);
         RectTransform view = (RectTransform)Object("View", scroll.transform).transform;
         view.sizeDelta = new Vector2(1080f, 1920f);
         scroll.content = view;
@@ -201,25 +179,25 @@ public static partial class Scenes
 
         foreach (string curve in new string[] { "_TaskIconIn", "_giftFlyGoldCurve", "positionCurve", "scaleCurve", "_colorCurve", "_jumpCurve", "_taskMoveCurve", "_taskScaleCurve" })
         {
-            Set(maps, curve, MapCurve());
+            Set(maps, curve, Ramp());
         }
 
         GameObject background = Object("BackGround", t, typeof(Image));
         Set(maps, "backGround", background);
-        Set(maps, "_bgList", new Graphic[] { MapAdd<Image>("Bg_Far", background.transform), MapAdd<Image>("Bg_Clip1", background.transform) });
+        Set(maps, "_bgList", new Graphic[] { Add<Image>("Bg_Far", background.transform), Add<Image>("Bg_Clip1", background.transform) });
         Set(maps, "mapBGs", new Transform[] { Object("MapBG0", background.transform).transform, Object("MapBG1", background.transform).transform, Object("MapBG2", background.transform).transform });
 
         Transform ui = Object("UI", t).transform;
-        Image headImg = MapAdd<Image>("HeadImg", ui);
+        Image headImg = Add<Image>("HeadImg", ui);
         headImg.sprite = MapSprite("headGuest");   // the guest's head, until a Facebook picture replaces it
         Set(maps, "m_HeadImg", headImg);
-        Set(maps, "headFrameBig", MapAdd<Image>("HeadFrameBig", ui));
-        Set(maps, "headFrameSmall", MapAdd<Image>("HeadFrameSmall", ui));
+        Set(maps, "headFrameBig", Add<Image>("HeadFrameBig", ui));
+        Set(maps, "headFrameSmall", Add<Image>("HeadFrameSmall", ui));
         Set(maps, "headFrameSprite", MapSprites("headFrame", 4));
-        Canvas[] curtains = MapMany<Canvas>("Curtain", t, 3);
+        Canvas[] curtains = Many<Canvas>("Curtain", t, 3);
         Set(maps, "_Curtain_Canvas", curtains);
-        Set(maps, "_CurtainList_BG", new Graphic[] { MapAdd<Image>("BG", curtains[0].transform), MapAdd<Image>("BG", curtains[1].transform), MapAdd<Image>("BG", curtains[2].transform) });
-        Set(maps, "_curtainList", new Graphic[] { MapAdd<Image>("Img", curtains[0].transform), MapAdd<Image>("Img", curtains[1].transform), MapAdd<Image>("Img", curtains[2].transform) });
+        Set(maps, "_CurtainList_BG", new Graphic[] { Add<Image>("BG", curtains[0].transform), Add<Image>("BG", curtains[1].transform), Add<Image>("BG", curtains[2].transform) });
+        Set(maps, "_curtainList", new Graphic[] { Add<Image>("Img", curtains[0].transform), Add<Image>("Img", curtains[1].transform), Add<Image>("Img", curtains[2].transform) });
 
         GameObject loadBar = Object("LoadBar", ui, typeof(Image));
         Set(maps, "_loadBar_Image", (RectTransform)Object("Bar", loadBar.transform, typeof(Image)).transform);
@@ -257,7 +235,7 @@ public static partial class Scenes
         Set(clouds.AddComponent<map1_cloud>(), "_cloudTrans", Object("Clouds", clouds.transform).transform);
         Prefab("LevelRes/Effects/" + PoolType.Map2_fishGroup).AddComponent<map2_fish>();
         map3_dust dusts = Prefab("LevelRes/Effects/" + PoolType.Map3_dustGroup).AddComponent<map3_dust>();
-        Set(dusts, "_moveCurve", MapCurve());
+        Set(dusts, "_moveCurve", Ramp());
         GameObject fishGo = Prefab("LevelRes/Effects/" + PoolType.map_fish, typeof(SpriteRenderer), typeof(Animation));
         fish fishItem = fishGo.AddComponent<fish>();
         Set(fishItem, "_anim", fishGo.GetComponent<Animation>());
@@ -265,12 +243,12 @@ public static partial class Scenes
         GameObject dustGo = Prefab("LevelRes/Effects/" + PoolType.map_dust);
         dust dustItem = dustGo.AddComponent<dust>();
         Set(dustItem, "_dustSprites", MapSprites("dust", 2));
-        Set(dustItem, "_dustImg", MapAdd<SpriteRenderer>("Dust", dustGo.transform));
+        Set(dustItem, "_dustImg", Add<SpriteRenderer>("Dust", dustGo.transform));
         Set(dustItem, "_dustTrans", dustGo.transform);
         Set(dustItem, "_defaultDuration", 10f);
         Set(dustItem, "origSpeed", 10f);
-        Set(dustItem, "_addRotateCurve", MapCurve());
-        Set(dustItem, "_selfMoveCurve", MapCurve());
+        Set(dustItem, "_addRotateCurve", Ramp());
+        Set(dustItem, "_selfMoveCurve", Ramp());
     }
 
     static partial void MapPrefabs()
@@ -307,11 +285,11 @@ public static partial class Scenes
     {
         GameObject go = MapPrefab("BtnLevel");
         Transform t = go.transform;
-        Image frame = MapAdd<Image>("Frame", t);
-        Text id = MapAdd<Text>("MapId", t);
-        Image lockImg = MapAdd<Image>("Lock", t);
+        Image frame = Add<Image>("Frame", t);
+        Text id = Add<Text>("MapId", t);
+        Image lockImg = Add<Image>("Lock", t);
         lockImg.gameObject.SetActive(false);
-        Image[] stars = MapMany<Image>("Star", t, 3);
+        Image[] stars = Many<Image>("Star", t, 3);
         Map_BtnLevel button = go.AddComponent<Map_BtnLevel>();
         go.AddComponent<Animation>();
         Set(button, "_frame", frame);
@@ -339,12 +317,12 @@ public static partial class Scenes
         go.AddComponent<Canvas>();
         go.AddComponent<Animation>();
         NewItemInMap item = go.AddComponent<NewItemInMap>();
-        Set(item, "_Icon", MapAdd<Image>("Icon", go.transform));
+        Set(item, "_Icon", Add<Image>("Icon", go.transform));
         Set(item, "_anim", go.GetComponent<Animation>());
         GameObject breakGo = Object("Break", go.transform);
         breakGo.SetActive(false);
         Set(item, "_animBreak", breakGo);
-        Set(item, "_moveInCurve", MapCurve());
+        Set(item, "_moveInCurve", Ramp());
         return go;
     }
 
@@ -356,7 +334,7 @@ public static partial class Scenes
         {
             GameObject go = MapPrefab("Cloud" + i);
             go.AddComponent<Canvas>();
-            Image bg = MapAdd<Image>("Bg", go.transform);
+            Image bg = Add<Image>("Bg", go.transform);
             Transform[] points = new Transform[3];
             for (int k = 0; k < 3; k++)
             {
@@ -384,12 +362,12 @@ public static partial class Scenes
         Transform items = Object("Items", go.transform).transform;
         GameObject item = Object("Item", items, typeof(CanvasGroup));
         RewardClaimItem claimItem = item.AddComponent<RewardClaimItem>();
-        claimItem._rewardImage = MapAdd<Image>("Icon", item.transform);
-        claimItem._rewardText = MapAdd<Text>("Text", item.transform);
+        claimItem._rewardImage = Add<Image>("Icon", item.transform);
+        claimItem._rewardText = Add<Text>("Text", item.transform);
         claimItem._canvasGroup = item.GetComponent<CanvasGroup>();
         RewardClaimPopup popup = go.AddComponent<RewardClaimPopup>();
         popup._itemPrefab = claimItem;
-        popup._claimButton = MapAdd<Button>("Button_Claim", go.transform);
+        popup._claimButton = Add<Button>("Button_Claim", go.transform);
         popup._rewardSprites = MapSprites("reward", Enum.GetValues(typeof(RewardClaimItemType)).Length);
     }
 
@@ -406,14 +384,14 @@ public static partial class Scenes
         {
             Object("Star" + i, stars, typeof(Image));
         }
-        Text textPlay = MapAdd<Text>("Text_Play", play.transform);
+        Text textPlay = Add<Text>("Text_Play", play.transform);
         textPlay.gameObject.AddComponent<CustomOutline>();
         PopupManager popup = go.AddComponent<PopupManager>();
-        Set(popup, "Text_CDTime", MapAdd<Text>("Text_CDTime", level));
-        Set(popup, "Text_GiftCount", MapAdd<Text>("Text_GiftCount", level));
+        Set(popup, "Text_CDTime", Add<Text>("Text_CDTime", level));
+        Set(popup, "Text_GiftCount", Add<Text>("Text_GiftCount", level));
         Set(popup, "Text_Play", textPlay);
-        Set(popup, "Text_Describe", MapAdd<Text>("Text_Describe", level));
-        Set(popup, "_titleBg_B", MapAdd<Image>("TitleBg_B", level));
+        Set(popup, "Text_Describe", Add<Text>("Text_Describe", level));
+        Set(popup, "_titleBg_B", Add<Image>("TitleBg_B", level));
         Set(popup, "GetMore", GetMorePrefab());
         Set(popup, "_imgNoGift", Object("ImgNoGift", level, typeof(Image)));
         // the free boosters gift: it comes in ("RC"; the popup waits for its end to take a press) and is the video button
@@ -422,9 +400,9 @@ public static partial class Scenes
         OnClick(gift, popup, "ui_btnGift");
         Set(popup, "_aniGift", gift.GetComponent<SkeletonAnimation>());
         Set(popup, "_buttonClose", level.Find("Button_Close").GetComponent<Image>());
-        Set(popup, "_titleBgs", MapMany<Image>("TitleBg", level, 2));
-        Set(popup, "_preitems", MapMany<Image>("PreItem", level, 3));
-        Set(popup, "_textLevel", MapMany<Text>("Text_Level", level, 2));
+        Set(popup, "_titleBgs", Many<Image>("TitleBg", level, 2));
+        Set(popup, "_preitems", Many<Image>("PreItem", level, 3));
+        Set(popup, "_textLevel", Many<Text>("Text_Level", level, 2));
         Set(popup, "_titleBg_BSprs", MapSprites("titleBgB", 2));
         Set(popup, "_preItemSprs", MapSprites("preItem", 4));
         Set(popup, "_buttonPlaySprs", MapSprites("buttonPlay", 2));
@@ -432,15 +410,15 @@ public static partial class Scenes
         timer.SetActive(false);
         Set(popup, "Timer", timer);
         GameObject noNet = Object("NoNetwork", level);
-        Set(popup, "noNetCutain", MapAdd<Image>("Curtain", noNet.transform));
+        Set(popup, "noNetCutain", Add<Image>("Curtain", noNet.transform));
         Set(popup, "m_NoNetAnimation", Object("Anim", noNet.transform, typeof(MeshRenderer), typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
         noNet.SetActive(false);
         Set(popup, "NoNetwork", noNet);
         GameObject hard = Object("HardImages", level);
         hard.SetActive(false);
         Set(popup, "HardImages", hard);
-        Set(popup, "Light", MapAdd<Image>("Light", level));
-        Set(popup, "xvLight", MapAdd<Image>("xvLight", level));
+        Set(popup, "Light", Add<Image>("Light", level));
+        Set(popup, "xvLight", Add<Image>("xvLight", level));
         Set(popup, "CDBar", (RectTransform)Object("CDBar", level, typeof(Image)).transform);
         Set(popup, "_guideCanvas", GuideMapPrefab());
         return go;
@@ -451,7 +429,7 @@ public static partial class Scenes
         GameObject go = MapPrefab("GuideCanvas_Map");
         go.AddComponent<CanvasGroup>();
         Transform hero = Object("HeroUI", Object("Scaler_NO", Object("Canvas_Active", go.transform).transform).transform).transform;
-        MapAdd<Text>("Text", Object("GuideText", hero).transform);
+        Add<Text>("Text", Object("GuideText", hero).transform);
         GameObject heroAnim = Object("Hero", hero, typeof(MeshRenderer), typeof(SkeletonAnimation));
         GuideManager_Map guide = go.AddComponent<GuideManager_Map>();
         Set(guide, "_heroRender", heroAnim.GetComponent<MeshRenderer>());
@@ -475,15 +453,15 @@ public static partial class Scenes
         Transform level = Object("Background_Level", scaler).transform;
         Transform refill = Object("RefillLives", level, typeof(Image)).transform;
         Transform bar = Object("GoldBar", refill).transform;
-        MapAdd<Text>("Text_Count", bar);
+        Add<Text>("Text_Count", bar);
         GameObject ads = Object("AdsButton", level, typeof(Image));
         GetMoreManager manager = go.AddComponent<GetMoreManager>();
         manager.VideoNotReady = VideoNotReadyPopup();
         manager.Shop = ShopPopup();
-        Set(manager, "Title", MapAdd<Text>("Title", scaler));
-        Set(manager, "MSG", MapAdd<Text>("MSG", scaler));
-        Set(manager, "CDTimer", MapAdd<Text>("CDTimer", ads.transform));
-        Set(manager, "Text_Golds", MapAdd<Text>("Text_Golds", refill));
+        Set(manager, "Title", Add<Text>("Title", scaler));
+        Set(manager, "MSG", Add<Text>("MSG", scaler));
+        Set(manager, "CDTimer", Add<Text>("CDTimer", ads.transform));
+        Set(manager, "Text_Golds", Add<Text>("Text_Golds", refill));
         Set(manager, "CD_Mask", Object("CD_Mask", ads.transform, typeof(Image)));
         Set(manager, "CD_Ads", Object("CD_Ads", ads.transform, typeof(Image)));
         Set(manager, "Ads_Img", Object("Ads_Img", ads.transform, typeof(Image)));
@@ -502,16 +480,16 @@ public static partial class Scenes
         GetGoldenPig pig = go.AddComponent<GetGoldenPig>();
         Set(pig, "m_transform", scaler);
         Set(pig, "pig", Object("Pig", scaler, typeof(MeshRenderer), typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>());
-        Set(pig, "coinNum", MapAdd<Text>("CoinNum", scaler));
-        Set(pig, "introduction", MapAdd<Text>("Introduction", scaler));
+        Set(pig, "coinNum", Add<Text>("CoinNum", scaler));
+        Set(pig, "introduction", Add<Text>("Introduction", scaler));
         GameObject buy = Object("BuyBtn", scaler, typeof(Image));
         OnClick(buy, pig, "ClickBuyBtn");
         Set(pig, "buyBtn", buy);
         Set(pig, "cannotBuyBtn", Object("CannotBuyBtn", scaler, typeof(Image)));
         Set(pig, "disappearPoint", Object("DisappearPoint", scaler).transform);
-        Set(pig, "popScale", MapCurve());
-        Set(pig, "popMove", MapCurve());
-        Set(pig, "closeBtn", MapAdd<Button>("CloseBtn", scaler));
+        Set(pig, "popScale", Ramp());
+        Set(pig, "popMove", Ramp());
+        Set(pig, "closeBtn", Add<Button>("CloseBtn", scaler));
         return go;
     }
 
@@ -532,9 +510,9 @@ public static partial class Scenes
         Transform t = go.transform;
         DailyBonus bonus = go.AddComponent<DailyBonus>();
         Set(bonus, "PopupBonus", PopupBonusPrefab());
-        Set(bonus, "m_DownBg", MapAdd<Image>("DownBg", t));
-        Set(bonus, "m_Curtain", MapAdd<Image>("Curtain", t));
-        Set(bonus, "m_upBg", MapAdd<Image>("UpBg", t));
+        Set(bonus, "m_DownBg", Add<Image>("DownBg", t));
+        Set(bonus, "m_Curtain", Add<Image>("Curtain", t));
+        Set(bonus, "m_upBg", Add<Image>("UpBg", t));
         int boxes = M_Functions.BonusBoxCount;
         Image[] icons = new Image[boxes];
         GameObject[] nomus = new GameObject[7];
@@ -543,22 +521,22 @@ public static partial class Scenes
         {
             nomus[i] = Object("Nomus" + i, t);
             Object("OK", nomus[i].transform, typeof(Image)).SetActive(false);
-            MapAdd<Text>("Text", Object("Box", nomus[i].transform).transform);
-            days[i] = MapAdd<Text>("Day", nomus[i].transform);
+            Add<Text>("Text", Object("Box", nomus[i].transform).transform);
+            days[i] = Add<Text>("Day", nomus[i].transform);
             days[i].gameObject.SetActive(false);
         }
         for (int i = 0; i < boxes; i++)
         {
-            icons[i] = MapAdd<Image>("Icon" + i, nomus[Math.Min(i, 6)].transform);
+            icons[i] = Add<Image>("Icon" + i, nomus[Math.Min(i, 6)].transform);
             icons[i].gameObject.SetActive(false);
         }
         Set(bonus, "BonusIcons", icons);
         Set(bonus, "Nomus", nomus);
         Set(bonus, "Days", days);
         Set(bonus, "BoxIcons", MapSprites("box", Enum.GetValues(typeof(BonusType)).Length));
-        Set(bonus, "Lines", MapAdd<CanvasGroup>("Lines", t));
-        Set(bonus, "m_Curves", MapCurve());
-        Set(bonus, "m_todayCurves", MapCurve());
+        Set(bonus, "Lines", Add<CanvasGroup>("Lines", t));
+        Set(bonus, "m_Curves", Ramp());
+        Set(bonus, "m_todayCurves", Ramp());
         GameObject vip = Object("VIPReward", t);
         vip.SetActive(false);
         Set(bonus, "VIPReward", vip);
@@ -582,8 +560,8 @@ public static partial class Scenes
         {
             bonus[i] = Object("Bonus" + i, scaler.transform);
             bonus[i].SetActive(false);
-            numbers[i] = MapAdd<Text>("Number", bonus[i].transform);
-            icons[i] = MapAdd<Image>("Icon", bonus[i].transform);
+            numbers[i] = Add<Text>("Number", bonus[i].transform);
+            icons[i] = Add<Image>("Icon", bonus[i].transform);
         }
         Set(popup, "Go_Bonus", bonus);
         Set(popup, "Bonus_Numbers", numbers);
@@ -593,10 +571,10 @@ public static partial class Scenes
         GameObject vip = Object("VIP", scaler.transform);
         GameObject vipPure = Object("VIPPure", scaler.transform);
         vipPure.SetActive(false);
-        Set(popup, "Describe", MapAdd<Text>("Describe", ordinary.transform));
-        Set(popup, "GetBonus", MapAdd<Text>("GetBonus", ordinary.transform));
-        Set(popup, "VIPDescribe", MapAdd<Text>("VIPDescribe", vip.transform));
-        Set(popup, "VIPGetBonus", MapAdd<Text>("VIPGetBonus", vip.transform));
+        Set(popup, "Describe", Add<Text>("Describe", ordinary.transform));
+        Set(popup, "GetBonus", Add<Text>("GetBonus", ordinary.transform));
+        Set(popup, "VIPDescribe", Add<Text>("VIPDescribe", vip.transform));
+        Set(popup, "VIPGetBonus", Add<Text>("VIPGetBonus", vip.transform));
         Set(popup, "Ordinary", ordinary);
         Set(popup, "VIP", vip);
         Set(popup, "VIPPure", vipPure);
@@ -627,13 +605,13 @@ public static partial class Scenes
         Set(manager, "Trans_Details", (RectTransform)Object("Details", scaler.transform).transform);
         Set(manager, "Trans_Tasks", (RectTransform)Object("Tasks", scaler.transform).transform);
         Set(manager, "Task_Prefab", SingleTaskPrefab().transform);
-        Text next = MapAdd<Text>("Text_Next", scaler.transform);
+        Text next = Add<Text>("Text_Next", scaler.transform);
         next.gameObject.SetActive(false);
         Set(manager, "Text_Next", next);
         Set(manager, "_guideCanvas", Resources.Load<GameObject>(MapRes + "GuideCanvas_Map") ?? GuideMapPrefab());
         Set(manager, "TaskProcess", TaskProcessPrefab());
-        Set(manager, "_MoveCurve", MapCurve());
-        Set(manager, "_ScaleCurve", MapCurve());
+        Set(manager, "_MoveCurve", Ramp());
+        Set(manager, "_ScaleCurve", Ramp());
         OnClick(Object("Button_Close", scaler.transform, typeof(Image)), manager, "CloseBtnClick");
         return go;
     }
@@ -661,37 +639,37 @@ public static partial class Scenes
         Transform t = go.transform;
         SingleTaskManager task = go.AddComponent<SingleTaskManager>();
         RectTransform trans = (RectTransform)Object("Task", t).transform;
-        Image claim = MapAdd<Image>("Button_Claim", trans);
+        Image claim = Add<Image>("Button_Claim", trans);
         OnClick(claim.gameObject, task, "ClaimButtonClick");
-        Text claimText = MapAdd<Text>("Text_Claim", claim.transform);
+        Text claimText = Add<Text>("Text_Claim", claim.transform);
         claimText.gameObject.AddComponent<CustomOutline>();
         Set(task, "Button_Claim", claim);
-        Set(task, "Bg_Task", MapAdd<Image>("Bg_Task", trans));
-        Set(task, "Bg_Request", MapAdd<Image>("Bg_Request", trans));
-        Set(task, "Bg_Reward", MapAdd<Image>("Bg_Reward", trans));
-        Set(task, "Icon_IsHard", MapAdd<Image>("Icon_IsHard", trans));
+        Set(task, "Bg_Task", Add<Image>("Bg_Task", trans));
+        Set(task, "Bg_Request", Add<Image>("Bg_Request", trans));
+        Set(task, "Bg_Reward", Add<Image>("Bg_Reward", trans));
+        Set(task, "Icon_IsHard", Add<Image>("Icon_IsHard", trans));
         GameObject timer = Object("Daily_Timer", trans);
         Set(task, "Daily_Timer", timer);
-        Set(task, "Text_Timer", MapAdd<Text>("Text_Timer", timer.transform));
+        Set(task, "Text_Timer", Add<Text>("Text_Timer", timer.transform));
         Set(task, "Text_Claim", claimText);
 
         GameObject reward = MapPrefab("RewardItem");
         SingleRewardManager rewardItem = reward.AddComponent<SingleRewardManager>();
         reward.AddComponent<CanvasGroup>();
-        Set(rewardItem, "Image_Icon", MapAdd<Image>("Icon", reward.transform));
-        Set(rewardItem, "Text_Count", MapAdd<Text>("Count", reward.transform));
+        Set(rewardItem, "Image_Icon", Add<Image>("Icon", reward.transform));
+        Set(rewardItem, "Text_Count", Add<Text>("Count", reward.transform));
         Set(rewardItem, "m_taskIcons", icons);
         Set(task, "RewardItem_Prefab", reward.transform);
 
         GameObject request = MapPrefab("RequestItem");
         SingleRequestManager requestItem = request.AddComponent<SingleRequestManager>();
-        Set(requestItem, "bg_Icon", MapAdd<Image>("Bg_Icon", request.transform));
-        Set(requestItem, "request_Icon", MapAdd<Image>("Icon", request.transform));
+        Set(requestItem, "bg_Icon", Add<Image>("Bg_Icon", request.transform));
+        Set(requestItem, "request_Icon", Add<Image>("Icon", request.transform));
         Set(requestItem, "Rect_Bar", (RectTransform)Object("Bar", request.transform, typeof(Image)).transform);
         Set(requestItem, "bg_Icon_Sprites", MapSprites("requestBg", 2));
-        Set(requestItem, "Text_Describe", MapAdd<Text>("Describe", request.transform));
-        Set(requestItem, "Text_Count", MapAdd<Text>("Count", request.transform));
-        Set(requestItem, "txt_complete", MapAdd<Text>("Complete", request.transform));
+        Set(requestItem, "Text_Describe", Add<Text>("Describe", request.transform));
+        Set(requestItem, "Text_Count", Add<Text>("Count", request.transform));
+        Set(requestItem, "txt_complete", Add<Text>("Complete", request.transform));
         Set(requestItem, "m_taskIcons", icons);
         Set(task, "RequestItem_Prefab", request.transform);
 
@@ -703,7 +681,7 @@ public static partial class Scenes
         Set(task, "sprite_ClaimButton", MapSprites("claimButton", 2));
         foreach (string curve in new string[] { "MoveUpCurve", "MoveDownCurve", "MoveUpCurve_S", "MoveDownCurve_S", "RemoveCurve" })
         {
-            Set(task, curve, MapCurve());
+            Set(task, curve, Ramp());
         }
         Set(task, "Color_Claim_outLine", new Color[] { Color.gray, Color.white });
 
@@ -711,8 +689,8 @@ public static partial class Scenes
         TaskReward flyReward = fly.AddComponent<TaskReward>();
         Set(flyReward, "explodeEffect", MapPrefab("TaskExplode"));
         Set(flyReward, "trailingEffect", MapPrefab("TaskTrailing"));
-        Set(flyReward, "itemSprite", MapAdd<SpriteRenderer>("Item", fly.transform));
-        Set(flyReward, "changeScaleCurve", MapCurve());
+        Set(flyReward, "itemSprite", Add<SpriteRenderer>("Item", fly.transform));
+        Set(flyReward, "changeScaleCurve", Ramp());
         Set(task, "taskReward", fly);
         return go;
     }
@@ -721,12 +699,12 @@ public static partial class Scenes
     {
         GameObject go = MapPrefab("TaskProcess");
         Transform t = go.transform;
-        Image icon = MapAdd<Image>("Icon", t);
-        Text count = MapAdd<Text>("Count", t);
+        Image icon = Add<Image>("Icon", t);
+        Text count = Add<Text>("Count", t);
         SingleTaskProcess process = go.AddComponent<SingleTaskProcess>();
-        Set(process, "_curve_MoveIn", MapCurve());
-        Set(process, "_curve_MoveOut", MapCurve());
-        Set(process, "_curve_MoveIn_Icon", MapCurve());
+        Set(process, "_curve_MoveIn", Ramp());
+        Set(process, "_curve_MoveOut", Ramp());
+        Set(process, "_curve_MoveIn_Icon", Ramp());
         Set(process, "_target_icon", Object("Target", t).transform);
         Set(process, "_bar", (RectTransform)Object("Bar", t, typeof(Image)).transform);
         Set(process, "_icon", icon);

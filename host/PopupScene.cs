@@ -43,7 +43,7 @@ public static partial class Scenes
         GameObject go = Prefab("Prefabs/Popup_Comment", typeof(Canvas));
         Transform scaler = Object("Scaler", go.transform).transform;
         InputField input = Object("InputField", scaler, typeof(Image), typeof(InputField)).GetComponent<InputField>();
-        Label("Text", input.transform);
+        Add<Text>("Text", input.transform);
         GameObject send = Object("Button_Comment", scaler, typeof(Image));
         GameObject close = Object("Button_Close", scaler, typeof(Image));
         PopupManager_Comment comment = go.AddComponent<PopupManager_Comment>();
@@ -103,7 +103,7 @@ public static partial class Scenes
     static void DebugConsolePrefab()
     {
         GameObject go = Prefab("LevelRes/DebugConsole", typeof(Canvas));
-        Text log = Label("Log", go.transform);
+        Text log = Add<Text>("Log", go.transform);
         DebugConsole console = go.AddComponent<DebugConsole>();
         Set(console, "_isOn", true);
         Set(console, "_log", log);

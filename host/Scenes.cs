@@ -45,6 +45,38 @@ public static partial class Scenes
         return go;
     }
 
+    // A blank object under a parent carrying one component, and n of them named name0..name(n-1).
+    public static T Add<T>(string name, Transform parent) where T : Component
+    {
+        return Object(name, parent, typeof(T)).GetComponent<T>();
+    }
+
+    public static T[] Many<T>(string name, Transform parent, int count) where T : Component
+    {
+        T[] list = new T[count];
+        for (int i = 0; i < count; i++)
+        {
+            list[i] = Add<T>(name + i, parent);
+        }
+        return list;
+    }
+
+    public static Sprite[] BlankSprites(int count)
+    {
+        Sprite[] sprites = new Sprite[count];
+        for (int i = 0; i < count; i++)
+        {
+            sprites[i] = new Sprite();
+        }
+        return sprites;
+    }
+
+    // A serialized AnimationCurve from 0 to 1 (keys at both ends, flat tangents).
+    public static AnimationCurve Ramp()
+    {
+        return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+    }
+
     // Sets a serialized field (public or [SerializeField] private), as Unity's loader does.
     public static void Set(object target, string field, object value)
     {

@@ -30,36 +30,10 @@ public static partial class Scenes
         AdsSdkPrefab();
     }
 
-    // A buy button's persistent call: ShopManager.ui_btnBuy with the button's product id (kept over
-    // Instantiate: the shop field points into the clone), added to the button when it wakes.
-    public class ShopBuyCall : MonoBehaviour
-    {
-        public ShopManager shop;
-        public string productId;
-
-        void Awake()
-        {
-            GetComponent<Button>().onClick.AddListener(() => shop.ui_btnBuy(productId));
-        }
-    }
-
-    // The close button's persistent call: ShopManager.ui_btnCancel.
-    public class ShopCloseCall : MonoBehaviour
-    {
-        public ShopManager shop;
-
-        void Awake()
-        {
-            GetComponent<Button>().onClick.AddListener(shop.ui_btnCancel);
-        }
-    }
-
     // A prefab that a serialized field names (not loaded by path): out of the scene, under "Prefabs/<name>".
     static GameObject ShopAsset(string name)
     {
-        GameObject go = new GameObject(name, typeof(RectTransform));
-        Engine.RegisterResource("Prefabs/" + name, go);
-        return go;
+        return Prefab("Prefabs/" + name);
     }
 
     // Glb<Aux_UnityAndroid> loads "LevelRes/Aux_UnityAndroid". Its Is4Ios is ticked: the build whose
@@ -92,13 +66,13 @@ public static partial class Scenes
     {
         GameObject go = ShopAsset("Shop");
         go.AddComponent<Canvas>();
-        Image curtain = Object("Curtain", go.transform, typeof(Image)).GetComponent<Image>();
+        Image curtain = Add<Image>("Curtain", go.transform);
         Transform scaler = Object("Scaler", go.transform).transform;
         Object("Background_Level", scaler);
         Object("Panel_Gold", scaler);
         RectTransform top = Object("Top", scaler).GetComponent<RectTransform>();
-        Text title = Object("Title", top, typeof(Text)).GetComponent<Text>();
-        Text gold = Object("Text_Gold", top, typeof(Text)).GetComponent<Text>();
+        Text title = Add<Text>("Title", top);
+        Text gold = Add<Text>("Text_Gold", top);
         RectTransform goldImg = Object("GoldImg", top, typeof(Image)).GetComponent<RectTransform>();
         GameObject close = Object("Button_Close", top, typeof(Image), typeof(Button));
         GameObject snowfield = Object("Snowfield", scaler, typeof(Image));
@@ -110,11 +84,9 @@ public static partial class Scenes
         {
             buttons[i] = Object("Button_" + ShopProducts[i].Substring(ShopProducts[i].LastIndexOf('.') + 1), list, typeof(Image), typeof(Button));
             Object("Text_Price", buttons[i].transform, typeof(Text));
-            ShopBuyCall call = buttons[i].AddComponent<ShopBuyCall>();
-            call.shop = shop;
-            call.productId = ShopProducts[i];
+            OnClick(buttons[i], shop, "ui_btnBuy", ShopProducts[i]);
         }
-        close.AddComponent<ShopCloseCall>().shop = shop;
+        OnClick(close, shop, "ui_btnCancel");
         GameObject flyGold = Object("FlyGold", go.transform, typeof(SpriteRenderer));
         shop.BuyButtons = buttons;
         Set(shop, "ButtonClose", close);
@@ -124,7 +96,7 @@ public static partial class Scenes
         Set(shop, "_top", top);
         Set(shop, "_btnClose", close.GetComponent<RectTransform>());
         Set(shop, "_FlyGold", flyGold);
-        Set(shop, "_FlyGoldCurve", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+        Set(shop, "_FlyGoldCurve", Ramp());
         Set(shop, "Image_Curtain", curtain);
         Set(shop, "snowfield", snowfield);
         Set(shop, "christmasImage", new GameObject[0]);
@@ -152,7 +124,7 @@ public static partial class Scenes
         Transform light = Object("TitleBgLight", inner, typeof(Image)).transform;
         GameObject notice = Object("Notice", inner, typeof(Image));
         notice.SetActive(false);
-        SkeletonAnimation anim = Object("LightAnim", inner, typeof(SkeletonAnimation)).GetComponent<SkeletonAnimation>();
+        SkeletonAnimation anim = Add<SkeletonAnimation>("LightAnim", inner);
         SpecialOfferManager offer = go.AddComponent<SpecialOfferManager>();
         Set(offer, "alreadyVIPText", already);
         Set(offer, "TitleBgLight", light);
@@ -193,7 +165,7 @@ public static partial class Scenes
         go.AddComponent<Canvas>();
         Transform inner = Object("Scaler", Object("Scaler", go.transform).transform).transform;
         Transform level = Object("Background_Level", inner).transform;
-        Object("Text", level, typeof(Text)).GetComponent<Text>().text = "The video is not ready. Try again later.";
+        Add<Text>("Text", level).text = "The video is not ready. Try again later.";
         Object("Exit", level, typeof(Image));
         go.AddComponent<VideoNotReady>();
         return go;

@@ -43,12 +43,6 @@ public static partial class Scenes
         return button;
     }
 
-    // A blank UI text under a parent.
-    static Text Label(string name, Transform parent)
-    {
-        return Object(name, parent, typeof(Text)).GetComponent<Text>();
-    }
-
     // ---- scene 0: the title ----
 
     static partial void Title()
@@ -65,7 +59,7 @@ public static partial class Scenes
         Set(coverAnim, "_animationName", "RC");   // the cover opens, then TilteManager loops "XH"
         coverAnim.loop = false;
 
-        Text infos = Label("Text_Infos", scaler);
+        Text infos = Add<Text>("Text_Infos", scaler);
         GameObject play = Object("Button_Play", scaler, typeof(Image));
         GameObject connect = Object("Button_Connect", scaler, typeof(Image));
         GameObject logout = Object("Button_Logout", scaler, typeof(Image));
@@ -73,10 +67,10 @@ public static partial class Scenes
 
         TilteManager title = root.AddComponent<TilteManager>();
         Set(title, "Text_Infos", infos);
-        Set(title, "Text_Play", Label("Text", play.transform));
-        Set(title, "Text_Connect", Label("Text", connect.transform));
-        Set(title, "Text_Logout", Label("Text", logout.transform));
-        Set(title, "Text_Guest", Label("Text", guest.transform));
+        Set(title, "Text_Play", Add<Text>("Text", play.transform));
+        Set(title, "Text_Connect", Add<Text>("Text", connect.transform));
+        Set(title, "Text_Logout", Add<Text>("Text", logout.transform));
+        Set(title, "Text_Guest", Add<Text>("Text", guest.transform));
         Set(title, "m_coverAnim", coverAnim);
         Set(title, "m_PlayButton", play);
         Set(title, "m_FbLoginButton", connect);
@@ -97,10 +91,10 @@ public static partial class Scenes
         GameObject go = Prefab("Prefabs/LoadingCanvas", typeof(Canvas));
         Transform scaler = Object("Scaler", go.transform).transform;
         Object("Loading", scaler, typeof(SkeletonAnimation));
-        Text loadText = Label("Text_Loading", scaler);
-        Label("Text_Guide", scaler);
-        Image img = Object("Image_Loading", scaler, typeof(Image)).GetComponent<Image>();
-        Image shadow = Object("Image_LoadingShadow", scaler, typeof(Image)).GetComponent<Image>();
+        Text loadText = Add<Text>("Text_Loading", scaler);
+        Add<Text>("Text_Guide", scaler);
+        Image img = Add<Image>("Image_Loading", scaler);
+        Image shadow = Add<Image>("Image_LoadingShadow", scaler);
         LoadingManager loading = go.AddComponent<LoadingManager>();
         Set(loading, "m_LoadText", loadText);
         Set(loading, "_imgLoading", img);
@@ -112,20 +106,20 @@ public static partial class Scenes
     public static GameObject PrivacyPrefab()
     {
         GameObject go = Prefab("Prefabs/PopupPrivacy", typeof(Canvas));
-        Image curtain = Object("Curtain", go.transform, typeof(Image)).GetComponent<Image>();
+        Image curtain = Add<Image>("Curtain", go.transform);
         Transform popup = Object("Popup", go.transform, typeof(Image)).transform;
         GameObject content = Object("Content", popup);
         GameObject en = Object("Content_EN", content.transform);
         GameObject zh = Object("Content_ZH", content.transform);
-        Text enText = Label("Text", en.transform);
-        Text zhText = Label("Text", zh.transform);
+        Text enText = Add<Text>("Text", en.transform);
+        Text zhText = Add<Text>("Text", zh.transform);
         enText.text = "Privacy Policy";
         zhText.text = "隐私政策";
         PrivacyPanelLanguageContent lang = content.AddComponent<PrivacyPanelLanguageContent>();
         lang.contentRt = content.GetComponent<RectTransform>();
         lang.enContent = en.GetComponent<RectTransform>();
         lang.zhContent = zh.GetComponent<RectTransform>();
-        Scrollbar scrollbar = Object("Scrollbar", popup, typeof(Scrollbar)).GetComponent<Scrollbar>();
+        Scrollbar scrollbar = Add<Scrollbar>("Scrollbar", popup);
         GameObject accept = Object("Button_Accept", popup, typeof(Image));
         GameObject refuse = Object("Button_Refuse", popup, typeof(Image));
         Popup_Privacy privacy = go.AddComponent<Popup_Privacy>();
@@ -143,7 +137,7 @@ public static partial class Scenes
     {
         GameObject go = Prefab("Prefabs/PopupCanvas_Sync", typeof(Canvas));
         Transform scaler = Object("Scaler", go.transform).transform;
-        Text content = Label("Text_Content", scaler);
+        Text content = Add<Text>("Text_Content", scaler);
         GameObject yes = Object("Button_Yes", scaler, typeof(Image));
         GameObject no = Object("Button_No", scaler, typeof(Image));
         PopupCanvas_Sync sync = go.AddComponent<PopupCanvas_Sync>();
@@ -160,9 +154,9 @@ public static partial class Scenes
         Transform scaler = Object("Scaler", go.transform).transform;
         GameObject resume = Object("Button_Resume", scaler, typeof(Image));
         GameObject quit = Object("Button_Quit", scaler, typeof(Image));
-        Text describe = Label("Text_Describe", scaler);
-        Text resumeText = Label("Text", resume.transform);
-        Text quitText = Label("Text", quit.transform);
+        Text describe = Add<Text>("Text_Describe", scaler);
+        Text resumeText = Add<Text>("Text", resume.transform);
+        Text quitText = Add<Text>("Text", quit.transform);
         ExitAppManager exit = go.AddComponent<ExitAppManager>();
         Set(exit, "_out", new CommonCode.Tween[0]);
         Set(exit, "Text_Resume", resumeText);
@@ -177,15 +171,15 @@ public static partial class Scenes
     public static GameObject ToastPrefab()
     {
         GameObject go = Prefab("Prefabs/GameToast", typeof(Canvas));
-        Image curtain = Object("Curtain", go.transform, typeof(Image)).GetComponent<Image>();
+        Image curtain = Add<Image>("Curtain", go.transform);
         GameObject panel = Object("Panel", go.transform, typeof(CanvasGroup));
         GameToast toast = go.AddComponent<GameToast>();
         Set(toast, "_curtain", curtain);
         Set(toast, "_chaseAlpha", panel.GetComponent<CanvasGroup>());
         Set(toast, "_PosRect", panel.GetComponent<RectTransform>());
-        Set(toast, "Title", Label("Text_Title", panel.transform));
-        Set(toast, "m_text", Label("Text", panel.transform));
-        Set(toast, "Curve_MoveIn", new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f)));
+        Set(toast, "Title", Add<Text>("Text_Title", panel.transform));
+        Set(toast, "m_text", Add<Text>("Text", panel.transform));
+        Set(toast, "Curve_MoveIn", Ramp());
         return go;
     }
 
@@ -202,11 +196,6 @@ public static partial class Scenes
         RefAudioClip clip = new RefAudioClip();
         Set(clip, "_assetPath", path);
         return clip;
-    }
-
-    static AnimationCurve Linear()
-    {
-        return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
     }
 
     static Sprite Art(string path)
@@ -262,8 +251,8 @@ public static partial class Scenes
             Data_R = ScriptableObject.CreateInstance<SkeletonDataAsset>(),
             Data_Y = ScriptableObject.CreateInstance<SkeletonDataAsset>(),
         };
-        vals.passDoorInfo = new PassDoorInfo { Out_Curve_Scale = Linear(), Out_Curve_Alpha = Linear() };
-        vals.passLineInfo = new PassLineInfo { MoveOut_Curve_ScaleSpeed = Linear(), MoveIn_Curve_ScaleSpeed = Linear(), Move_Curve_Speed = Linear() };
+        vals.passDoorInfo = new PassDoorInfo { Out_Curve_Scale = Ramp(), Out_Curve_Alpha = Ramp() };
+        vals.passLineInfo = new PassLineInfo { MoveOut_Curve_ScaleSpeed = Ramp(), MoveIn_Curve_ScaleSpeed = Ramp(), Move_Curve_Speed = Ramp() };
         const string snd = "LevelRes/Sounds/Audios/";
         vals._sndList = new SndCfg
         {
@@ -292,9 +281,9 @@ public static partial class Scenes
     static void SndMgrPrefab()
     {
         GameObject go = Prefab("LevelRes/SndMgr");
-        AudioSource bgm = Object("Bgm", go.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        AudioSource amb = Object("Amb", go.transform, typeof(AudioSource)).GetComponent<AudioSource>();
-        AudioSource sfx = Object("Snd", go.transform, typeof(AudioSource)).GetComponent<AudioSource>();
+        AudioSource bgm = Add<AudioSource>("Bgm", go.transform);
+        AudioSource amb = Add<AudioSource>("Amb", go.transform);
+        AudioSource sfx = Add<AudioSource>("Snd", go.transform);
         SndMgr mgr = go.AddComponent<SndMgr>();
         Set(mgr, "_bgm", bgm);
         Set(mgr, "_amb", amb);
