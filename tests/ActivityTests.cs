@@ -19,11 +19,6 @@ public class ActivityTests : LevelTest
         get { return ActivityManage.Instance; }
     }
 
-    static GameObject Child(Component c, string path)
-    {
-        return c.transform.Find(path).gameObject;
-    }
-
     static long Now
     {
         get { return M_Functions.GetTimeStampToInt64(); }
@@ -55,9 +50,9 @@ public class ActivityTests : LevelTest
         M_GameData.setLastLevel(all[(int)name].unlockLevel);
         MapTest.OpenMap();
         Assert.Equal((int)name, M_GameData.GetActivityEnergyIndex());
-        Assert.True(Child(Manage, "ActivityEnergyButton").activeSelf);
+        Assert.True(Part(Manage, "ActivityEnergyButton").activeSelf);
         Assert.True(M_GameData.GetIsInActivityEnergy());
-        Click(Child((Component)Popup<ActivityEnergyOneWin>() ?? Popup<ActivityEnergyTotalWin>(), "Scaler/Button_Close"));
+        Click(Part((Component)Popup<ActivityEnergyOneWin>() ?? Popup<ActivityEnergyTotalWin>(), "Scaler/Button_Close"));
         Engine.Run(1.5f);
         Assert.Null(Popup<ActivityEnergyOneWin>());
         Assert.Null(Popup<ActivityEnergyTotalWin>());
@@ -77,9 +72,9 @@ public class ActivityTests : LevelTest
         int first = M_GameData.GetActivityIndex();
         Assert.True(first == (int)ActivityName.Ice || first == (int)ActivityName.Pearl);
         Assert.True(M_GameData.GetActivityEndTimeStamp() > Now + 24 * 3600);
-        GameObject button = Child(Manage, "ActivityButton");
+        GameObject button = Part(Manage, "ActivityButton");
         Assert.True(button.activeSelf);
-        Text time = Child(button.transform, "Text_Time").GetComponent<Text>();
+        Text time = Part(button.transform, "Text_Time").GetComponent<Text>();
         Assert.Matches(@"^\d\d:\d\d:\d\d$", time.text);
 
         // past its end the button stops counting, and the map's next start puts the other activity in its place
@@ -90,7 +85,7 @@ public class ActivityTests : LevelTest
         Assert.Equal(1 - first, M_GameData.GetActivityIndex());
         Assert.False(M_GameData.GetActivityIsEnd());
         Assert.True(M_GameData.GetActivityEndTimeStamp() > Now);
-        Click(Child(Manage, "ActivityButton"));
+        Click(Part(Manage, "ActivityButton"));
         Assert.NotNull(first == (int)ActivityName.Ice ? (MonoBehaviour)Popup<ActivityPearl>() : Popup<ActivityIce>());
         Assert.Empty(errors);
     }
@@ -104,9 +99,9 @@ public class ActivityTests : LevelTest
         int hammers = M_GameData.getToolCount(M_Tool_Type.Hammer);
         // four levels won: the popup's Play starts the fifth, the last (the activity's copy of level 1), which is won
         M_GameData.SetActivityLevel(5);
-        Click(Child(Manage, "ActivityButton"));
+        Click(Part(Manage, "ActivityButton"));
         Engine.Run(0.5f);
-        Press(Child(Popup<ActivityIce>(), "Scaler/Button_Play"));
+        Press(Part(Popup<ActivityIce>(), "Scaler/Button_Play"));
         Engine.Run(7f);
         Assert.Equal(110005, M_GameData.getMapLevel());
         WinLevelOne(M_GamePlay.Instance);
@@ -126,11 +121,11 @@ public class ActivityTests : LevelTest
         Assert.True(M_GameData.GetActivityIsEnd());
         Assert.False(M_GameData.GetActivityTakePrize());
         Assert.Null(Popup<ActivityIce>());
-        Assert.False(Child(Manage, "ActivityButton").activeSelf);
+        Assert.False(Part(Manage, "ActivityButton").activeSelf);
 
         // the ended activity does not open again nor give its prize twice: the map's next start hides its button
         MapTest.OpenMap(3f);
-        Assert.False(Child(Manage, "ActivityButton").activeSelf);
+        Assert.False(Part(Manage, "ActivityButton").activeSelf);
         Assert.Null(Popup<ActivityIce>());
         Assert.Equal(gold + 200, M_GameData.GetPlayerGold());
         Assert.Empty(errors);
@@ -151,12 +146,12 @@ public class ActivityTests : LevelTest
         Assert.Equal(3, MapsManager._inst.lastActivityLevel);
         Assert.True(Manage.activityIsFail);
         ActivityIce ice = Popup<ActivityIce>();
-        GameObject play = Child(ice, "Scaler/Button_Play");
+        GameObject play = Part(ice, "Scaler/Button_Play");
         Assert.False(play.activeSelf);
         Engine.Run(8f);
         Assert.False(Manage.activityIsFail);
         Assert.True(play.activeSelf);
-        Assert.Equal("Level0", Child(ice, "Scaler/Levels/Level0/Step").transform.parent.name);
+        Assert.Equal("Level0", Part(ice, "Scaler/Levels/Level0/Step").transform.parent.name);
         Assert.Empty(errors);
     }
 
@@ -180,7 +175,7 @@ public class ActivityTests : LevelTest
         Assert.False(M_GameData.GetActivityIsEnd());
         Assert.False(M_GameData.GetIsInActivity());
 
-        Press(Child(pearl, "Scaler/Button_Play"));
+        Press(Part(pearl, "Scaler/Button_Play"));
         Assert.True(M_GameData.GetIsInActivity());
         Assert.Equal(210004, M_GameData.getMapLevel());
         Assert.NotNull(Popup<LoadingManager>());
@@ -195,17 +190,17 @@ public class ActivityTests : LevelTest
         Assert.Equal(0, PlayerPrefs.GetInt(M_Functions.LastPoint_RichMan));
         PlayerPrefs.SetInt(M_Functions.LastPoint_RichMan, 6);   // one point before the first prize box
         int gold = M_GameData.GetPlayerGold();
-        Click(Child(Manage, "ActivityButton"));
+        Click(Part(Manage, "ActivityButton"));
         ActivityRichMan rich = Popup<ActivityRichMan>();
         Engine.Run(0.1f);
         Transform points = rich.transform.Find("Scaler/LevelPoints");
         Transform pawn = rich.transform.Find("Scaler/SmallPerson");
         Assert.Equal(points.GetChild(6).position, pawn.position);
-        Press(Child(rich, "Scaler/Button_Dice"));
+        Press(Part(rich, "Scaler/Button_Dice"));
         Engine.Run(0.7f);
         int point = PlayerPrefs.GetInt(M_Functions.LastPoint_RichMan);
         Assert.InRange(point, 7, 12);
-        Press(Child(rich, "Scaler/Button_Close"));   // still moving: the close waits
+        Press(Part(rich, "Scaler/Button_Close"));   // still moving: the close waits
         Engine.Run(3f);
         Assert.NotNull(Popup<ActivityRichMan>());
         Assert.Equal(gold + 50, M_GameData.GetPlayerGold());
@@ -229,9 +224,9 @@ public class ActivityTests : LevelTest
     static void StartTheChallenge()
     {
         OpenMapWith(ActivityName.Challenge);
-        Click(Child(Popup<ActivityChallenge>(), "Scaler/Start/Button_Ok"));
+        Click(Part(Popup<ActivityChallenge>(), "Scaler/Start/Button_Ok"));
         Assert.True(M_GameData.GetActivityIsInChallenge());
-        Assert.False(Child(Manage, "ActivityButton").activeSelf);
+        Assert.False(Part(Manage, "ActivityButton").activeSelf);
     }
 
     [Fact]
@@ -254,9 +249,9 @@ public class ActivityTests : LevelTest
         int gold = M_GameData.GetPlayerGold();
         Engine.Run(1.5f);
         ActivityChallenge challenge = Popup<ActivityChallenge>();
-        Assert.True(Child(challenge, "Scaler/Win").activeSelf);
+        Assert.True(Part(challenge, "Scaler/Win").activeSelf);
         Assert.Null(Popup<ActivityChallengeRank>());
-        Press(Child(challenge, "Scaler/Win/Button_Claim"));
+        Press(Part(challenge, "Scaler/Win/Button_Claim"));
         Engine.Run(5f);
         int won = Activity_Configuration.Inst.activity[3].activityReward[M_GameData.getActivityChallengeRewardNum()].activityReward[0].number;
         Assert.Equal(gold + won, M_GameData.GetPlayerGold());
@@ -284,15 +279,15 @@ public class ActivityTests : LevelTest
         int gold = M_GameData.GetPlayerGold();
         Engine.Run(1.5f);
         ActivityChallenge challenge = Popup<ActivityChallenge>();
-        Assert.True(Child(challenge, "Scaler/Fail").activeSelf);
-        Assert.False(Child(challenge, "Scaler/Win").activeSelf);
-        Press(Child(challenge, "Scaler/Fail/Button_Ok"));
+        Assert.True(Part(challenge, "Scaler/Fail").activeSelf);
+        Assert.False(Part(challenge, "Scaler/Win").activeSelf);
+        Press(Part(challenge, "Scaler/Fail/Button_Ok"));
         Engine.Run(2f);
         Assert.Null(Popup<ActivityChallenge>());
         Assert.Equal(gold, M_GameData.GetPlayerGold());
         Assert.False(M_GameData.GetActivityIsInChallenge());
         Assert.Equal((int)ActivityName.Ice, M_GameData.GetActivityIndex());
-        Assert.True(Child(Manage, "ActivityButton").activeSelf);
+        Assert.True(Part(Manage, "ActivityButton").activeSelf);
         Assert.Empty(errors);
     }
 
@@ -315,7 +310,7 @@ public class ActivityTests : LevelTest
 
         // opened again from the map's button, the track shows the same step and gives nothing more
         MapTest.OpenMap();
-        Click(Child(Manage, "ActivityEnergyButton"));
+        Click(Part(Manage, "ActivityEnergyButton"));
         Engine.Run(5f);
         Assert.NotNull(Popup<ActivityEnergyTotalWin>());
         Assert.InRange(M_GameData.GetLifeUnlimitedTimeLeft(), 30 * 60 - 20, 30 * 60);
@@ -339,7 +334,7 @@ public class ActivityTests : LevelTest
             Array.ConvertAll(M_GameData.GetMapsActivtyEnergyReward(), i => i.type));
         Transform head = win.transform.Find("Scaler/HeadGo");
         Assert.Equal(win.transform.Find("Scaler/Stops/Stop4").position, head.position);
-        Click(Child(win, "Scaler/Button_Close"));
+        Click(Part(win, "Scaler/Button_Close"));
         Engine.Run(1.5f);
 
         // the next level from the map's button and its popup's Play (which resets the streak until the level is

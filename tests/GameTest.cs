@@ -30,6 +30,12 @@ public abstract class GameTest
         Engine.Frame();
     }
 
+    // The object at a path under a popup or screen.
+    protected static GameObject Part(Component c, string path)
+    {
+        return c.transform.Find(path).gameObject;
+    }
+
     protected static T Popup<T>() where T : Object
     {
         return Object.FindObjectOfType<T>();

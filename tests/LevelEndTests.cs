@@ -23,11 +23,6 @@ public abstract class LevelTest : GameTest
         };
     }
 
-    protected static GameObject Part(Component popup, string path)
-    {
-        return popup.transform.Find(path).gameObject;
-    }
-
     protected static string Scene()
     {
         return SceneManager.GetActiveScene().name;

@@ -18,11 +18,6 @@ public class PopupTests : GameTest
         Press(root.transform.Find(path).gameObject);
     }
 
-    static GameObject Child(GameObject root, string path)
-    {
-        return root.transform.Find(path).gameObject;
-    }
-
     [Fact]
     public void SyncNoKeepsTheFacebookIdAndVipAndClearsTheRestAndYesFailsWithoutServerData()
     {
@@ -33,7 +28,7 @@ public class PopupTests : GameTest
         // as TilteManager does when the server has other data
         GameObject popup = Object.Instantiate(Scenes.SyncPrefab());
         Engine.Frame();
-        Text content = Child(popup, "Scaler/Text_Content").GetComponent<Text>();
+        Text content = Part(popup.transform, "Scaler/Text_Content").GetComponent<Text>();
         Assert.Contains("former progress before. Press NO to start a new progress", content.text);
 
         Click(popup, "Scaler/Button_No");
@@ -44,16 +39,16 @@ public class PopupTests : GameTest
         Assert.True(M_GameData.IsPrivacyProvided);
         Assert.Equal(1, M_GameData.getLastLevel());
         Engine.Run(0.4f);
-        Assert.False(Child(popup, "Scaler").activeSelf);
+        Assert.False(Part(popup.transform, "Scaler").activeSelf);
 
         // the same player again: Yes asks the server, which has nothing
         GameObject again = Object.Instantiate(Scenes.SyncPrefab());
         Engine.Frame();
         Click(again, "Scaler/Button_Yes");
-        Assert.Equal("Fail to synchronize!", Child(again, "Scaler/Text_Content").GetComponent<Text>().text);
+        Assert.Equal("Fail to synchronize!", Part(again.transform, "Scaler/Text_Content").GetComponent<Text>().text);
         Assert.Equal("fb-now", M_GameData.GetFBID());
         Engine.Run(1f);
-        Assert.False(Child(again, "Scaler").activeSelf);
+        Assert.False(Part(again.transform, "Scaler").activeSelf);
     }
 
     [Fact]
