@@ -68,6 +68,7 @@ public static partial class Scenes
         // What the prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
         // blocks [1] the rope, [11..16] the coloured stones, [17] the jelly; special items [6] the macaroon plate.
         blocks[1].AddComponent<LockManager>();
+        blocks[1].name = "Lock";   // a square finds its rope as "Lock(Clone)" (MoveEffectManager.tryCleanLock)
         for (int i = 0; i < 6; i++)
         {
             blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;

@@ -8,13 +8,30 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-public abstract class GameTest
+public abstract class GameTest : System.IDisposable
 {
+    // The exceptions that the game logged while the test ran (Unity's player loop logs and goes on).
+    readonly System.Collections.Generic.List<string> exceptions = new System.Collections.Generic.List<string>();
+
     protected GameTest()
     {
         Engine.Reset();
         Scenes.Install();
         ClearGameStatics();
+        Application.logMessageReceived += OnLog;
+    }
+
+    void OnLog(string condition, string stackTrace, LogType type)
+    {
+        if (type == LogType.Exception)
+            exceptions.Add(condition + "\n" + stackTrace);
+    }
+
+    // A test fails when the game logged an exception while it ran.
+    public void Dispose()
+    {
+        Application.logMessageReceived -= OnLog;
+        Assert.True(exceptions.Count == 0, string.Join("\n", exceptions));
     }
 
     // A touch on a button: the event system hands the click to what the game registered on it.
