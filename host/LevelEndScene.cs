@@ -126,6 +126,7 @@ public static partial class Scenes
         Set(buy, "ActivityEnergyTips", ActivityEnergyTipsPopup());
         Set(buy, "_goldRect", gold.GetComponent<RectTransform>());
         Set(buy, "_text_gold", Add<Text>("Text_Gold", gold));
+        OnClick(gold.gameObject, buy, "OpenShop");   // the gold bar opens the shop
         DefaultCurves(buy);
         return go;
     }
@@ -225,6 +226,7 @@ public static partial class Scenes
         Set(more, "m_Text_Discribe", Add<Text>("Text_Describe", level));
         Set(more, "_goldRect", gold.GetComponent<RectTransform>());
         Set(more, "_text_gold", Add<Text>("Text_Gold", gold));
+        OnClick(gold.gameObject, more, "OpenShop");   // the gold bar opens the shop
         DefaultCurves(more);
         return go;
     }

@@ -2,6 +2,7 @@
 // singletons and the ads test screen, blank (no art), as their prefabs hold them: the scripts, the
 // objects their serialized fields and Finds name, and the buy buttons' persistent calls.
 using System;
+using CommonCode;
 using SDKAds;
 using Spine.Unity;
 using UnityEngine;
@@ -69,7 +70,7 @@ public static partial class Scenes
         Image curtain = Add<Image>("Curtain", go.transform);
         Transform scaler = Object("Scaler", go.transform).transform;
         Object("Background_Level", scaler);
-        Object("Panel_Gold", scaler);
+        ShopPanel(Object("Panel_Gold", scaler));
         RectTransform top = Object("Top", scaler).GetComponent<RectTransform>();
         Text title = Add<Text>("Title", top);
         Text gold = Add<Text>("Text_Gold", top);
@@ -106,6 +107,22 @@ public static partial class Scenes
         Set(shop, "buttonSprite", new[] { new Sprite { name = "btn_close" }, new Sprite { name = "btn_close_christmas" } });
         Set(shop, "changeTextColor", new[] { new Color32(255, 255, 255, 255), new Color32(255, 240, 200, 255) });
         return go;
+    }
+
+    // The shop's panel, of the shop's Aux_BtnAni group ("shop"): it shrinks as the shop goes out, and the
+    // group's end is when ShopManager.ui_btnCancel destroys the shop.
+    static void ShopPanel(GameObject panel)
+    {
+        TweenScale shrink = panel.AddComponent<TweenScale>();
+        Set(shrink, "_duration", 0.5f);
+        Set(shrink, "_to", Vector3.zero);
+        shrink._onEnd = new UnityEngine.Events.UnityEvent();
+        Aux_BtnAni ani = panel.AddComponent<Aux_BtnAni>();
+        Set(ani, "_tag", "shop");
+        Set(ani, "_in", new Tween[0]);
+        Set(ani, "_out", new Tween[] { shrink });
+        Set(ani, "_default", new Tween[0]);
+        Set(ani, "_click", new Tween[0]);
     }
 
     // MapsManager.SpecialOffer: the weekly VIP offer (SpecialOfferManager) with its buy and close buttons,

@@ -138,6 +138,8 @@ public static partial class Scenes
         GameObject go = Prefab("Prefabs/PopupCanvas_Sync", typeof(Canvas));
         Transform scaler = Object("Scaler", go.transform).transform;
         Text content = Add<Text>("Text_Content", scaler);
+        // the question that the prefab shows, the text PopupCanvas_Sync holds for it (its Start only sets the conflict's)
+        content.text = (string)typeof(PopupCanvas_Sync).GetField("str_notice", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
         GameObject yes = Object("Button_Yes", scaler, typeof(Image));
         GameObject no = Object("Button_No", scaler, typeof(Image));
         PopupCanvas_Sync sync = go.AddComponent<PopupCanvas_Sync>();

@@ -141,14 +141,23 @@ public class BoosterTests : LevelTest
         Assert.NotNull(Popup<ShopManager>());
         Assert.Equal(100, M_GameData.GetPlayerGold());
         Assert.Equal(0, M_GameData.getToolCount(M_Tool_Type.Hammer));
-        Object.Destroy(Popup<ShopManager>().gameObject);
-
-        M_GameData.AddPlayerGold(400);
         Engine.Run(1f);
+        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
+        Engine.Run(1.5f);
+        Assert.Null(Popup<ShopManager>());
+
+        Click(Part(more, "Gold"));   // the popup's gold bar opens the shop; its gold follows a purchase
+        FENNERA.FENNERA_IAPManager.SetPaidForTest("com.candy.bomb.crush.free.coins320");
+        Click(Part(Popup<ShopManager>(), "Scaler/Buttons/Button_coins320"));
+        Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
+        Engine.Run(2f);
+        Assert.Equal("420", Part(more, "Gold/Text_Gold").GetComponent<Text>().text);
+        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
+        Engine.Run(1.5f);
         Click(buy);
         Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
         Engine.Run(2f);
-        Assert.Equal(310, M_GameData.GetPlayerGold());
+        Assert.Equal(230, M_GameData.GetPlayerGold());
         Assert.Equal(3, M_GameData.getToolCount(M_Tool_Type.Hammer));
         Assert.Null(Popup<GetMoreTool>());
         Assert.Equal("3", Count("Tool1"));

@@ -138,8 +138,27 @@ public class LevelEndTests : LevelTest
         Click(Part(buy, "Scaler/Scaler/Background_Level/PlayOn"));
         Assert.Equal(20, M_GameData.GetPlayerGold());
         Assert.Equal(0, LevelManager.Instance.getSteps());
-        Assert.NotNull(Popup<ShopManager>());
         Assert.NotNull(Popup<BuyMovesManager>());
+
+        // the shop closes over the popup, whose gold bar opens it again; its gold follows a purchase
+        ShopManager shop = Popup<ShopManager>();
+        Engine.Run(1f);
+        Click(Part(shop, "Scaler/Top/Button_Close"));
+        Engine.Run(1.5f);
+        Assert.True(shop == null);
+        Click(Part(buy, "Gold"));
+        FENNERA.FENNERA_IAPManager.SetPaidForTest("com.candy.bomb.crush.free.coins320");
+        Click(Part(Popup<ShopManager>(), "Scaler/Buttons/Button_coins320"));
+        Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
+        Engine.Run(2f);
+        Assert.Equal("340", Part(buy, "Gold/Text_Gold").GetComponent<Text>().text);
+        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
+        Engine.Run(1.5f);
+        Click(Part(buy, "Scaler/Scaler/Background_Level/PlayOn"));
+        Engine.Run(2f);
+        Assert.Equal(5, LevelManager.Instance.getSteps());
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+        Assert.Null(Popup<ShopManager>());
         Assert.Empty(errors);
     }
 

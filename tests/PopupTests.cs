@@ -44,6 +44,7 @@ public class PopupTests : GameTest
         // the same player again: Yes asks the server, which has nothing
         GameObject again = Object.Instantiate(Scenes.SyncPrefab());
         Engine.Frame();
+        Assert.Contains("higher progress before. Press NO to keep present progress", Part(again.transform, "Scaler/Text_Content").GetComponent<Text>().text);
         Click(again, "Scaler/Button_Yes");
         Assert.Equal("Fail to synchronize!", Part(again.transform, "Scaler/Text_Content").GetComponent<Text>().text);
         Assert.Equal("fb-now", M_GameData.GetFBID());

@@ -58,6 +58,23 @@ public class ShopTests : MapTest
     }
 
     [Fact]
+    public void ShopClosesAndTheMapTakesPressesAgain()
+    {
+        M_GameData.setLastLevel(3);
+        OpenMap();
+        Click(Hud("Scaler/Head/Golds").gameObject);
+        Engine.Run(1.2f);
+        ShopManager shop = Popup<ShopManager>();
+
+        Click(shop.transform.Find("Scaler/Top/Button_Close").gameObject);
+        Engine.Run(1.5f);
+        Assert.True(shop == null);
+        Assert.True(Hud("Scaler/Head/Golds").gameObject.activeSelf);
+        Click(MapTest.Button(2).gameObject);
+        Assert.NotNull(Popup<PopupManager>());
+    }
+
+    [Fact]
     public void VipOfferSubscribesOnlyWhenBillingAnswersPaid()
     {
         GameObject offer = Open(Scenes.SpecialOfferPopup());

@@ -10,7 +10,9 @@ namespace UnityEngine.Events
     {
     }
 
-    // Listeners are called in the order they were added.
+    // Listeners are called in the order they were added. Serialized as in Unity: a clone gets its own
+    // event, without the listeners added at run time.
+    [System.Serializable]
     public class UnityEvent : UnityEventBase
     {
         private readonly List<UnityAction> _listeners = new List<UnityAction>();
