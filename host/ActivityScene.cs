@@ -398,7 +398,6 @@ public static partial class Scenes
     // line, a cross and a colour bomb) that fly from the board "RC" into the level when it says "jieshu".
     public static ActiveGifts ActiveGiftsBoard(Transform parent)
     {
-        Spine.StandInArt.DefineEvent("RC", 0.5f, "jieshu");
         GameObject go = Object("ActiveGifts", parent);
         go.SetActive(false);
         ActiveGifts board = go.AddComponent<ActiveGifts>();
@@ -417,7 +416,9 @@ public static partial class Scenes
             Set(gifts[i], "Curve_Scale", new AnimationCurve(new Keyframe(0f, 1f), new Keyframe(1f, 1f)));
             Set(gifts[i], "ColorSprites", BlankSprites(12));
         }
-        Set(board, "_Anim_giftBord", Add<SkeletonAnimation>("GiftBoard", go.transform));
+        SkeletonAnimation giftBoard = Add<SkeletonAnimation>("GiftBoard", go.transform);
+        KeyEvent(giftBoard, "RC", 0.5f, "jieshu");
+        Set(board, "_Anim_giftBord", giftBoard);
         Set(board, "_boneFollower", Object("BoneFollower", go.transform).transform);
         Set(board, "_gifts", gifts);
         return board;

@@ -15,15 +15,15 @@ public static partial class Scenes
     // The Spine events that the tools wait for: the hammer and the fly broom strike at "yuanjian_baozha" and
     // stay until the items they struck are gone; the swapping hand puts its item down at "yuanjian_DL" and lets
     // go at "yuanjian_R" as it moves out.
-    static void LevelEndArt()
+    static void LevelEndArt(SkeletonAnimation tool)
     {
         // (the board waits for the strike's lightnings while the tool is still there: the tools stay a while)
         Spine.StandInArt.Define(M_Functions.Tool_Hammer_Launch, 3f);
         Spine.StandInArt.Define(M_Functions.Tool_FlyBroom_Launch, 3f);
-        Spine.StandInArt.DefineEvent(M_Functions.Tool_Hammer_Launch, 0.5f, "yuanjian_baozha");
-        Spine.StandInArt.DefineEvent(M_Functions.Tool_FlyBroom_Launch, 0.5f, "yuanjian_baozha");
-        Spine.StandInArt.DefineEvent(M_Functions.Tool_Hand_Move_Out, 0.4f, "yuanjian_DL");
-        Spine.StandInArt.DefineEvent(M_Functions.Tool_Hand_Move_Out, 0.6f, "yuanjian_R");
+        KeyEvent(tool, M_Functions.Tool_Hammer_Launch, 0.5f, "yuanjian_baozha");
+        KeyEvent(tool, M_Functions.Tool_FlyBroom_Launch, 0.5f, "yuanjian_baozha");
+        KeyEvent(tool, M_Functions.Tool_Hand_Move_Out, 0.4f, "yuanjian_DL");
+        KeyEvent(tool, M_Functions.Tool_Hand_Move_Out, 0.6f, "yuanjian_R");
     }
 
     // M_GamePlay.m_PopupCanvas_Fail: the level failed (PopupManager_Fail). The hero and the lamp, the hearts that

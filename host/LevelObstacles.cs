@@ -120,6 +120,11 @@ public static partial class Scenes
         GameObject face = Object("Face", go.transform, typeof(MeshRenderer), typeof(SkeletonAnimation));
         Set(pending, "m_face", face.transform);
         Set(pending, "m_faceAnimation", face.GetComponent<SkeletonAnimation>());
+        // the freed sun, leaving, clears the clouds at "yun", brings in the squares hidden under them at
+        // "diban_ruchang" and drops their items at "DL_yuanjian"
+        KeyEvent(go.GetComponent<SkeletonAnimation>(), "taiyang_tuichang", 0.2f, "yun");
+        KeyEvent(go.GetComponent<SkeletonAnimation>(), "taiyang_tuichang", 0.4f, "diban_ruchang");
+        KeyEvent(go.GetComponent<SkeletonAnimation>(), "taiyang_tuichang", 0.6f, "DL_yuanjian");
         return go;
     }
 

@@ -12,28 +12,8 @@ public static partial class Scenes
 {
     static partial void Level()
     {
-        LevelEndArt();
-        // The Spine events that the level's logic waits for, keyed within their animations (1 s each).
-        // The five-match lightning hands each struck item on at "launch" (MultyExPlosionEffect).
-        Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.lighting_5, 0.4f, "launch");
-        // The hero's shot replaces its target at "tihuan" (college skills).
-        Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.CollegeSkill_ShootItem, 0.5f, "tihuan");
-        // The five-match item's blast sends out its shine at "yuanjian_tiao" (MultyExPlosionEffect_5).
-        foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
-        {
-            Spine.StandInArt.DefineEvent(M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
-            Spine.StandInArt.DefineEvent("L_baozha" + colour, 0.2f, "zhen");
-        }
-        // The colour bomb goes off at "YJ_tiao" in its "TC" (ColorBombManager).
-        Spine.StandInArt.DefineEvent("TC", 0.5f, "YJ_tiao");
-        // The hero's victory jump throws the sweets at "fang" (Anim_Victory).
-        Spine.StandInArt.DefineEvent("win_TZ", 0.5f, "fang");
-        // The freed sun, leaving, clears the clouds at "yun", brings in the squares hidden under them at "diban_ruchang"
-        // and drops their items at "DL_yuanjian" (PendItemManager).
-        Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.2f, "yun");
-        Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.4f, "diban_ruchang");
-        Spine.StandInArt.DefineEvent("taiyang_tuichang", 0.6f, "DL_yuanjian");
-
+        // The Spine events that the level's logic waits for are keyed within their animations (1 s each) on the
+        // skeletons that play them, as each prefab is built.
         // Prefabs that the scene's fields hold (assets: out of the scene until instantiated).
         GameObject[] floors = { BoardFloor("Floor_0"), BoardFloor("Floor_1") };
         GameObject[] items = new GameObject[9];
@@ -52,6 +32,11 @@ public static partial class Scenes
         // the five-match item idles in its loop on track 0 as it is made (MultyExPlosionEffect_5.Hint waits for it)
         SkeletonAnimation fiveIdle = multyItems[1].transform.Find("Item").GetComponent<SkeletonAnimation>();
         Set(fiveIdle, "_animationName", M_Functions.AniamtionAction.xunhuan_5);
+        // its blast sends out its shine at "yuanjian_tiao" (MultyExPlosionEffect_5)
+        foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
+        {
+            KeyEvent(fiveIdle, M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
+        }
         fiveIdle.loop = true;
         GameObject[] blocks = new GameObject[18];
         for (int i = 0; i < blocks.Length; i++)
@@ -189,8 +174,13 @@ public static partial class Scenes
         board.m_Blocks = blocks;
         board.m_lightning = Prefab("LevelScene/Lightning", typeof(SkeletonAnimation));
         board.m_LightningHarvest = Prefab("LevelScene/LightningHarvest", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect));
-        Set(board, "m_harvestFx", Prefab("LevelScene/HarvestFx", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect)));
+        GameObject harvestFx = Prefab("LevelScene/HarvestFx", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect));
+        Set(board, "m_harvestFx", harvestFx);
+        // the five-match lightning hands each struck item on at "launch" (MultyExPlosionEffect)
+        KeyEvent(board.m_LightningHarvest.GetComponent<SkeletonAnimation>(), M_Functions.AniamtionAction.lighting_5, 0.4f, "launch");
+        KeyEvent(harvestFx.GetComponent<SkeletonAnimation>(), M_Functions.AniamtionAction.lighting_5, 0.4f, "launch");
         board.m_Tool = Prefab("LevelScene/Tool", typeof(ToolAnimation), typeof(SkeletonAnimation), typeof(MeshRenderer));
+        LevelEndArt(board.m_Tool.GetComponent<SkeletonAnimation>());
         board.m_PopupCanvas_Victory = VictoryPopupPrefab();
         board.m_PopupCanvas_Fail = FailPopup();
         board.m_PopupCanvas_Start = LevelStartPopup();
@@ -277,6 +267,12 @@ public static partial class Scenes
             {
                 case PoolType.MultyExplosionEffect:
                     go.AddComponent<MultyExPlosionEffect>();
+                    // the hero's shot replaces its target at "tihuan" (college skills); a cross blast shakes at "zhen"
+                    KeyEvent(go.GetComponent<SkeletonAnimation>(), M_Functions.AniamtionAction.CollegeSkill_ShootItem, 0.5f, "tihuan");
+                    foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
+                    {
+                        KeyEvent(go.GetComponent<SkeletonAnimation>(), "L_baozha" + colour, 0.2f, "zhen");
+                    }
                     break;
                 case PoolType.Score_Show:
                     ScoreShowManager score = go.AddComponent<ScoreShowManager>();

@@ -18,13 +18,6 @@ public static partial class Scenes
 
     static partial void Map()
     {
-        // the Spine events the map waits for (there is no art to hold them)
-        Spine.StandInArt.DefineEvent("T_diu1", 0.5f, "luodi");
-        Spine.StandInArt.DefineEvent("T_diu2", 0.5f, "luodi");
-        Spine.StandInArt.DefineEvent("T_diu3", 0.5f, "luodi");
-        Spine.StandInArt.DefineEvent("SL_CF", 0.5f, "chufa");
-        Spine.StandInArt.DefineEvent("TC", 0.5f, "kai");
-
         MapEffects();
         List<GameObject> roots = new List<GameObject>();
 
@@ -163,6 +156,10 @@ public static partial class Scenes
         GameObject joker = Object("GiftJoker", t, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(Map_GiftJoker));
         Set(joker.GetComponent<Map_GiftJoker>(), "_ani", joker.GetComponent<SkeletonAnimation>());
         Set(maps, "_giftJoker", joker.GetComponent<Map_GiftJoker>());
+        // the Spine events the map waits for: the joker's throws land at "luodi", its leave sets off at "chufa"
+        for (int i = 1; i <= 3; i++)
+            KeyEvent(joker.GetComponent<SkeletonAnimation>(), "T_diu" + i, 0.5f, "luodi");
+        KeyEvent(joker.GetComponent<SkeletonAnimation>(), "SL_CF", 0.5f, "chufa");
 
         GameObject chest = MapPrefab("GoldChest");
         chest.AddComponent<SpriteRenderer>();
@@ -173,6 +170,7 @@ public static partial class Scenes
         OnClick(giftBox, maps, "ClickToOpenGift");
         giftBox.SetActive(false);
         Set(maps, "_giftBoxAnim", giftBox.GetComponent<SkeletonAnimation>());
+        KeyEvent(giftBox.GetComponent<SkeletonAnimation>(), "TC", 0.5f, "kai");   // the gift box opens at "kai"
         GameObject giftGold = MapPrefab("GiftFlyGold");
         giftGold.AddComponent<SpriteRenderer>();
         Set(maps, "_giftFlyGold", giftGold);

@@ -4,6 +4,7 @@
 using System;
 using System.Collections.Generic;
 using System.Reflection;
+using Spine.Unity;
 using UnityEngine;
 
 public static partial class Scenes
@@ -75,6 +76,15 @@ public static partial class Scenes
     public static AnimationCurve Ramp()
     {
         return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+    }
+
+    // Keys a Spine event in an animation of the skeleton's data (Spine keeps events in the skeleton data, which the
+    // missing art would hold): a skeleton without data gets its own, which its clones share.
+    public static void KeyEvent(SkeletonAnimation skeleton, string animation, float time, string eventName)
+    {
+        if (skeleton.skeletonDataAsset == null)
+            skeleton.skeletonDataAsset = ScriptableObject.CreateInstance<SkeletonDataAsset>();
+        Spine.StandInArt.DefineEvent(skeleton.skeletonDataAsset, animation, time, eventName);
     }
 
     // Sets a serialized field (public or [SerializeField] private), as Unity's loader does.

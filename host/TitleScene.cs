@@ -253,6 +253,10 @@ public static partial class Scenes
             Data_R = ScriptableObject.CreateInstance<SkeletonDataAsset>(),
             Data_Y = ScriptableObject.CreateInstance<SkeletonDataAsset>(),
         };
+        foreach (SkeletonDataAsset hero in new[] { vals._skillManData.Data_G, vals._skillManData.Data_R, vals._skillManData.Data_Y })
+        {
+            Spine.StandInArt.DefineEvent(hero, "win_TZ", 0.5f, "fang");   // the hero's victory jump throws the sweets (Anim_Victory)
+        }
         vals.passDoorInfo = new PassDoorInfo { Out_Curve_Scale = Ramp(), Out_Curve_Alpha = Ramp() };
         vals.passLineInfo = new PassLineInfo { MoveOut_Curve_ScaleSpeed = Ramp(), MoveIn_Curve_ScaleSpeed = Ramp(), Move_Curve_Speed = Ramp() };
         const string snd = "LevelRes/Sounds/Audios/";

@@ -177,8 +177,17 @@ public class MapTests : MapTest
     [Fact]
     public void AtTheGiftLevelTheJokersGiftBoxOpensItsPackOnceThenTheJokerJumpsOnAndTheLevelOpens()
     {
-        AfterAWinOpens(Vals.Inst._giftStartLevel);
-        OpenMap(8f);
+        // level 4 (as level 1: twelve greens) won by play, then Next: the map opens the gift level
+        M_GameData.setLastLevel(Vals.Inst._giftStartLevel - 1);
+        for (int level = 1; level < Vals.Inst._giftStartLevel - 1; level++)
+            M_GameData.setLevelStar(level, 3);
+        BackFromALevelWithTodaysBonusTaken();
+        M_GamePlay board = LevelBoard.Open(Vals.Inst._giftStartLevel - 1);
+        LevelManager.Instance.m_UIHeadManager.addOwnCount(1, 11);
+        LevelBoard.LineUp(board, 0, 4, M_ItemColor.Color_G, 0f);
+        Engine.Run(30f);
+        Click(Popup<PopupManager_Victory>().transform.Find("Scaler/Scaler/Button_Next").gameObject);
+        Engine.Run(18f);
         Assert.True(Maps("GiftBox").gameObject.activeSelf);   // the joker threw its gift box: the map waits for it
         Assert.True(Joker().gameObject.activeSelf);
         Click(Button(3).gameObject);   // meanwhile the map takes no level press
@@ -187,8 +196,7 @@ public class MapTests : MapTest
         Click(Maps("GiftBox").gameObject);
         Engine.Run(2f);
         Assert.Null(Maps("GiftBox"));
-        PopupPackInMap pack = Popup<PopupPackInMap>();
-        Assert.NotNull(pack);
+        PopupPackInMap pack = Object.FindObjectsOfType<PopupPackInMap>().Single();   // one pack
         Assert.Equal(Vals.Inst._giftStartLevel, M_GameData.GiftLevel);
         Assert.Empty(Object.FindObjectsOfType<PopupManager>());
 

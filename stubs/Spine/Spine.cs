@@ -7,12 +7,12 @@ using UnityEngine;
 namespace Spine
 {
     // Not in Spine: what the missing art would say. Each animation lasts DefaultDuration unless Define gives it a
-    // length; DefineEvent keys a named event at a time in an animation. Cleared by Engine.Reset.
+    // length (cleared by Engine.Reset); DefineEvent keys a named event at a time in an animation of one skeleton's
+    // data, as Spine's events belong to it.
     public static class StandInArt
     {
         public static float DefaultDuration = 1f;
         static readonly Dictionary<string, float> durations = new Dictionary<string, float>();
-        static readonly Dictionary<string, List<KeyValuePair<float, string>>> events = new Dictionary<string, List<KeyValuePair<float, string>>>();
 
         static StandInArt()
         {
@@ -24,14 +24,9 @@ namespace Spine
             durations[animationName] = duration;
         }
 
-        public static void DefineEvent(string animationName, float time, string eventName)
+        public static void DefineEvent(Spine.Unity.SkeletonDataAsset skeleton, string animationName, float time, string eventName)
         {
-            List<KeyValuePair<float, string>> keys;
-            if (!events.TryGetValue(animationName, out keys))
-            {
-                keys = new List<KeyValuePair<float, string>>();
-                events[animationName] = keys;
-            }
+            List<KeyValuePair<float, string>> keys = skeleton.GetSkeletonData(true).FindAnimation(animationName).events;
             KeyValuePair<float, string> key = new KeyValuePair<float, string>(time, eventName);
             if (keys.Contains(key))
             {
@@ -45,19 +40,12 @@ namespace Spine
         {
             DefaultDuration = 1f;
             durations.Clear();
-            events.Clear();
         }
 
         internal static Animation Make(string name)
         {
             float d;
-            Animation a = new Animation(name, durations.TryGetValue(name, out d) ? d : DefaultDuration);
-            List<KeyValuePair<float, string>> keys;
-            if (events.TryGetValue(name, out keys))
-            {
-                a.events.AddRange(keys);
-            }
-            return a;
+            return new Animation(name, durations.TryGetValue(name, out d) ? d : DefaultDuration);
         }
     }
 
