@@ -184,6 +184,40 @@ public class ActivityTests : LevelTest
     }
 
     [Fact]
+    public void Pearl_level_lost_after_a_won_one_brings_its_popup_back_to_level_one()
+    {
+        OpenMapWith(ActivityName.Pearl);
+        TodaysBonusTaken();
+        Click(Part(Manage, "ActivityButton"));
+        Engine.Run(0.5f);
+        Press(Part(Popup<ActivityPearl>(), "Scaler/Button_Play"));
+        Engine.Run(7f);
+        WinLevelOne(M_GamePlay.Instance);   // the activity's level 1
+        Engine.Run(30f);
+        Click(Part(Popup<PopupManager_Victory>(), "Scaler/Scaler/Button_Next"));
+        Engine.Run(4f);
+        Assert.Equal("2", Part(Popup<ActivityPearl>(), "Scaler/Text_Level").GetComponent<Text>().text);
+
+        // level 2 left through the menu after a move: Yes on the activity's warning spends a heart
+        Press(Part(Popup<ActivityPearl>(), "Scaler/Button_Play"));
+        Engine.Run(7f);
+        Assert.True(LevelBoard.FindSwap(M_GamePlay.Instance, true, out Cell a, out Cell b));
+        LevelBoard.Swap(M_GamePlay.Instance, a, b);
+        Engine.Run(4f);
+        Click(GameObject.Find("MeunCanvas/Menu/Buttons/Quit"));
+        Click(Part(Popup<ExitLevelManager>(), "Scaler/Button_OK"));
+        Click(Part(Popup<ActivityTips>(), "Scaler/Button_Yes"));
+        Engine.Run(6f);
+        ActivityPearl pearl = Popup<ActivityPearl>();
+        Assert.Equal(1, M_GameData.GetActivityLevel());
+        Engine.Run(2f);
+        Assert.Equal("1", Part(pearl, "Scaler/Text_Level").GetComponent<Text>().text);
+        Assert.False(Manage.activityIsFail);
+        Assert.True(Part(pearl, "Scaler/Button_Play").activeSelf);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void RichMan_dice_moves_the_pawn_opens_the_prize_box_on_its_way_and_the_close_waits()
     {
         OpenMapWith(ActivityName.RichMan);

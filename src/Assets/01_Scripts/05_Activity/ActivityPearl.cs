@@ -1,10 +1,12 @@
+using System.Collections;
 using UnityEngine;
 using UnityEngine.UI;
 
 // The popup of the pearl activity (ActivityName.Pearl), built like ActivityIce's: it moves in,
 // shows the activity level and lets the player play it (its play and close buttons); when a won
 // level has earned a prize it opens the gift pack first; after a reward that is not the last,
-// ActivityManage starts its next round (NewPopupProcess(false)); ClosePopup moves it out,
+// ActivityManage starts its next round (NewPopupProcess(false)); after a lost level it shows the
+// activity going back to its level 1, as ActivityIce does; ClosePopup moves it out,
 // refreshes the activity if asked to and tells the map that the popup is over.
 public class ActivityPearl : MonoBehaviour
 {
@@ -28,6 +30,25 @@ public class ActivityPearl : MonoBehaviour
             playButton.SetActive(false);
             ActivityManage.Instance.OpenActivityGiftPack();
         }
+        else if (ActivityManage.Instance.activityIsFail)
+        {
+            StartCoroutine(ResetLevel());
+        }
+        M_GameData.SetActivityWin(false);
+    }
+
+    // A lost level sends the activity back to its level 1 (MapsManager has set it): the popup shows the lost
+    // level going back, then lets the player play again.
+    IEnumerator ResetLevel()
+    {
+        canPlay = false;
+        playButton.SetActive(false);
+        levelText.text = MapsManager._inst.lastActivityLevel.ToString();
+        yield return new WaitForSeconds(1f);
+        levelText.text = M_GameData.GetActivityLevel().ToString();
+        playButton.SetActive(true);
+        canPlay = true;
+        ActivityManage.Instance.activityIsFail = false;
     }
 
     public void NewPopupProcess(bool isOpen)
