@@ -81,6 +81,25 @@ public class BoosterTests : LevelTest
     }
 
     [Fact]
+    public void WithFourToolsUnlockedTheGuideAtFiveMovesLeftPointsAtTheHammersButton()
+    {
+        M_GameData.setLastLevel(13);
+        M_GameData.CheckUnlockTools();   // as the title does on start: four tools open, the hammer on Tool2, the broom on Tool3, Tool1 hidden
+        M_GameData.ResetTool(M_Tool_Type.FlyBroom, 0);   // only a hammer in hand
+        M_GamePlay board = LevelBoard.Open(13);
+        Assert.False(Tool("Tool1").activeSelf);
+        List<string> played = new List<string>();   // the guide's loop lasts ten frames (ToolManager.GuideThisTool)
+        Tool("Tool2").GetComponent<Spine.Unity.SkeletonAnimation>().state.Start += e => played.Add(e.ToString());
+        LevelManager.Instance.AddSteps(6 - LevelManager.Instance.getSteps());
+        Assert.True(LevelBoard.FindSwap(board, true, out Cell a, out Cell b));
+        LevelBoard.Swap(board, a, b);
+        Engine.Run(6f);
+        Assert.Equal(5, LevelManager.Instance.getSteps());
+        Assert.Contains(M_Functions.Tool_Hammer_Loop_Guide, played);
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void TheResetAndTheSwappingHandActOnTheBoard()
     {
         M_GamePlay board = Open();

@@ -394,7 +394,7 @@ public class MeunManager : MonoBehaviour {
 
 
 		GameObject tmpGo = null;
-		switch (index)
+		switch (index + 3 - kinds)
 		{
 		case 0:
 			tmpGo = Tool1;
