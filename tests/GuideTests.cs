@@ -32,10 +32,14 @@ public class GuideTests : LevelTest
         up.Invoke(touch, null);
     }
 
-    [Fact]
-    public void TheGuideShowsItsStepsOnlyItsWindowAnswersAndItsSwapEndsIt()
+    // The map seeds the level from the clock as it loads it (PopupManager); each seed here deals another board.
+    [Theory]
+    [InlineData(1)]
+    [InlineData(2)]
+    [InlineData(7)]
+    public void TheGuideShowsItsStepsOnlyItsWindowAnswersAndItsSwapEndsIt(int seed)
     {
-        M_GamePlay board = LevelBoard.Open(6);
+        M_GamePlay board = LevelBoard.Open(6, seed);
         Engine.Run(1f);
         LevelManager level = LevelManager.Instance;
         Assert.True(level.isGuiding);
@@ -46,16 +50,15 @@ public class GuideTests : LevelTest
         Assert.Equal(LanguageUtil.instance.GetUI("Guide_Level_6_2"), GuideText());
         Assert.True(level.isGuiding);
 
-        M_ItemColor G = M_ItemColor.Color_G;
-        // a match waiting outside the window (1,8 onto 1,7) and one inside it (4,4 onto 4,3)
-        LevelBoard.Paint(board, (x, y) => (y == 3 && (x == 3 || x == 5)) || (x == 4 && y == 4) || (y == 7 && (x == 0 || x == 2)) || (x == 1 && y == 8) ? G : LevelBoard.NoLines(x, y));
+        // a match waiting outside the window (1,8 onto 1,7), in a colour that level 6 does not deal
+        LevelBoard.Paint(board, (x, y) => (y == 7 && (x == 0 || x == 2)) || (x == 1 && y == 8) ? M_ItemColor.Color_O : LevelBoard.ColorAt(board, x, y));
         GameObject outside = board.ItemPool[1, 8];
         Slide(outside, board.ItemPool[1, 7]);
         Engine.Run(2f);
         Assert.Same(outside, board.ItemPool[1, 8]);
         Assert.Equal(20, level.getSteps());
 
-        Slide(board.ItemPool[4, 4], board.ItemPool[4, 3]);
+        Slide(board.ItemPool[3, 4], board.ItemPool[4, 4]);   // the finger's slide (the GUIDE line: 3,4 onto 4,4)
         Engine.Run(3f);
         Assert.Equal(19, level.getSteps());
         Assert.False(level.isGuiding);
