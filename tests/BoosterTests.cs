@@ -161,18 +161,12 @@ public class BoosterTests : LevelTest
         Assert.Equal(100, M_GameData.GetPlayerGold());
         Assert.Equal(0, M_GameData.getToolCount(M_Tool_Type.Hammer));
         Engine.Run(1f);
-        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
-        Engine.Run(1.5f);
+        CloseTheShop();
         Assert.Null(Popup<ShopManager>());
 
-        Click(Part(more, "Gold"));   // the popup's gold bar opens the shop; its gold follows a purchase
-        FENNERA.FENNERA_IAPManager.SetPaidForTest("com.candy.bomb.crush.free.coins320");
-        Click(Part(Popup<ShopManager>(), "Scaler/Buttons/Button_coins320"));
-        Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
-        Engine.Run(2f);
+        BuyGoldThroughTheGoldBar(more);   // the popup's gold follows a purchase
         Assert.Equal("420", Part(more, "Gold/Text_Gold").GetComponent<Text>().text);
-        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
-        Engine.Run(1.5f);
+        CloseTheShop();
         Click(buy);
         Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
         Engine.Run(2f);

@@ -28,6 +28,23 @@ public abstract class LevelTest : GameTest
         return SceneManager.GetActiveScene().name;
     }
 
+    // The popup's gold bar opens the shop, where 320 gold are bought (billing set paid by the test).
+    protected static void BuyGoldThroughTheGoldBar(Component popup)
+    {
+        Click(Part(popup, "Gold"));
+        FENNERA.FENNERA_IAPManager.SetPaidForTest("com.candy.bomb.crush.free.coins320");
+        Click(Part(Popup<ShopManager>(), "Scaler/Buttons/Button_coins320"));
+        Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
+        Engine.Run(2f);
+    }
+
+    // The shop's close, and the time the shop takes to go out.
+    protected static void CloseTheShop()
+    {
+        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
+        Engine.Run(1.5f);
+    }
+
     // 11 of level 1's 12 greens already collected; a swap lines up the last three.
     protected static void WinLevelOne(M_GamePlay board)
     {
@@ -141,19 +158,12 @@ public class LevelEndTests : LevelTest
         Assert.NotNull(Popup<BuyMovesManager>());
 
         // the shop closes over the popup, whose gold bar opens it again; its gold follows a purchase
-        ShopManager shop = Popup<ShopManager>();
         Engine.Run(1f);
-        Click(Part(shop, "Scaler/Top/Button_Close"));
-        Engine.Run(1.5f);
-        Assert.True(shop == null);
-        Click(Part(buy, "Gold"));
-        FENNERA.FENNERA_IAPManager.SetPaidForTest("com.candy.bomb.crush.free.coins320");
-        Click(Part(Popup<ShopManager>(), "Scaler/Buttons/Button_coins320"));
-        Click(Popup<RewardClaimPopup>()._claimButton.gameObject);
-        Engine.Run(2f);
+        CloseTheShop();
+        Assert.Null(Popup<ShopManager>());
+        BuyGoldThroughTheGoldBar(buy);
         Assert.Equal("340", Part(buy, "Gold/Text_Gold").GetComponent<Text>().text);
-        Click(Part(Popup<ShopManager>(), "Scaler/Top/Button_Close"));
-        Engine.Run(1.5f);
+        CloseTheShop();
         Click(Part(buy, "Scaler/Scaler/Background_Level/PlayOn"));
         Engine.Run(2f);
         Assert.Equal(5, LevelManager.Instance.getSteps());
