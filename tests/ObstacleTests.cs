@@ -84,6 +84,20 @@ public class ObstacleTests : LevelTest
     }
 
     [Fact]
+    public void ALineThroughTwoLocksOpensBoth()
+    {
+        M_GamePlay board = LevelBoard.Open(8);   // locks at (2..6, 1)
+        // (2,1) (3,1) locked, (1,1) free: sliding one down onto (1,1) lines up three through two locks
+        LevelBoard.Paint(board, (x, y) => (y == 1 && (x == 2 || x == 3)) || (x == 1 && y == 2) ? Y : LevelBoard.Safe(x, y, Y));
+        LevelBoard.Swap(board, new Cell(1, 2), new Cell(1, 1));
+        Engine.Run(4f);
+        Assert.False(board.FloorPool[2, 1].isLock);
+        Assert.False(board.FloorPool[3, 1].isLock);
+        Assert.True(board.FloorPool[4, 1].isLock);
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
     public void JellyBreaksUnderAMatchBesideIt()
     {
         M_GamePlay board = LevelBoard.Open(11);
