@@ -42,9 +42,11 @@ public static partial class Scenes
             items[i] = BoardItem("Item_" + (M_ItemColor)(i + 1), M_ItemType.Normal, (M_ItemColor)(i + 1));
         }
         items[7] = DragonPrefab("Item_Dragon");   // the eighth drop rate (ITR) is the dragon egg's (LevelManager.addChangeIndex)
+        // [0] is no item: the line special's look laid over an item turned into one, its Spine on its root (M_GamePlay.
+        // resetFiveMarchExplosionItems, MoveEffectManager); an item whose lock opens drops it as "MultyItems(Clone)".
         GameObject[] multyItems =
         {
-            BoardItem("Item_Cross4", M_ItemType.CrossMarch, M_ItemColor.Color_Null),
+            Prefab("LevelScene/MultyItems", typeof(MeshRenderer), typeof(SkeletonAnimation)),
             BoardItem("Item_Five", M_ItemType.FiveMarch, M_ItemColor.Color_Multy, typeof(MultyExPlosionEffect_5)),
             BoardItem("Item_Square", M_ItemType.SquareMarch, M_ItemColor.Color_Null),
             BoardItem("Item_Cross", M_ItemType.CrossMarch, M_ItemColor.Color_Null),

@@ -78,6 +78,25 @@ public class LevelRuleTests : GameTest
     }
 
     [Fact]
+    public void AFiveItemSlidOntoALineItemTurnsItsColourIntoLineItemsThatGoOff()
+    {
+        M_GamePlay board = LevelBoard.Open(3);   // a green line item at (4,0), a five item above it
+        GameObject five = board.ItemPool[4, 1], line = board.ItemPool[4, 0];
+        Assert.Equal(M_ItemType.FiveMarch, five.GetComponent<ItemManager>().ItemType);
+        var greens = new System.Collections.Generic.List<GameObject>();
+        for (int x = 0; x < 9; x++)
+            for (int y = 0; y < 9; y++)
+                if (LevelBoard.ColorAt(board, x, y) == M_ItemColor.Color_G)
+                    greens.Add(board.ItemPool[x, y]);
+        LevelBoard.Swap(board, new Cell(4, 1), new Cell(4, 0));
+        Engine.Run(10f);
+        Assert.True(five == null && line == null);
+        Assert.All(greens, g => Assert.True(g == null));
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
     public void ABoardWithNoMoveLeftIsReshuffled()
     {
         M_GamePlay board = LevelBoard.Open(1);
