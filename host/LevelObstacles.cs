@@ -41,6 +41,19 @@ public static partial class Scenes
         return go;
     }
 
+    // The jelly (StoneManager.SetJellyAnim): as it spreads onto an item, it hides the picture on its "Item" and plays
+    // the Spine of its second child, inactive till then; when that ends it shows the picture again and hides the one
+    // Spine it finds among its children (JellyState_Complete), so its "Item" carries a picture only.
+    static GameObject JellyPrefab()
+    {
+        GameObject go = BoardItem("Block_17", M_ItemType.Jelly, M_ItemColor.Color_Null, typeof(StoneManager));
+        UnityEngine.Object.DestroyImmediate(go.transform.Find("Item").GetComponent<SkeletonAnimation>());
+        GameObject spread = Object("Spread", go.transform, typeof(MeshRenderer), typeof(SkeletonAnimation));
+        spread.SetActive(false);
+        spread.transform.SetSiblingIndex(1);
+        return go;
+    }
+
     // A square of a hidden area (ExtendBlock: four corner pictures and four frame pieces, the two corner links, and
     // the pictures and colours by the colour the area waits for).
     static GameObject ExtendBlockPrefab()

@@ -75,7 +75,7 @@ public static partial class Scenes
         {
             blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;
         }
-        blocks[17].GetComponent<ItemManager>().ItemType = M_ItemType.Jelly;
+        blocks[17] = JellyPrefab();
         Array.Resize(ref blocks, 20);   // [18] a square of a hidden area, [19] the bomb that opens it (M_GamePlay.CreateExtendBlock)
         blocks[18] = ExtendBlockPrefab();
         blocks[19] = ExtendBombPrefab();

@@ -108,6 +108,18 @@ public class ObstacleTests : LevelTest
     }
 
     [Fact]
+    public void JellyLeftAloneForAMoveSpreadsToAnItemBesideIt()
+    {
+        M_GamePlay board = LevelBoard.Open(11);   // one jelly at (4,0)
+        LevelBoard.LineUp(board, 0, 6, Y);          // far from it
+        Assert.Equal(2, Jellies(board));
+        foreach (GameObject g in board.Level_Jelly)
+            Assert.True(g.transform.Find("Item").gameObject.activeSelf);   // each shows its picture once the spread is over
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
     public void ItemsFallThroughAPassDoorIntoTheColumnBelowTheGap()
     {
         M_GamePlay board = LevelBoard.Open(9);
@@ -218,6 +230,17 @@ public class ObstacleTests : LevelTest
             Assert.Equal(M_SquareState.Normal, board.FloorPool[x, 0].SquareState);
             Assert.NotNull(board.ItemPool[x, 0]);
         }
+    }
+
+    static int Jellies(M_GamePlay board)
+    {
+        int n = 0;
+        foreach (GameObject g in board.ItemPool)
+        {
+            if (g != null && g.GetComponent<ItemManager>().ItemType == M_ItemType.Jelly)
+                n++;
+        }
+        return n;
     }
 
     static int GreenCrosses(M_GamePlay board, int x)
