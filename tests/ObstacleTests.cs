@@ -84,6 +84,20 @@ public class ObstacleTests : LevelTest
     }
 
     [Fact]
+    public void ALineThroughTwoLocksOpensBoth()
+    {
+        M_GamePlay board = LevelBoard.Open(8);   // locks at (2..6, 1)
+        // (2,1) (3,1) locked, (1,1) free: sliding one down onto (1,1) lines up three through two locks
+        LevelBoard.Paint(board, (x, y) => (y == 1 && (x == 2 || x == 3)) || (x == 1 && y == 2) ? Y : LevelBoard.Safe(x, y, Y));
+        LevelBoard.Swap(board, new Cell(1, 2), new Cell(1, 1));
+        Engine.Run(4f);
+        Assert.False(board.FloorPool[2, 1].isLock);
+        Assert.False(board.FloorPool[3, 1].isLock);
+        Assert.True(board.FloorPool[4, 1].isLock);
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
     public void JellyBreaksUnderAMatchBesideIt()
     {
         M_GamePlay board = LevelBoard.Open(11);
@@ -91,6 +105,18 @@ public class ObstacleTests : LevelTest
         Assert.Equal(M_ItemType.Jelly, jelly.GetComponent<ItemManager>().ItemType);
         LevelBoard.LineUp(board, 2, 1, Y);
         Assert.True(jelly == null);
+    }
+
+    [Fact]
+    public void JellyLeftAloneForAMoveSpreadsToAnItemBesideIt()
+    {
+        M_GamePlay board = LevelBoard.Open(11);   // one jelly at (4,0)
+        LevelBoard.LineUp(board, 0, 6, Y);          // far from it
+        Assert.Equal(2, Jellies(board));
+        foreach (GameObject g in board.Level_Jelly)
+            Assert.True(g.transform.Find("Item").gameObject.activeSelf);   // each shows its picture once the spread is over
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
     }
 
     [Fact]
@@ -204,6 +230,17 @@ public class ObstacleTests : LevelTest
             Assert.Equal(M_SquareState.Normal, board.FloorPool[x, 0].SquareState);
             Assert.NotNull(board.ItemPool[x, 0]);
         }
+    }
+
+    static int Jellies(M_GamePlay board)
+    {
+        int n = 0;
+        foreach (GameObject g in board.ItemPool)
+        {
+            if (g != null && g.GetComponent<ItemManager>().ItemType == M_ItemType.Jelly)
+                n++;
+        }
+        return n;
     }
 
     static int GreenCrosses(M_GamePlay board, int x)
