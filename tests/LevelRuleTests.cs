@@ -80,15 +80,15 @@ public class LevelRuleTests : GameTest
     [Fact]
     public void AFiveItemSlidOntoALineItemTurnsItsColourIntoLineItemsThatGoOff()
     {
-        M_GamePlay board = LevelBoard.Open(3);   // a green line item at (4,0), a five item above it
-        GameObject five = board.ItemPool[4, 1], line = board.ItemPool[4, 0];
+        M_GamePlay board = LevelBoard.Open(3);   // a green line item at (4,0), a five item beside it
+        GameObject five = board.ItemPool[3, 0], line = board.ItemPool[4, 0];
         Assert.Equal(M_ItemType.FiveMarch, five.GetComponent<ItemManager>().ItemType);
         var greens = new System.Collections.Generic.List<GameObject>();
         for (int x = 0; x < 9; x++)
             for (int y = 0; y < 9; y++)
                 if (LevelBoard.ColorAt(board, x, y) == M_ItemColor.Color_G)
                     greens.Add(board.ItemPool[x, y]);
-        LevelBoard.Swap(board, new Cell(4, 1), new Cell(4, 0));
+        LevelBoard.Swap(board, new Cell(3, 0), new Cell(4, 0));
         Engine.Run(10f);
         Assert.True(five == null && line == null);
         Assert.All(greens, g => Assert.True(g == null));
@@ -107,6 +107,22 @@ public class LevelRuleTests : GameTest
 
         Assert.True(MarchManager.Instance.findNextMove().Count > 1);
         Assert.True(LevelBoard.FindSwap(board, true, out Cell a, out Cell b));
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
+    public void ACrossItemAtTheCornerOfAnLGoesOffWithItAndTheBoardGoesOn()
+    {
+        M_GamePlay board = LevelBoard.Open(3);   // a yellow cross item at (7,5)
+        GameObject cross = board.ItemPool[7, 5];
+        M_ItemColor G = M_ItemColor.Color_G, Y = M_ItemColor.Color_Y;
+        // an L of yellows with the cross at its corner, and greens lined up by a slide far from it: both go in one check
+        LevelBoard.Paint(board, (x, y) => (y == 5 && (x == 5 || x == 6)) || (x == 7 && (y == 6 || y == 7)) ? Y
+            : (y == 2 && (x == 0 || x == 1)) || (x == 2 && y == 3) ? G : LevelBoard.Safe(x, y, (x + y) % 2 == 0 ? G : Y));
+        LevelBoard.Swap(board, new Cell(2, 3), new Cell(2, 2));
+        Engine.Run(8f);
+        Assert.True(cross == null);
         Assert.True(LevelBoard.IsFull(board));
         Assert.Equal(M_GameState.playing, board.m_gameState);
     }

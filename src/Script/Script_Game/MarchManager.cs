@@ -204,6 +204,21 @@ public class MarchManager : MonoBehaviour
 			m_point = M_Functions.Pos_Unavailable;
 		}
 
+		//生成点要在普通元件上：多消道具在那里会被自己的爆炸拿走（十字立刻），CreateMultyItems就找不到它；换到形状里最近的普通元件
+		if (m_point != M_Functions.Pos_Unavailable && m_pointList != null && !IsNormalColorItem((int)m_point.x, (int)m_point.y))
+		{
+			float best = float.MaxValue;
+			Vector2 m_from = m_point;
+			for (int i = 0; i < m_shape.Poses.Count; i++)
+			{
+				Vector2 m_pos = (Vector2)m_shape.Poses[i];
+				if (IsNormalColorItem((int)m_pos.x, (int)m_pos.y) && (m_pos - m_from).sqrMagnitude < best)
+				{
+					best = (m_pos - m_from).sqrMagnitude;
+					m_point = m_pos;
+				}
+			}
+		}
 		if (m_point != M_Functions.Pos_Unavailable)
 		{
 			if (m_pointList != null)
