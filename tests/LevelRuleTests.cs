@@ -127,6 +127,22 @@ public class LevelRuleTests : GameTest
         Assert.Equal(M_GameState.playing, board.m_gameState);
     }
 
+    [Fact]
+    public void AReshuffledBoardWhereOnlyTwoColoursDropInRunsItsChainsAndComesBackToPlay()
+    {
+        M_GamePlay board = LevelBoard.Open(31, 85);   // only greens and yellows drop in: long chains of specials
+        LevelBoard.Paint(board, (x, y) => (M_ItemColor)(1 + x % 2 + 2 * (y % 2)));
+        Assert.Empty(MarchManager.Instance.findNextMove());
+        Engine.Run(2f);
+        Assert.NotEqual(M_GameState.playing, board.m_gameState);
+        for (int i = 0; i < 30 && board.m_gameState != M_GameState.playing; i++)
+        {
+            Engine.Run(1f);
+        }
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+        Assert.True(LevelBoard.IsFull(board));
+    }
+
     static ItemManager Find(M_GamePlay board, params M_ItemType[] types)
     {
         foreach (GameObject g in board.ItemPool)

@@ -115,6 +115,7 @@ public partial class MoveEffectManager : MonoBehaviour
                 m_gamePlay.explosionCount += 1;
                 StartCoroutine(m_gamePlay.MultyItemDrop2(ItemPool[i, j], new Vector2(i, j), m_path, 0.2f, 0.2f));
                 ItemPool[i, j] = null;
+                m_gamePlay.explosionCount -= 1;
             }
             else
             {
@@ -146,7 +147,6 @@ public partial class MoveEffectManager : MonoBehaviour
                     }
                 }
             }
-            m_gamePlay.explosionCount -= 1;
         }
         if (m_item == null)
         {
