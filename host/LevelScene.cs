@@ -189,7 +189,7 @@ public static partial class Scenes
         board.m_MultyItems = multyItems;
         board.m_SpecialItems = specialItems;
         board.m_Blocks = blocks;
-        board.m_lightning = Prefab("LevelScene/Lightning", typeof(SkeletonAnimation));
+        board.m_lightning = Prefab("LevelScene/Lighting", typeof(SkeletonAnimation));   // an item carries it as "Lighting(Clone)" (ItemManager.StopFiveMarchDance)
         board.m_LightningHarvest = Prefab("LevelScene/LightningHarvest", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect));
         Set(board, "m_harvestFx", Prefab("LevelScene/HarvestFx", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MultyExPlosionEffect)));
         board.m_Tool = Prefab("LevelScene/Tool", typeof(ToolAnimation), typeof(SkeletonAnimation), typeof(MeshRenderer));
@@ -209,7 +209,9 @@ public static partial class Scenes
         effects.m_CookieBreak = Prefab("LevelScene/CookieBreak", typeof(SkeletonAnimation));
         effects.m_flyCookie = Prefab("LevelScene/FlyCookie", typeof(SpriteRenderer));
         effects.m_flyDonut = Prefab("LevelScene/FlyDonut", typeof(SpriteRenderer));
-        effects.m_Corner = Prefab("LevelScene/Corner", typeof(CornerManager));
+        // the count on a blessed item, under its "Item" as "Corner(Clone)": CornerManager writes it on its "CornerText"
+        effects.m_Corner = Prefab("LevelScene/Corner", typeof(SpriteRenderer), typeof(CornerManager));
+        Object("CornerText", effects.m_Corner.transform, typeof(MeshRenderer), typeof(TextMesh));
         DefaultCurves(effects);
         boardGo.AddComponent<MapManager>();
         // The combo words and the stars lit in the HUD and the victory (ScoreManager: [3] and [4]).
