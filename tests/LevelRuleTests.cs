@@ -143,6 +143,19 @@ public class LevelRuleTests : GameTest
         Assert.True(LevelBoard.IsFull(board));
     }
 
+    [Fact]
+    public void ANewSpecialGoneBeforeItsDropReleasesTheBoardOnce()
+    {
+        M_GamePlay board = LevelBoard.Open(1);
+        GameObject item = board.ItemPool[4, 8];
+        board.explosionCount = 1;   // the new special's own effect, still running (MoveEffectManager.Converge)
+        board.explosionCount += 1;   // its drop, as Converge starts it
+        board.StartCoroutine(board.MultyItemDrop2(item, new Vector2(4, 8), new Vector3[] { new Vector3(4, 7, 0) }, 0.2f, 0.2f));
+        Object.Destroy(item);   // a blast takes it before it drops
+        Engine.Run(0.5f);
+        Assert.Equal(1, board.explosionCount);
+    }
+
     static ItemManager Find(M_GamePlay board, params M_ItemType[] types)
     {
         foreach (GameObject g in board.ItemPool)

@@ -581,11 +581,6 @@ public partial class M_GamePlay : MonoBehaviour
 
 						yield return new WaitForSeconds(0.12f);
 				}
-				else
-				{
-						explosionCount--;
-
-				}
 		}
 
 
