@@ -10,6 +10,9 @@ using UnityEngine.UI;
 
 public static partial class Scenes
 {
+    // The colour endings of the effects' Spine animations (M_GamePlay.GetAnimationName).
+    static readonly string[] SpineColours = { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" };
+
     static partial void Level()
     {
         // The Spine events that the level's logic waits for are keyed within their animations (1 s each) on the
@@ -35,7 +38,7 @@ public static partial class Scenes
         SkeletonAnimation fiveIdle = multyItems[1].transform.Find("Item").GetComponent<SkeletonAnimation>();
         Set(fiveIdle, "_animationName", M_Functions.AniamtionAction.xunhuan_5);
         // its blast sends out its shine at "yuanjian_tiao" (MultyExPlosionEffect_5)
-        foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
+        foreach (string colour in SpineColours)
         {
             KeyEvent(fiveIdle, M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
         }
@@ -273,7 +276,7 @@ public static partial class Scenes
                     go.AddComponent<MultyExPlosionEffect>();
                     // the hero's shot replaces its target at "tihuan" (college skills); a cross blast shakes at "zhen"
                     KeyEvent(go.GetComponent<SkeletonAnimation>(), M_Functions.AniamtionAction.CollegeSkill_ShootItem, 0.5f, "tihuan");
-                    foreach (string colour in new[] { "_lan", "_lv", "_cheng", "_hong", "_zi", "_huang" })
+                    foreach (string colour in SpineColours)
                     {
                         KeyEvent(go.GetComponent<SkeletonAnimation>(), "L_baozha" + colour, 0.2f, "zhen");
                     }
