@@ -97,6 +97,24 @@ public class LevelRuleTests : GameTest
     }
 
     [Fact]
+    public void AFiveItemsShineSendsASquareItemOfItsColourOffOnce()
+    {
+        M_GamePlay board = LevelBoard.Open(3);   // a five item at (3,0)
+        M_ItemColor R = M_ItemColor.Color_R;
+        // the five slid onto a red: its shine takes every red, here only a square item
+        LevelBoard.Paint(board, (x, y) => (x == 3 && y == 1) || (x == 6 && y == 6) ? R : LevelBoard.Safe(x, y, R));
+        GameObject square = board.ItemPool[6, 6];
+        square.GetComponent<ItemManager>().ItemType = M_ItemType.SquareMarch;
+        LevelBoard.Swap(board, new Cell(3, 0), new Cell(3, 1));
+        Engine.Run(3.5f);
+        Assert.Single(MarchManager.Instance.UseredTarget);   // one flight, one target
+        Engine.Run(10f);
+        Assert.True(square == null);
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
     public void ABoardWithNoMoveLeftIsReshuffled()
     {
         M_GamePlay board = LevelBoard.Open(1);

@@ -715,7 +715,8 @@ public class MarchManager : MonoBehaviour
 	}
 
 	/// <summary>
-	/// 一个多消道具的爆炸：横四炸一行(2)，竖四炸一列(3)，十字炸周围3x3(1)，方块炸上下左右(4)，五消(0)
+	/// 一个多消道具的爆炸：横四炸一行(2)，竖四炸一列(3)，十字炸周围3x3(1)，五消(0)；
+	/// 方块不在原地爆：被消除时飞走（MoveEffectManager.removeItem -> StartASquareMarch）
 	/// </summary>
 	private bool AddExplosion(GameObject m_item, Vector2 m_pos, ArrayList m_checkedPoses, ArrayList m_explosionList, ArrayList m_explosionMarch)
 	{
@@ -737,10 +738,6 @@ public class MarchManager : MonoBehaviour
 			case M_ItemType.CrossMarch:
 				type = 1;
 				AddArea(m_area, x, y, 1);
-				break;
-			case M_ItemType.SquareMarch:
-				type = 4;
-				AddPlus(m_area, x, y, 1);
 				break;
 			case M_ItemType.FiveMarch:
 				type = 0;
@@ -1025,18 +1022,6 @@ public class MarchManager : MonoBehaviour
 			{
 				AddPos(m_area, x + i, y + j);
 			}
-		}
-	}
-
-	private void AddPlus(ArrayList m_area, int x, int y, int range)
-	{
-		AddPos(m_area, x, y);
-		for (int k = 1; k <= range; k++)
-		{
-			AddPos(m_area, x - k, y);
-			AddPos(m_area, x + k, y);
-			AddPos(m_area, x, y - k);
-			AddPos(m_area, x, y + k);
 		}
 	}
 
