@@ -61,10 +61,12 @@ public abstract class GameTest : System.IDisposable
     // The game's statics that outlive a scene (as they outlive it in Unity) and that Engine.Reset does not know:
     // Common_Expand's button locks, the pre-level items chosen for the next level (the level-start popup
     // clears them as it opens; a level opened without it reads them), and the daily bonus that a level
-    // allows on the map (M_GamePlay.Awake sets it).
+    // allows on the map (M_GamePlay.Awake sets it), and M_GameData's singletons (SG_TaskManager's unsaved
+    // task counts among them), whose holder Engine.Reset destroys.
     static void ClearGameStatics()
     {
         ((IDictionary)typeof(Common_Expand).GetField("_timeLockList", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
+        ((IDictionary)typeof(M_GameData).GetField("m_SingletonMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         M_GameData.m_PreItemUse = new bool[4];
         M_GameData.CanDailyBonusShow = false;
     }
