@@ -61,7 +61,8 @@ public abstract class GameTest : System.IDisposable
     // The game's statics that outlive a scene (as they outlive it in Unity) and that Engine.Reset does not know:
     // Common_Expand's button locks, the pre-level items chosen for the next level (the level-start popup
     // clears them as it opens; a level opened without it reads them), and the daily bonus that a level
-    // allows on the map (M_GamePlay.Awake sets it), and M_GameData's singletons (SG_TaskManager's unsaved
+    // allows on the map (M_GamePlay.Awake sets it), the energy activity's popup that a level's Play asks the map
+    // for (PopupManager sets it), and M_GameData's singletons (SG_TaskManager's unsaved
     // task counts among them), whose holder Engine.Reset destroys.
     static void ClearGameStatics()
     {
@@ -69,5 +70,6 @@ public abstract class GameTest : System.IDisposable
         ((IDictionary)typeof(M_GameData).GetField("m_SingletonMap", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
         M_GameData.m_PreItemUse = new bool[4];
         M_GameData.CanDailyBonusShow = false;
+        M_GameData.SetIsOpenActvivtyEnergyPopup(false);
     }
 }

@@ -148,7 +148,7 @@ public class LevelRuleTests : GameTest
     [Fact]
     public void AReshuffledBoardWhereOnlyTwoColoursDropInRunsItsChainsAndComesBackToPlay()
     {
-        M_GamePlay board = LevelBoard.Open(31, 33);   // only greens and yellows drop in: long chains of specials
+        M_GamePlay board = LevelBoard.Open(99, 33);   // only greens and yellows drop in: long chains of specials
         LevelBoard.Paint(board, (x, y) => (M_ItemColor)(1 + x % 2 + 2 * (y % 2)));
         Assert.Empty(MarchManager.Instance.findNextMove());
         Engine.Run(2f);

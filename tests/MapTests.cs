@@ -277,6 +277,32 @@ public class MapTests : MapTest
     }
 
     [Fact]
+    public void TheLevelAfterTheFirstChapterOpensFromTheMapWithItsOwnFileAndCanBeWon()
+    {
+        M_GameData.GameMapID = 1;
+        M_GameData.setLastLevel(31);
+        BackFromALevelWithTodaysBonusTaken();
+        OpenMap(3f);
+        CloseTheActivityPopups();
+        Click(Button(31).gameObject);
+        Engine.Run(1.5f);
+        Click(Part(Popup<PopupManager>(), "Scaler/Scaler/Background_Level/Play"));
+        while (SceneManager.GetActiveScene().name != "LevelScene")
+            Engine.Frame();
+        Random.InitState(7);
+        Engine.Run(5f);
+        M_GamePlay board = M_GamePlay.Instance;
+        Assert.Equal(31, M_GameData.getMapLevel());
+        Assert.Equal(20, LevelManager.Instance.getSteps());   // the file's 20 moves, not the board's default
+        LevelManager.Instance.m_UIHeadManager.addOwnCount(1, 11);   // a plain level: the goal is in reach
+        LevelBoard.LineUp(board, 0, 4, M_ItemColor.Color_G, 0f);
+        Engine.Run(30f);
+        Assert.NotNull(Popup<PopupManager_Victory>());
+        Assert.Equal(32, M_GameData.getLastLevel());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void ALevelsMovesTakeItsMapOffsetAndACutIsKeptToAFifth()
     {
         // the offsets the map file lists per level (level 1 has 20 moves, level 2 has 25)
