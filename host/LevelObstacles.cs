@@ -155,4 +155,17 @@ public static partial class Scenes
         Set(maker, "skeletonDatas", sides);
         return go;
     }
+
+    // The bomb box (ItemManager.SetBombBox: the count left on the TextMesh of its "Power"/"Text", its "Item" Spine; a
+    // count down plays "xiangzi_1_TZ", whose "shuzi" takes one off; the count run out plays "xiangzi_BZ_RC", whose "UI"
+    // ends the level; StoneManager.SetStone takes the same Spine).
+    static GameObject BombBoxPrefab()
+    {
+        GameObject go = BoardItem("Block_4", M_ItemType.BombBox, M_ItemColor.Color_Null, typeof(StoneManager));
+        Object("Text", Object("Power", go.transform).transform, typeof(MeshRenderer), typeof(TextMesh));
+        SkeletonAnimation box = go.transform.Find("Item").GetComponent<SkeletonAnimation>();
+        KeyEvent(box, "xiangzi_1_TZ", 0.5f, "shuzi");
+        KeyEvent(box, "xiangzi_BZ_RC", 0.5f, "UI");
+        return go;
+    }
 }

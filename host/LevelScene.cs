@@ -48,7 +48,6 @@ public static partial class Scenes
         {
             blocks[i] = BoardItem("Block_" + i, M_ItemType.Stone, M_ItemColor.Color_Null, typeof(StoneManager));
         }
-        Set(blocks[4].GetComponent<ItemManager>(), "ItemType", M_ItemType.BombBox);
         GameObject[] specialItems = new GameObject[15];
         for (int i = 0; i < specialItems.Length; i++)
         {
@@ -64,6 +63,7 @@ public static partial class Scenes
             blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;
         }
         blocks[17] = JellyPrefab();
+        blocks[4] = BombBoxPrefab();
         Array.Resize(ref blocks, 20);   // [18] a square of a hidden area, [19] the bomb that opens it (M_GamePlay.CreateExtendBlock)
         blocks[18] = ExtendBlockPrefab();
         blocks[19] = ExtendBombPrefab();

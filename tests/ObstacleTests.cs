@@ -232,6 +232,28 @@ public class ObstacleTests : LevelTest
         }
     }
 
+    [Fact]
+    public void ABombBoxCountsDownEachMoveBreaksUnderAMatchBesideItAndEndsTheLevelWhenItsCountRunsOut()
+    {
+        M_GamePlay board = LevelBoard.Open(19);   // bomb boxes at (4,0) and (4,7), 5 moves each (BOMB 1/5/2)
+        GameObject near = board.ItemPool[4, 0], far = board.ItemPool[4, 7];
+        Assert.Equal(M_ItemType.BombBox, far.GetComponent<ItemManager>().ItemType);
+        Assert.Equal("5", BombCount(far));
+        LevelBoard.LineUp(board, 1, 0, Y);          // (1..3, 0), beside the box at (4,0)
+        Assert.True(near == null);
+        Assert.Equal("4", BombCount(far));
+        for (int move = 0; move < 3; move++)
+        {
+            LevelBoard.LineUp(board, 0, 2, Y);
+        }
+        Assert.Equal("1", BombCount(far));
+        Assert.Null(Popup<BuyMovesManager>());
+        LevelBoard.LineUp(board, 0, 2, Y);          // its count runs out: the level is over, with moves left
+        Assert.True(LevelManager.Instance.isGameOver);
+        Assert.NotNull(Popup<BuyMovesManager>());
+        Assert.Equal(15, LevelManager.Instance.getSteps());
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
@@ -253,5 +275,10 @@ public class ObstacleTests : LevelTest
                 n++;
         }
         return n;
+    }
+
+    static string BombCount(GameObject box)
+    {
+        return box.transform.Find("Power/Text").GetComponent<TextMesh>().text;
     }
 }
