@@ -168,4 +168,32 @@ public static partial class Scenes
         KeyEvent(box, "xiangzi_BZ_RC", 0.5f, "UI");
         return go;
     }
+
+    // The colour bomb over four squares (ColorBombManager: one slice picture per colour it waits for, tinted from the
+    // colours by colour number 0..6, the slices' holder hidden as it goes off, and its Spine, whose "TC" clears the
+    // board and flies it to the goal at "YJ_tiao").
+    static GameObject ColorBombPrefab()
+    {
+        GameObject go = Prefab("LevelScene/ColorBomb", typeof(ColorBombManager));
+        ColorBombManager bomb = go.GetComponent<ColorBombManager>();
+        SkeletonAnimation anim = Add<SkeletonAnimation>("Bomb", go.transform);
+        anim.gameObject.AddComponent<MeshRenderer>();
+        KeyEvent(anim, "TC", 0.5f, "YJ_tiao");
+        Set(bomb, "m_BombAnim", anim);
+        GameObject slices = Object("Slices", go.transform);
+        Set(bomb, "m_Slices", slices);
+        Set(bomb, "m_SliceImages", Many<SpriteRenderer>("Slice", slices.transform, 6));
+        Set(bomb, "m_SliceColors", Colours(7));
+        return go;
+    }
+
+    // The picture that flies to the goal as a doughnut or a colour bomb is collected, pooled ("LevelRes/Effects/FlyDonut":
+    // MoveEffectManager.ColorBombCollect sets the order of its SpriteRenderer, DonutFly its picture: [0] the doughnut,
+    // 1..6 a coloured stone's).
+    static void FlyDonutPrefab()
+    {
+        GameObject go = Prefab("LevelRes/Effects/FlyDonut", typeof(SpriteRenderer), typeof(DonutFly));
+        Set(go.GetComponent<DonutFly>(), "SprDonut", go.GetComponent<SpriteRenderer>());
+        Set(go.GetComponent<DonutFly>(), "_sprites", BlankSprites(7));
+    }
 }

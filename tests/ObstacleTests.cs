@@ -254,6 +254,30 @@ public class ObstacleTests : LevelTest
         Assert.Equal(15, LevelManager.Instance.getSteps());
     }
 
+    [Fact]
+    public void AColourBombTakesTheColoursOfTheLinesBesideItAndWithAllSixClearsTheBoardAndFliesToTheGoal()
+    {
+        M_GamePlay board = LevelBoard.Open(20);   // a colour bomb over (3..4, 3..4) waiting for the six colours; goal: that bomb
+        ColorBombManager bomb = Object.FindObjectOfType<ColorBombManager>();
+        Assert.NotNull(bomb);
+        Assert.False(board.FloorPool[4, 4].CanMove);
+        LevelBoard.LineUp(board, 3, 2, G, 6f);      // below it
+        LevelBoard.LineUp(board, 3, 5, Y, 6f);      // above it
+        LevelBoard.LineUp(board, 5, 3, M_ItemColor.Color_B, 6f);   // right of it
+        LevelBoard.LineUp(board, 0, 3, M_ItemColor.Color_R, 6f);   // left of it
+        LevelBoard.LineUp(board, 5, 4, M_ItemColor.Color_V, 6f);
+        Assert.False(bomb == null);
+        Assert.Equal(0f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+
+        GameObject far = board.ItemPool[8, 8];
+        LevelBoard.LineUp(board, 0, 4, O, 6f);      // its last colour: it goes off over the whole board
+        Assert.True(bomb == null);
+        Assert.True(far == null);
+        Assert.True(board.FloorPool[4, 4].CanMove);
+        Assert.NotNull(board.ItemPool[4, 4]);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
