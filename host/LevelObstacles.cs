@@ -155,4 +155,45 @@ public static partial class Scenes
         Set(maker, "skeletonDatas", sides);
         return go;
     }
+
+    // The bomb box (ItemManager.SetBombBox: the count left on the TextMesh of its "Power"/"Text", its "Item" Spine; a
+    // count down plays "xiangzi_1_TZ", whose "shuzi" takes one off; the count run out plays "xiangzi_BZ_RC", whose "UI"
+    // ends the level; StoneManager.SetStone takes the same Spine).
+    static GameObject BombBoxPrefab()
+    {
+        GameObject go = BoardItem("Block_4", M_ItemType.BombBox, M_ItemColor.Color_Null, typeof(StoneManager));
+        Object("Text", Object("Power", go.transform).transform, typeof(MeshRenderer), typeof(TextMesh));
+        SkeletonAnimation box = go.transform.Find("Item").GetComponent<SkeletonAnimation>();
+        KeyEvent(box, "xiangzi_1_TZ", 0.5f, "shuzi");
+        KeyEvent(box, "xiangzi_BZ_RC", 0.5f, "UI");
+        return go;
+    }
+
+    // The colour bomb over four squares (ColorBombManager: one slice picture per colour it waits for, tinted from the
+    // colours by colour number 0..6, the slices' holder hidden as it goes off, and its Spine, whose "TC" clears the
+    // board and flies it to the goal at "YJ_tiao").
+    static GameObject ColorBombPrefab()
+    {
+        GameObject go = Prefab("LevelScene/ColorBomb", typeof(ColorBombManager));
+        ColorBombManager bomb = go.GetComponent<ColorBombManager>();
+        SkeletonAnimation anim = Add<SkeletonAnimation>("Bomb", go.transform);
+        anim.gameObject.AddComponent<MeshRenderer>();
+        KeyEvent(anim, "TC", 0.5f, "YJ_tiao");
+        Set(bomb, "m_BombAnim", anim);
+        GameObject slices = Object("Slices", go.transform);
+        Set(bomb, "m_Slices", slices);
+        Set(bomb, "m_SliceImages", Many<SpriteRenderer>("Slice", slices.transform, 6));
+        Set(bomb, "m_SliceColors", Colours(7));
+        return go;
+    }
+
+    // The picture that flies to the goal as a doughnut or a colour bomb is collected, pooled ("LevelRes/Effects/FlyDonut":
+    // MoveEffectManager.ColorBombCollect sets the order of its SpriteRenderer, DonutFly its picture: [0] the doughnut,
+    // 1..6 a coloured stone's).
+    static void FlyDonutPrefab()
+    {
+        GameObject go = Prefab("LevelRes/Effects/FlyDonut", typeof(SpriteRenderer), typeof(DonutFly));
+        Set(go.GetComponent<DonutFly>(), "SprDonut", go.GetComponent<SpriteRenderer>());
+        Set(go.GetComponent<DonutFly>(), "_sprites", BlankSprites(7));
+    }
 }

@@ -232,6 +232,52 @@ public class ObstacleTests : LevelTest
         }
     }
 
+    [Fact]
+    public void ABombBoxCountsDownEachMoveBreaksUnderAMatchBesideItAndEndsTheLevelWhenItsCountRunsOut()
+    {
+        M_GamePlay board = LevelBoard.Open(19);   // bomb boxes at (4,0) and (4,7), 5 moves each (BOMB 1/5/2)
+        GameObject near = board.ItemPool[4, 0], far = board.ItemPool[4, 7];
+        Assert.Equal(M_ItemType.BombBox, far.GetComponent<ItemManager>().ItemType);
+        Assert.Equal("5", BombCount(far));
+        LevelBoard.LineUp(board, 1, 0, Y);          // (1..3, 0), beside the box at (4,0)
+        Assert.True(near == null);
+        Assert.Equal("4", BombCount(far));
+        for (int move = 0; move < 3; move++)
+        {
+            LevelBoard.LineUp(board, 0, 2, Y);
+        }
+        Assert.Equal("1", BombCount(far));
+        Assert.Null(Popup<BuyMovesManager>());
+        LevelBoard.LineUp(board, 0, 2, Y);          // its count runs out: the level is over, with moves left
+        Assert.True(LevelManager.Instance.isGameOver);
+        Assert.NotNull(Popup<BuyMovesManager>());
+        Assert.Equal(15, LevelManager.Instance.getSteps());
+    }
+
+    [Fact]
+    public void AColourBombTakesTheColoursOfTheLinesBesideItAndWithAllSixClearsTheBoardAndFliesToTheGoal()
+    {
+        M_GamePlay board = LevelBoard.Open(20);   // a colour bomb over (3..4, 3..4) waiting for the six colours; goal: that bomb
+        ColorBombManager bomb = Object.FindObjectOfType<ColorBombManager>();
+        Assert.NotNull(bomb);
+        Assert.False(board.FloorPool[4, 4].CanMove);
+        LevelBoard.LineUp(board, 3, 2, G, 6f);      // below it
+        LevelBoard.LineUp(board, 3, 5, Y, 6f);      // above it
+        LevelBoard.LineUp(board, 5, 3, M_ItemColor.Color_B, 6f);   // right of it
+        LevelBoard.LineUp(board, 0, 3, M_ItemColor.Color_R, 6f);   // left of it
+        LevelBoard.LineUp(board, 5, 4, M_ItemColor.Color_V, 6f);
+        Assert.False(bomb == null);
+        Assert.Equal(0f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+
+        GameObject far = board.ItemPool[8, 8];
+        LevelBoard.LineUp(board, 0, 4, O, 6f);      // its last colour: it goes off over the whole board
+        Assert.True(bomb == null);
+        Assert.True(far == null);
+        Assert.True(board.FloorPool[4, 4].CanMove);
+        Assert.NotNull(board.ItemPool[4, 4]);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
@@ -253,5 +299,10 @@ public class ObstacleTests : LevelTest
                 n++;
         }
         return n;
+    }
+
+    static string BombCount(GameObject box)
+    {
+        return box.transform.Find("Power/Text").GetComponent<TextMesh>().text;
     }
 }
