@@ -155,4 +155,30 @@ public static partial class Scenes
         Set(maker, "skeletonDatas", sides);
         return go;
     }
+
+    // A book, plain (Color_Book) or coloured (Color_Book_G..O: an item colour + 53): an item of type Book on a plain square
+    // that a match beside it hits, a plain one by any colour, a coloured one by its own (MoveEffectManager.tryCleanBlock).
+    // StoneManager.SetStone/ClearBlock shows one of Vals' book pictures per layer left on its "Item"; when it is through, it
+    // flies to its goal, which MoveEffectManager.CollectItem knows by its name ("Book...").
+    static GameObject BookPrefab(string name, M_ItemColor color)
+    {
+        return BoardItem(name, M_ItemType.Book, color, typeof(StoneManager));
+    }
+
+    // The Santa gift on its blocked square: hit, its box plays on the "Item" Spine (StoneManager.ClearBlock) and throws a
+    // bottle to the bottle goal (MoveEffectManager.BottleItemCollect).
+    static GameObject SantaGiftPrefab()
+    {
+        return BoardItem("SantaGift", M_ItemType.SantaGift, M_ItemColor.Color_Null, typeof(StoneManager));
+    }
+
+    // The gem box (the board sets its type, shut or open, and turns it at each move: StoneManager.ChangeGemBoxState); hit
+    // while open, it jumps out ("jumpbox" on its "Item" Spine), sends its gem to the goal at "shijian01" and is gone as the
+    // jump ends.
+    static GameObject GemBoxPrefab()
+    {
+        GameObject go = BoardItem("GemBox", M_ItemType.GemBoxClose, M_ItemColor.Color_GemBox, typeof(StoneManager));
+        KeyEvent(go.transform.Find("Item").GetComponent<SkeletonAnimation>(), "jumpbox", 0.5f, "shijian01");
+        return go;
+    }
 }

@@ -55,6 +55,7 @@ public static partial class Scenes
             specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
         }
         specialItems[1] = DragonPrefab("Special_Dragon");   // the dragon egg of the map and of the hen (CreateAnItemInStart, BearEgg)
+        specialItems[14] = GemBoxPrefab();
         // What the prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
         // blocks [1] the rope, [11..16] the coloured stones, [17] the jelly; special items [6] the macaroon plate.
         blocks[1].AddComponent<LockManager>();
@@ -64,6 +65,12 @@ public static partial class Scenes
             blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;
         }
         blocks[17] = JellyPrefab();
+        blocks[2] = BookPrefab("Book", M_ItemColor.Color_Book);
+        blocks[3] = SantaGiftPrefab();
+        for (int i = 0; i < 6; i++)
+        {
+            blocks[5 + i] = BookPrefab((M_ItemType.Book_G + i).ToString(), M_ItemColor.Color_Book_G + i);   // [5..10] green, yellow, blue, red, purple, orange
+        }
         Array.Resize(ref blocks, 20);   // [18] a square of a hidden area, [19] the bomb that opens it (M_GamePlay.CreateExtendBlock)
         blocks[18] = ExtendBlockPrefab();
         blocks[19] = ExtendBombPrefab();
@@ -280,6 +287,10 @@ public static partial class Scenes
                     {
                         KeyEvent(go.GetComponent<SkeletonAnimation>(), "L_baozha" + colour, 0.2f, "zhen");
                     }
+                    break;
+                case PoolType.FlyBottleItem:   // the Santa gift's bottle and the gem box's gem fly as pictures (MoveEffectManager.BottleItemCollect, PearlCollect)
+                case PoolType.FlyGem:
+                    go.AddComponent<SpriteRenderer>();
                     break;
                 case PoolType.Score_Show:
                     ScoreShowManager score = go.AddComponent<ScoreShowManager>();

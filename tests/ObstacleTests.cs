@@ -232,6 +232,72 @@ public class ObstacleTests : LevelTest
         }
     }
 
+    [Fact]
+    public void BooksLoseALayerPerMatchBesideThemAndFlyToTheGoalColouredBooksOnlyForTheirColourAndTheSantaGiftThrowsABottle()
+    {
+        M_GamePlay board = LevelBoard.Open(17);   // row 0: books of 1, 2, 3 layers, the gift, books green, yellow, blue, red, purple
+        GameObject twoLayers = board.ItemPool[1, 0], threeLayers = board.ItemPool[2, 0];
+        GameObject gift = board.ItemPool[3, 0], green = board.ItemPool[4, 0], yellow = board.ItemPool[5, 0];
+        Assert.Equal(M_ItemType.Book, twoLayers.GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_ItemColor.Color_Book_G, green.GetComponent<ItemManager>().m_Color);
+        Assert.False(board.FloorPool[3, 0].CanMove);
+
+        LevelBoard.LineUp(board, 0, 1, Y);          // over the three books: the first is through
+        Assert.Equal(1f / 3, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Assert.Same(twoLayers, board.ItemPool[1, 0]);
+        LevelBoard.LineUp(board, 0, 1, Y);
+        Assert.True(twoLayers == null);
+        Assert.Same(threeLayers, board.ItemPool[2, 0]);
+        Assert.Equal(2f / 3, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+
+        LevelBoard.LineUp(board, 3, 1, G, 6f);      // over the gift and the green and yellow books (the bottle flies longer)
+        Assert.True(green == null);
+        Assert.Same(yellow, board.ItemPool[5, 0]);
+        Assert.Equal(1f / 5, LevelManager.Instance.m_UIHeadManager.CollectRate(2));
+        Assert.Same(gift, board.ItemPool[3, 0]);
+        Assert.Equal(1f / 4, LevelManager.Instance.m_UIHeadManager.CollectRate(3));
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
+    public void StonesBreakUnderMatchesBesideThemAndTheStoneMakerFillsItsLineAgainOnceNoStoneIsLeftInIt()
+    {
+        M_GamePlay board = LevelBoard.Open(18);   // MOD_SM 3/2/8/0: from the right of (8,0) leftwards, up to the gap at (5,0)
+        Assert.NotNull(Object.FindObjectOfType<StoneMakerManager>());
+        LevelBoard.LineUp(board, 0, 1, Y);          // over a stone of three layers and a yellow stone
+        Assert.Equal(M_SquareState.Block2, board.FloorPool[0, 0].SquareState);
+        Assert.Equal(M_ItemType.Normal, board.ItemPool[1, 0].GetComponent<ItemManager>().ItemType);
+        for (int x = 6; x <= 8; x++)
+            Assert.Equal(M_SquareState.Block1, board.FloorPool[x, 0].SquareState);
+        LevelBoard.LineUp(board, 5, 1, Y);          // breaks (6,0) (7,0): a stone is left, nothing is made
+        Assert.Equal(M_ItemType.Normal, board.ItemPool[6, 0].GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_SquareState.Block1, board.FloorPool[8, 0].SquareState);
+        LevelBoard.LineUp(board, 6, 1, Y);          // breaks (8,0): the line is free, the maker fills it again
+        for (int x = 6; x <= 8; x++)
+        {
+            Assert.Equal(M_SquareState.Block1, board.FloorPool[x, 0].SquareState);
+            Assert.Equal(M_ItemType.Stone, board.ItemPool[x, 0].GetComponent<ItemManager>().ItemType);
+        }
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    [Fact]
+    public void AGemBoxOpensAndShutsMoveByMoveAndAMatchBesideItWhileOpenSendsItsGemToTheGoal()
+    {
+        M_GamePlay board = LevelBoard.Open(18);   // a shut box at (2,0), an open one at (3,0); goal: two gems
+        GameObject shut = board.ItemPool[2, 0], open = board.ItemPool[3, 0];
+        LevelBoard.LineUp(board, 1, 1, Y);          // over both
+        Assert.True(open == null);
+        Assert.Equal(0.5f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Assert.Same(shut, board.ItemPool[2, 0]);
+        Assert.True(shut.GetComponent<StoneManager>().GetGemBoxState());   // opened after the move
+        LevelBoard.LineUp(board, 1, 1, Y);
+        Assert.True(shut == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Assert.True(LevelBoard.IsFull(board));
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
