@@ -155,4 +155,76 @@ public static partial class Scenes
         Set(maker, "skeletonDatas", sides);
         return go;
     }
+
+    // The bears under ice, one prefab for the three kinds (IceBearManager.InitIceBear: shows the bear of its kind and
+    // its ices, inactive till then, and lays the ices into the board's item pool, so each ice is a board item with an
+    // "Item"; the bear freed of its last ice plays its "RC", and as that ends flies to the goal).
+    static GameObject IceBearPrefab()
+    {
+        GameObject go = Prefab("LevelScene/IceBear", typeof(IceBearManager));
+        IceBearManager manager = go.GetComponent<IceBearManager>();
+        GameObject[] bears = new GameObject[3];   // [0] the big one, [1] the one lying in a row, [2] the one in a column
+        for (int i = 0; i < bears.Length; i++)
+        {
+            bears[i] = Object("Bear" + i, go.transform, typeof(MeshRenderer), typeof(SkeletonAnimation));
+            bears[i].SetActive(false);
+        }
+        Set(manager, "bears", bears);
+        // the ices in the order of the bear's squares (M_GamePlay.CreateIceBear's OccupyPos), from the bear's corner
+        Set(manager, "bigColIces", IceBearIces("BigColIce", go.transform, M_ItemType.Big_Col_IceBear, 0, 0, 1, 0, 0, 1, 1, 1, 0, 2, 1, 2));
+        Set(manager, "smallRowIces", IceBearIces("SmallRowIce", go.transform, M_ItemType.Small_Row_IceBear, 0, 0, 1, 0));
+        Set(manager, "smallColIces", IceBearIces("SmallColIce", go.transform, M_ItemType.Small_Col_IceBear, 0, 0, 0, 1));
+        DefaultCurves(manager);
+        return go;
+    }
+
+    static GameObject[] IceBearIces(string name, Transform bear, M_ItemType type, params int[] squares)
+    {
+        GameObject[] ices = new GameObject[squares.Length / 2];
+        for (int i = 0; i < ices.Length; i++)
+        {
+            ices[i] = Object(name + i, bear, typeof(ItemManager));
+            ices[i].transform.localPosition = new Vector3(squares[2 * i] - 0.5f, squares[2 * i + 1] - 0.5f) * 160f;
+            GameObject picture = Object("Item", ices[i].transform, typeof(SpriteRenderer), typeof(Animation));
+            ItemManager item = ices[i].GetComponent<ItemManager>();
+            item.ItemType = type;
+            item.m_Color = M_ItemColor.Color_Null;   // a block: the bear, not its ice, goes to the goal (CleanIce)
+            item.m_spriteRenderer = picture.GetComponent<SpriteRenderer>();
+            ices[i].SetActive(false);
+        }
+        return ices;
+    }
+
+    // The pearl shell (StoneManager: a line beside it opens it; one beside it while it is open lets out its pearl at
+    // "titu" as it plays "exit", and the pearl flies to the goal as a picture, PoolType.FlyPearl).
+    static GameObject PearlShellPrefab()
+    {
+        GameObject go = BoardItem("Special_PearlShell", M_ItemType.PearlShell, M_ItemColor.Color_PearlShell, typeof(StoneManager));
+        KeyEvent(go.transform.Find("Item").GetComponent<SkeletonAnimation>(), "exit", 0.5f, "titu");
+        Prefab("LevelRes/Effects/" + PoolType.FlyPearl, typeof(SpriteRenderer));
+        return go;
+    }
+
+    // The hen (StoneManager: hit by a line, it lays an egg after the move, PoolType.EggBorn, whose DragonBearManager
+    // puts the dragon egg in its place as its Spine ends, and flies onto an item, which it takes at "YJxiaoshi" as it
+    // lands).
+    static GameObject HenPrefab()
+    {
+        GameObject go = BoardItem("Special_Hen", M_ItemType.Item_Hen, M_ItemColor.Color_Item_Hen, typeof(StoneManager));
+        KeyEvent(go.transform.Find("Item").GetComponent<SkeletonAnimation>(), "3_jiangluo", 0.5f, "YJxiaoshi");
+        GameObject egg = Prefab("LevelRes/Effects/" + PoolType.EggBorn, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(DragonBearManager));
+        Set(egg.GetComponent<DragonBearManager>(), "m_animation", egg.GetComponent<SkeletonAnimation>());
+        return go;
+    }
+
+    // The ice cream (StoneManager: hit by a line, it blasts after the move and sprays at "tuxue" one PoolType.IceCreamBlast
+    // onto each plain item around it, whose IceCreamBlastEffect ices that item as its Spine ends).
+    static GameObject IceCreamPrefab()
+    {
+        GameObject go = BoardItem("Special_IceCream", M_ItemType.IceCream, M_ItemColor.Color_IceCream, typeof(StoneManager));
+        KeyEvent(go.transform.Find("Item").GetComponent<SkeletonAnimation>(), "chufa", 0.5f, "tuxue");
+        GameObject spray = Prefab("LevelRes/Effects/" + PoolType.IceCreamBlast, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(IceCreamBlastEffect));
+        Set(spray.GetComponent<IceCreamBlastEffect>(), "m_animation", spray.GetComponent<SkeletonAnimation>());
+        return go;
+    }
 }

@@ -232,6 +232,65 @@ public class ObstacleTests : LevelTest
         }
     }
 
+    [Fact]
+    public void AnIceBearComesFreeWhenTheLastIceOverItBreaksAndFliesToTheGoal()
+    {
+        M_GamePlay board = LevelBoard.Open(21);   // bears under ice at (0, 0..1), (3..4, 0), (6..7, 0..2); goal: the three bears
+        Assert.Equal(3, Object.FindObjectsOfType<IceBearManager>().Length);
+        Assert.False(board.FloorPool[3, 0].CanMove);
+        LevelBoard.LineUp(board, 2, 1, Y);          // (2..4, 1), over both ices of the bear at (3..4, 0)
+        Assert.Equal(2, Object.FindObjectsOfType<IceBearManager>().Length);
+        Assert.Equal(1f / 3, LevelManager.Instance.m_UIHeadManager.CollectRate(1), 3);
+        Assert.True(board.FloorPool[3, 0].CanMove);
+        Assert.True(LevelBoard.IsFull(board));
+
+        LevelBoard.LineUp(board, 5, 3, Y);          // (5..7, 3), over two of the big bear's six ices: it stays
+        Assert.False(board.FloorPool[7, 2].CanMove);
+        Assert.Null(board.ItemPool[7, 2]);
+        Assert.Equal(1f / 3, LevelManager.Instance.m_UIHeadManager.CollectRate(1), 3);
+        LevelBoard.LineUpColumn(board, 1, 0, Y);    // (1, 0..2), beside both ices of the bear at (0, 0..1)
+        Assert.Equal(2f / 3, LevelManager.Instance.m_UIHeadManager.CollectRate(1), 3);
+        LevelBoard.Paint(board, (x, y) => x == 5 && y <= 1 || x == 4 && y == 2 ? Y : LevelBoard.Safe(x, y, Y));
+        LevelBoard.Swap(board, new Cell(4, 2), new Cell(5, 2));
+        Engine.Run(6f);                             // (5, 0..2), beside two more
+        LevelBoard.Paint(board, (x, y) => x == 8 && (y <= 1 || y == 3) ? Y : LevelBoard.Safe(x, y, Y));
+        LevelBoard.Swap(board, new Cell(8, 3), new Cell(8, 2));
+        Engine.Run(8f);                             // (8, 0..2), beside the last two: the last bear flies and the level is won
+        Assert.Empty(Object.FindObjectsOfType<IceBearManager>());
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Assert.True(board.FloorPool[7, 2].CanMove);
+        Engine.Run(30f);
+        Assert.NotNull(Popup<PopupManager_Victory>());
+    }
+
+    [Fact]
+    public void AShellOpensAndGivesItsPearlAHenLaysAnEggAndAnIceCreamIcesTheItemsAroundIt()
+    {
+        M_GamePlay board = LevelBoard.Open(22);   // a shell at (1,0), a hen at (4,0), an ice cream at (7,0); goals: a pearl, 3 iced items
+        GameObject shell = board.ItemPool[1, 0], hen = board.ItemPool[4, 0], iceCream = board.ItemPool[7, 0];
+        Assert.Equal(M_ItemType.PearlShell, shell.GetComponent<ItemManager>().ItemType);
+        LevelBoard.LineUp(board, 0, 1, Y);          // over the shell: it opens
+        Assert.Same(shell, board.ItemPool[1, 0]);
+        Assert.Equal(0f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        LevelBoard.LineUp(board, 0, 1, Y);          // again while it is open: its pearl flies to the goal
+        Assert.True(shell == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+
+        LevelBoard.LineUp(board, 3, 1, Y);          // over the hen: it lays a dragon egg in its place and flies onto an item
+        Assert.Equal(M_ItemType.Dragon, board.ItemPool[4, 0].GetComponent<ItemManager>().ItemType);
+        Cell landed = Find(board, hen);
+        Assert.NotEqual(-1, landed.x);
+        Assert.Equal(M_SquareState.Item_Hen, board.FloorPool[landed.x, landed.y].SquareState);
+
+        LevelBoard.LineUp(board, 6, 1, Y);          // over the ice cream: it ices the plain items around it
+        Assert.Same(iceCream, board.ItemPool[7, 0]);
+        Assert.True(board.ItemPool[6, 1].GetComponent<ItemManager>().isIcing);
+        Assert.True(board.ItemPool[7, 1].GetComponent<ItemManager>().isIcing);
+        LevelBoard.LineUp(board, 6, 1, G);          // two iced items in a line go to the goal
+        Assert.Equal(2f / 3, LevelManager.Instance.m_UIHeadManager.CollectRate(2), 3);
+        Assert.True(LevelBoard.IsFull(board));
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
@@ -253,5 +312,14 @@ public class ObstacleTests : LevelTest
                 n++;
         }
         return n;
+    }
+
+    static Cell Find(M_GamePlay board, GameObject item)
+    {
+        for (int x = 0; x < 9; x++)
+            for (int y = 0; y < 9; y++)
+                if (board.ItemPool[x, y] == item)
+                    return new Cell(x, y);
+        return new Cell(-1, -1);
     }
 }
