@@ -155,4 +155,26 @@ public static partial class Scenes
         Set(maker, "skeletonDatas", sides);
         return go;
     }
+
+    // The items that the DERIVE, EGG, DOUGHNUT and COOKIEMK lines drop in and the map places (35, 68, 69, 71): each
+    // carries its family's type and colour (the goals match the colour: LevelManager.checkCollectionColor). The derive
+    // box, doughnut and cookie maker are StoneManager blocks whose "Item" Spine plays as they are hit (the derive box
+    // goes at the end of its "baozha"; the doughnut takes a skin); MoveEffectManager knows the doughnut by its name.
+    static GameObject DropInPrefab(string name, M_ItemType type, M_ItemColor color)
+    {
+        return BoardItem(name, type, color, typeof(StoneManager));
+    }
+
+    // The bird egg (ItemManager.Start finds under its "Item" the egg and the hidden bird with its DragonManager;
+    // BirdEggHatch shows the bird, which flies to the goal as "Dragon").
+    static GameObject BirdEggPrefab()
+    {
+        GameObject go = BoardItem("BirdEgg", M_ItemType.BirdEgg, M_ItemColor.Color_BirdEgg);
+        Transform picture = go.transform.Find("Item");
+        GameObject bird = Object("Dragon", picture, typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(DragonManager));
+        bird.GetComponent<DragonManager>().DragonEggBreakEffect = Prefab("LevelScene/BirdEggBreak", typeof(MeshRenderer), typeof(SkeletonAnimation));
+        bird.SetActive(false);
+        Object("DragonEgg", picture, typeof(SpriteRenderer));
+        return go;
+    }
 }

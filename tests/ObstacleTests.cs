@@ -232,6 +232,75 @@ public class ObstacleTests : LevelTest
         }
     }
 
+    [Fact]
+    public void TheDeriveBoxOpensIntoItsItemTheDoughnutTakesAColourThenGoesTheCookieMakerLaysCookiesAndTheEggHatches()
+    {
+        M_GamePlay board = LevelBoard.Open(25);   // a derive box (0,0), a bird egg (2,0), a doughnut (4,0), a cookie maker (6,0)
+        GameObject box = board.ItemPool[0, 0], egg = board.ItemPool[2, 0], doughnut = board.ItemPool[4, 0], maker = board.ItemPool[6, 0];
+        Assert.Equal(M_ItemType.DeriveBox, box.GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_ItemType.BirdEgg, egg.GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_ItemType.Doughnut, doughnut.GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_ItemType.CookieMaker, maker.GetComponent<ItemManager>().ItemType);
+
+        LevelBoard.LineUp(board, 0, 1, Y);          // over the box and the egg: the box opens into its item (DERIVE: a green cross)
+        Assert.True(box == null);
+        ItemManager derived = board.ItemPool[0, 0].GetComponent<ItemManager>();
+        Assert.Equal(M_ItemType.CrossMarch, derived.ItemType);
+        Assert.Equal(G, derived.m_Color);
+        Assert.Same(egg, board.ItemPool[2, 0]);     // a match beside it leaves the egg
+
+        LevelBoard.LineUp(board, 4, 1, Y, 7f);      // over the doughnut and the cookie maker
+        Assert.Equal(Y, doughnut.GetComponent<StoneManager>().doughnutColor);
+        Assert.True(maker == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(3));
+        foreach (Cell c in new[] { new Cell(6, 0), new Cell(5, 0), new Cell(7, 0), new Cell(6, 1) })
+            Assert.Equal(M_SquareState.Cookie1, board.FloorPool[c.x, c.y].SquareState_Down);
+        LevelBoard.LineUp(board, 4, 1, Y, 7f);      // a yellow line again: the yellow doughnut goes to the goal
+        Assert.True(doughnut == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(2));
+
+        // a column item in a line over the egg: its blast hatches the egg, whose bird flies to the goal
+        ItemManager line = board.ItemPool[2, 1].GetComponent<ItemManager>();
+        line.m_Color = Y;
+        line.ItemType = M_ItemType.FourMarch_Column;
+        LevelBoard.LineUp(board, 1, 1, Y);
+        Assert.True(egg == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Engine.Run(30f);
+        Assert.NotNull(Popup<PopupManager_Victory>());
+    }
+
+    [Fact]
+    public void TheDropRateLinesDropTheirItemsInAndAMatchBesideThemDoesWhatEachDoes()
+    {
+        M_GamePlay board = LevelBoard.Open(26);   // DERIVE (a green cross or an egg), EGG, DOUGHNUT, COOKIEMK: none on the board at the start
+        M_ItemType[] families = { M_ItemType.DeriveBox, M_ItemType.BirdEgg, M_ItemType.Doughnut, M_ItemType.CookieMaker };
+        foreach (M_ItemType t in families)
+            Assert.Equal(-1, Where(board, t).x);
+        for (int x = 0; x < 3; x++)
+            LevelBoard.LineUpColumn(board, x, 0, (M_ItemColor)(1 + x));   // the items that fill the columns drop in by the rates
+        foreach (M_ItemType t in families)
+            Assert.NotEqual(-1, Where(board, t).x);
+        Assert.True(LevelBoard.IsFull(board));
+
+        Cell at = Where(board, M_ItemType.Doughnut);
+        GameObject doughnut = board.ItemPool[at.x, at.y], box = board.ItemPool[at.x + 1, at.y];   // with this seed, beside it
+        Assert.Equal(M_ItemType.DeriveBox, box.GetComponent<ItemManager>().ItemType);
+        LineUpUnder(board, at.x, at.y, O);          // under the doughnut and the derive box beside it
+        Assert.Equal(O, doughnut.GetComponent<StoneManager>().doughnutColor);
+        Assert.True(box == null);
+        at = Where(board, M_ItemType.Doughnut);
+        LineUpUnder(board, at.x, at.y, O);
+        Assert.True(doughnut == null);
+
+        at = Where(board, M_ItemType.CookieMaker);
+        LineUpUnder(board, at.x, at.y, Y);
+        Assert.Equal(M_SquareState.Cookie1, board.FloorPool[at.x, at.y].SquareState_Down);
+        Assert.True(LevelManager.Instance.m_UIHeadManager.CollectRate(3) > 0f);
+        Assert.True(LevelManager.Instance.m_UIHeadManager.CollectRate(2) > 0f);
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
@@ -253,5 +322,24 @@ public class ObstacleTests : LevelTest
                 n++;
         }
         return n;
+    }
+
+    // The lowest item of a family on the board (x -1: none).
+    static Cell Where(M_GamePlay board, M_ItemType type)
+    {
+        for (int y = 0; y < 9; y++)
+            for (int x = 0; x < 9; x++)
+                if (board.ItemPool[x, y] != null && board.ItemPool[x, y].GetComponent<ItemManager>().ItemType == type)
+                    return new Cell(x, y);
+        return new Cell(-1, -1);
+    }
+
+    // Lines up three of a colour on row y - 1, under (x, y), by sliding the one below the last into place.
+    static void LineUpUnder(M_GamePlay board, int x, int y, M_ItemColor c)
+    {
+        int x0 = Mathf.Min(x, 6);
+        LevelBoard.Paint(board, (xx, yy) => (yy == y - 1 && (xx == x0 || xx == x0 + 1)) || (xx == x0 + 2 && yy == y - 2) ? c : LevelBoard.Safe(xx, yy, c));
+        LevelBoard.Swap(board, new Cell(x0 + 2, y - 2), new Cell(x0 + 2, y - 1));
+        Engine.Run(4f);
     }
 }
