@@ -155,4 +155,21 @@ public static partial class Scenes
         Set(maker, "skeletonDatas", sides);
         return go;
     }
+
+    // The cookie dog, two squares wide (M_GamePlay drops it when the squares under both its halves are free, the level
+    // collects it at the bottom, and MoveEffectManager.SpecialCollect knows it by its name and raises the "Dog" under
+    // its "Item" as it flies to the goal).
+    static GameObject CookieDogPrefab()
+    {
+        GameObject go = BoardItem("CookieDog", M_ItemType.CookieDog, M_ItemColor.Color_CookieDog);
+        Object("Dog", go.transform.Find("Item"), typeof(MeshRenderer), typeof(SkeletonAnimation));
+        return go;
+    }
+
+    // The balloon clown (ItemManager.Start takes the Spine on its "Item" by its type: left alone for some moves it
+    // flies a square up with "chufa", then breathes with "huxi"; collected at the bottom, known by its name).
+    static GameObject CookieClownPrefab()
+    {
+        return BoardItem("CookieClown", M_ItemType.CookieClown, M_ItemColor.Color_CookieClown);
+    }
 }

@@ -55,6 +55,8 @@ public static partial class Scenes
             specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
         }
         specialItems[1] = DragonPrefab("Special_Dragon");   // the dragon egg of the map and of the hen (CreateAnItemInStart, BearEgg)
+        specialItems[4] = CookieDogPrefab();
+        specialItems[7] = CookieClownPrefab();
         // What the prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
         // blocks [1] the rope, [11..16] the coloured stones, [17] the jelly; special items [6] the macaroon plate.
         blocks[1].AddComponent<LockManager>();

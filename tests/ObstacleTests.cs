@@ -232,6 +232,38 @@ public class ObstacleTests : LevelTest
         }
     }
 
+    [Fact]
+    public void ACookieDogComesDownWhenBothItsSquaresAreFreedAndAClownLeftAloneFliesUpBothAreCollectedAtTheBottom()
+    {
+        M_GamePlay board = LevelBoard.Open(23);   // the dog at (3..4, 1), the clown at (7,1); goals: the dog, the clown
+        GameObject dog = board.ItemPool[3, 1], clown = board.ItemPool[7, 1];
+        Assert.Equal(M_ItemType.CookieDog, dog.GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_SquareState.CookieDog, board.FloorPool[4, 1].SquareState);
+        Assert.Equal(M_ItemType.CookieClown, clown.GetComponent<ItemManager>().ItemType);
+
+        LevelBoard.LineUp(board, 0, 6, Y);          // far from both: the clown waits
+        Assert.Same(clown, board.ItemPool[7, 1]);
+        LevelBoard.LineUp(board, 0, 6, Y);          // left alone long enough, it flies a square up
+        Assert.Same(clown, board.ItemPool[7, 2]);
+
+        // a line under the dog's left half only (slid in from its right half's square): it stays
+        LevelBoard.Paint(board, (x, y) => y == 0 && (x == 1 || x == 2 || x == 4) ? Y : LevelBoard.Safe(x, y, Y));
+        LevelBoard.Swap(board, new Cell(4, 0), new Cell(3, 0));
+        Engine.Run(4f);
+        Assert.Same(dog, board.ItemPool[3, 1]);
+        LevelBoard.LineUp(board, 3, 0, Y, 6f);      // under both halves: it comes down to the bottom and to its goal
+        Assert.True(dog == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Assert.Equal(M_SquareState.Normal, board.FloorPool[4, 1].SquareState);
+        Assert.Same(clown, board.ItemPool[7, 3]);   // two more moves: up again
+
+        LevelBoard.LineUpColumn(board, 7, 0, Y);    // the three under it: down to the bottom and to its goal
+        Assert.True(clown == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(2));
+        Engine.Run(30f);
+        Assert.NotNull(Object.FindObjectOfType<PopupManager_Victory>());
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
