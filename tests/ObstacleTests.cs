@@ -264,6 +264,25 @@ public class ObstacleTests : LevelTest
         Assert.NotNull(Object.FindObjectOfType<PopupManager_Victory>());
     }
 
+    [Fact]
+    public void InASpecialCollectLevelTheItemsBroughtDownToTheBottomAreCollectedAndWinIt()
+    {
+        M_GamePlay board = LevelBoard.Open(24);   // GM 2; one item from the map at (4,1), one the level drops in at the top; goal: two
+        GameObject low = board.ItemPool[4, 1], high = board.ItemPool[4, 8];
+        Assert.Equal(M_ItemType.Specail, low.GetComponent<ItemManager>().ItemType);
+        Assert.Equal(M_ItemType.Specail, high.GetComponent<ItemManager>().ItemType);
+
+        LevelBoard.LineUp(board, 3, 0, Y);          // under the low one: it drops to the bottom and is collected
+        Assert.True(low == null);
+        Assert.Equal(0.5f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        LevelBoard.LineUpColumn(board, 4, 0, Y);
+        LevelBoard.LineUpColumn(board, 4, 0, Y);
+        Assert.True(high == null);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(1));
+        Engine.Run(30f);
+        Assert.NotNull(Object.FindObjectOfType<PopupManager_Victory>());
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;
