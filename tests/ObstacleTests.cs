@@ -523,6 +523,35 @@ public class ObstacleTests : LevelTest
         Assert.NotNull(Object.FindObjectOfType<PopupManager_Victory>());
     }
 
+    [Fact]
+    public void ALineItemsBlastHitsTheBlocksInItsRowFromBesideThemAndLeavesTheItemsThatAreCollectedAtTheBottom()
+    {
+        M_GamePlay board = LevelBoard.Open(18);   // row 0: a stone of three layers, a yellow stone, gem boxes, an orange book
+        GameObject stone = board.ItemPool[0, 0];
+        RowBlast(board, 0, 1, Y);
+        Assert.Same(stone, board.ItemPool[0, 0]);
+        Assert.Equal(M_SquareState.Block2, board.FloorPool[0, 0].SquareState);   // one layer, as for a match beside it
+        Assert.Equal(M_ItemType.Normal, board.ItemPool[1, 0].GetComponent<ItemManager>().ItemType);   // the yellow stone broke
+
+        board = LevelBoard.Open(23);               // row 1: the dog at (3..4, 1), the clown at (7,1)
+        GameObject dog = board.ItemPool[3, 1], clown = board.ItemPool[7, 1];
+        RowBlast(board, 0, 1, Y);
+        Assert.Same(dog, board.ItemPool[3, 1]);
+        Assert.False(clown == null);
+        Assert.Equal(M_SquareState.CookieDog, board.FloorPool[4, 1].SquareState);
+        Assert.True(LevelBoard.IsFull(board));
+        Assert.Equal(M_GameState.playing, board.m_gameState);
+    }
+
+    // A row item at (x0 + 1, y) set off by a line of three of its colour from x0.
+    static void RowBlast(M_GamePlay board, int x0, int y, M_ItemColor c)
+    {
+        ItemManager line = board.ItemPool[x0 + 1, y].GetComponent<ItemManager>();
+        line.m_Color = c;
+        line.ItemType = M_ItemType.FourMarch_Row;
+        LevelBoard.LineUp(board, x0, y, c, 6f);
+    }
+
     static int Jellies(M_GamePlay board)
     {
         int n = 0;

@@ -991,6 +991,12 @@ public class MarchManager : MonoBehaviour
 		{
 			return;
 		}
+		// 障碍和收集物不被爆炸直接移除：由旁边被炸的格子清理（checkCleanBlock），鸟蛋在原地孵化（tryCleanBlock）
+		GameObject m_item = m_gamePlay.ItemPool[x, y];
+		if (m_item != null && m_item.GetComponent<ItemManager>().ItemType > M_ItemType.SquareMarch && m_item.GetComponent<ItemManager>().ItemType != M_ItemType.BirdEgg)
+		{
+			return;
+		}
 		Vector2 m_pos = new Vector2(x, y);
 		if (!m_area.Contains(m_pos))
 		{
