@@ -43,16 +43,17 @@ public static partial class Scenes
             KeyEvent(fiveIdle, M_Functions.AniamtionAction.baozha_5 + colour, 0.3f, "yuanjian_tiao");
         }
         fiveIdle.loop = true;
+        // Each family's prefab as its code reads it; the indexes left are plain blocks and special items (below).
         GameObject[] blocks = new GameObject[18];
-        for (int i = 0; i < blocks.Length; i++)
+        blocks[2] = BookPrefab("Book", M_ItemColor.Color_Book);
+        blocks[3] = SantaGiftPrefab();
+        blocks[4] = BombBoxPrefab();
+        for (int i = 0; i < 6; i++)
         {
-            blocks[i] = BoardItem("Block_" + i, M_ItemType.Stone, M_ItemColor.Color_Null, typeof(StoneManager));
+            blocks[5 + i] = BookPrefab((M_ItemType.Book_G + i).ToString(), M_ItemColor.Color_Book_G + i);   // [5..10] green, yellow, blue, red, purple, orange
         }
+        blocks[17] = JellyPrefab();
         GameObject[] specialItems = new GameObject[15];
-        for (int i = 0; i < specialItems.Length; i++)
-        {
-            specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
-        }
         specialItems[1] = DragonPrefab("Special_Dragon");   // the dragon egg of the map and of the hen (CreateAnItemInStart, BearEgg)
         specialItems[2] = ColorBombPrefab();
         specialItems[3] = DropInPrefab("DeriveBox", M_ItemType.DeriveBox, M_ItemColor.Color_DeriveBox);
@@ -66,21 +67,27 @@ public static partial class Scenes
         specialItems[12] = DropInPrefab("CookieMaker", M_ItemType.CookieMaker, M_ItemColor.Color_CookieMaker);
         specialItems[13] = IceBearPrefab();
         specialItems[14] = GemBoxPrefab();
-        // What the prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
-        // blocks [1] the rope, [11..16] the coloured stones, [17] the jelly; special items [6] the macaroon plate.
+        for (int i = 0; i < blocks.Length; i++)
+        {
+            if (blocks[i] == null)
+            {
+                blocks[i] = BoardItem("Block_" + i, M_ItemType.Stone, M_ItemColor.Color_Null, typeof(StoneManager));
+            }
+        }
+        for (int i = 0; i < specialItems.Length; i++)
+        {
+            if (specialItems[i] == null)
+            {
+                specialItems[i] = BoardItem("Special_" + i, M_ItemType.Specail, M_ItemColor.Color_specail_Pos1, typeof(StoneManager));
+            }
+        }
+        // What the plain prefabs at these indexes are (M_GamePlay.TryCreateASquareItem/CreateAnItemInStart, SquareManager.setState_Top):
+        // blocks [0] the stones, [1] the rope, [11..16] the coloured stones; special items [0] SpecialItem_P, [6] the macaroon plate.
         blocks[1].AddComponent<LockManager>();
         blocks[1].name = "Lock";   // a square finds its rope as "Lock(Clone)" (MoveEffectManager.tryCleanLock)
         for (int i = 0; i < 6; i++)
         {
             blocks[11 + i].GetComponent<ItemManager>().ItemType = M_ItemType.Stone_G + i;
-        }
-        blocks[17] = JellyPrefab();
-        blocks[4] = BombBoxPrefab();
-        blocks[2] = BookPrefab("Book", M_ItemColor.Color_Book);
-        blocks[3] = SantaGiftPrefab();
-        for (int i = 0; i < 6; i++)
-        {
-            blocks[5 + i] = BookPrefab((M_ItemType.Book_G + i).ToString(), M_ItemColor.Color_Book_G + i);   // [5..10] green, yellow, blue, red, purple, orange
         }
         Array.Resize(ref blocks, 20);   // [18] a square of a hidden area, [19] the bomb that opens it (M_GamePlay.CreateExtendBlock)
         blocks[18] = ExtendBlockPrefab();
