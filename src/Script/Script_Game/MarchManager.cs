@@ -993,7 +993,8 @@ public class MarchManager : MonoBehaviour
 		}
 		// 障碍和收集物不被爆炸直接移除：由旁边被炸的格子清理（checkCleanBlock），鸟蛋在原地孵化（tryCleanBlock）
 		GameObject m_item = m_gamePlay.ItemPool[x, y];
-		if (m_item != null && m_item.GetComponent<ItemManager>().ItemType > M_ItemType.SquareMarch && m_item.GetComponent<ItemManager>().ItemType != M_ItemType.BirdEgg)
+		M_ItemType m_type = m_item == null ? M_ItemType.Normal : m_item.GetComponent<ItemManager>().ItemType;
+		if (m_type > M_ItemType.SquareMarch && m_type != M_ItemType.BirdEgg)
 		{
 			return;
 		}
