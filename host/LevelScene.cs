@@ -96,6 +96,7 @@ public static partial class Scenes
         Set(macaroon, "m_MacaroonPlateAnim", specialItems[6].transform.Find("Item").GetComponent<SkeletonAnimation>());
         GameObject cake = Prefab("LevelScene/MacaroonCake", typeof(MeshRenderer), typeof(SkeletonAnimation), typeof(MacaroonCake));
         Set(cake.GetComponent<MacaroonCake>(), "cakeAnim", cake.GetComponent<SkeletonAnimation>());
+        KeyEvent(cake.GetComponent<SkeletonAnimation>(), "4_collect", 0.3f, "shouji");   // the cake leaves for the macaroon goal (MacaroonCake.CleanCake)
         Set(macaroon, "macaroonCake", cake);
 
         // The camera (CameraAdjust fits it to the level's map before the board places itself).
@@ -307,9 +308,15 @@ public static partial class Scenes
                         KeyEvent(go.GetComponent<SkeletonAnimation>(), "L_baozha" + colour, 0.2f, "zhen");
                     }
                     break;
-                case PoolType.FlyBottleItem:   // the Santa gift's bottle and the gem box's gem fly as pictures (MoveEffectManager.BottleItemCollect, PearlCollect)
+                case PoolType.FlyBottleItem:   // the Santa gift's bottle, the gem box's gem and a cookie fly as pictures (MoveEffectManager.BottleItemCollect, PearlCollect, CookieCollect)
                 case PoolType.FlyGem:
+                case PoolType.FlyCookie:
                     go.AddComponent<SpriteRenderer>();
+                    break;
+                case PoolType.FlyMacaroon:     // a cake flies as a picture of its colour (MoveEffectManager.MacaroonCollect: 0 "qian", 1 "sheng")
+                    FlyMacaroonEffect macaroon = go.AddComponent<FlyMacaroonEffect>();
+                    Set(macaroon, "m_macaroonSprite", go.AddComponent<SpriteRenderer>());
+                    Set(macaroon, "_sprites", BlankSprites(2));
                     break;
                 case PoolType.Score_Show:
                     ScoreShowManager score = go.AddComponent<ScoreShowManager>();

@@ -256,6 +256,7 @@ public static partial class Scenes
         foreach (SkeletonDataAsset hero in new[] { vals._skillManData.Data_G, vals._skillManData.Data_R, vals._skillManData.Data_Y })
         {
             Spine.StandInArt.DefineEvent(hero, "win_TZ", 0.5f, "fang");   // the hero's victory jump throws the sweets (Anim_Victory)
+            Spine.StandInArt.DefineEvent(hero, "CF", 0.5f, "QQ");         // the hero's launch throws its shots (SkillManManager.state_Event)
         }
         vals.passDoorInfo = new PassDoorInfo { Out_Curve_Scale = Ramp(), Out_Curve_Alpha = Ramp() };
         vals.passLineInfo = new PassLineInfo { MoveOut_Curve_ScaleSpeed = Ramp(), MoveIn_Curve_ScaleSpeed = Ramp(), Move_Curve_Speed = Ramp() };

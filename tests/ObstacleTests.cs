@@ -61,6 +61,19 @@ public class ObstacleTests : LevelTest
     }
 
     [Fact]
+    public void EachCakeOfTheMacaroonPlateGoesToTheMacaroonGoalAndTheNineWinTheLevel()
+    {
+        M_GamePlay board = LevelBoard.Open(7);      // CIN1 38/9/0: the plate's nine cakes
+        for (int cake = 1; cake <= 9; cake++)
+        {
+            LevelBoard.LineUp(board, 0, 3, Y);      // beside the plate: a cake jumps out and flies to the goal
+            Assert.Equal(cake / 9f, LevelManager.Instance.m_UIHeadManager.CollectRate(1), 3);
+        }
+        Engine.Run(30f);
+        Assert.NotNull(Popup<PopupManager_Victory>());
+    }
+
+    [Fact]
     public void ALockedItemCannotBeSwappedAndAMatchThroughItOpensTheLock()
     {
         M_GamePlay board = LevelBoard.Open(8);
@@ -376,9 +389,9 @@ public class ObstacleTests : LevelTest
     }
 
     [Fact]
-    public void TheDeriveBoxOpensIntoItsItemTheDoughnutTakesAColourThenGoesTheCookieMakerLaysCookiesAndTheEggHatches()
+    public void TheDeriveBoxOpensIntoItsItemTheDoughnutTakesAColourThenGoesTheCookieMakerLaysCookiesThatGoToTheGoalAndTheEggHatches()
     {
-        M_GamePlay board = LevelBoard.Open(25);   // a derive box (0,0), a bird egg (2,0), a doughnut (4,0), a cookie maker (6,0)
+        M_GamePlay board = LevelBoard.Open(25);   // a derive box (0,0), a bird egg (2,0), a doughnut (4,0), a cookie maker (6,0); goal 3: 4 cookies
         GameObject box = board.ItemPool[0, 0], egg = board.ItemPool[2, 0], doughnut = board.ItemPool[4, 0], maker = board.ItemPool[6, 0];
         Assert.Equal(M_ItemType.DeriveBox, box.GetComponent<ItemManager>().ItemType);
         Assert.Equal(M_ItemType.BirdEgg, egg.GetComponent<ItemManager>().ItemType);
@@ -395,12 +408,15 @@ public class ObstacleTests : LevelTest
         LevelBoard.LineUp(board, 4, 1, Y, 7f);      // over the doughnut and the cookie maker
         Assert.Equal(Y, doughnut.GetComponent<StoneManager>().doughnutColor);
         Assert.True(maker == null);
-        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(3));
         foreach (Cell c in new[] { new Cell(6, 0), new Cell(5, 0), new Cell(7, 0), new Cell(6, 1) })
             Assert.Equal(M_SquareState.Cookie1, board.FloorPool[c.x, c.y].SquareState_Down);
-        LevelBoard.LineUp(board, 4, 1, Y, 7f);      // a yellow line again: the yellow doughnut goes to the goal
+        LevelBoard.LineUp(board, 4, 1, Y, 7f);      // a yellow line again: the yellow doughnut goes to the goal, and the cookie at (6,1)
         Assert.True(doughnut == null);
         Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(2));
+        Assert.Equal(1f / 4, LevelManager.Instance.m_UIHeadManager.CollectRate(3));
+        LevelBoard.LineUp(board, 5, 0, Y);          // over the other three cookies
+        Assert.Equal(M_SquareState.Normal, board.FloorPool[6, 0].SquareState_Down);
+        Assert.Equal(1f, LevelManager.Instance.m_UIHeadManager.CollectRate(3));
 
         // a column item in a line over the egg: its blast hatches the egg, whose bird flies to the goal
         ItemManager line = board.ItemPool[2, 1].GetComponent<ItemManager>();
