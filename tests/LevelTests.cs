@@ -98,6 +98,18 @@ public static class LevelBoard
         return true;
     }
 
+    // The items on the board that a rule picks.
+    public static int Count(M_GamePlay board, System.Func<ItemManager, bool> rule)
+    {
+        int n = 0;
+        foreach (GameObject item in board.ItemPool)
+        {
+            if (item != null && rule(item.GetComponent<ItemManager>()))
+                n++;
+        }
+        return n;
+    }
+
     public static bool IsFull(M_GamePlay board)
     {
         for (int x = 0; x < 9; x++)

@@ -125,7 +125,7 @@ public class ObstacleTests : LevelTest
     {
         M_GamePlay board = LevelBoard.Open(11);   // one jelly at (4,0)
         LevelBoard.LineUp(board, 0, 6, Y);          // far from it
-        Assert.Equal(2, Jellies(board));
+        Assert.Equal(2, LevelBoard.Count(board, m => m.ItemType == M_ItemType.Jelly));
         foreach (GameObject g in board.Level_Jelly)
             Assert.True(g.transform.Find("Item").gameObject.activeSelf);   // each shows its picture once the spread is over
         Assert.True(LevelBoard.IsFull(board));
@@ -566,17 +566,6 @@ public class ObstacleTests : LevelTest
         line.m_Color = c;
         line.ItemType = M_ItemType.FourMarch_Row;
         LevelBoard.LineUp(board, x0, y, c, 6f);
-    }
-
-    static int Jellies(M_GamePlay board)
-    {
-        int n = 0;
-        foreach (GameObject g in board.ItemPool)
-        {
-            if (g != null && g.GetComponent<ItemManager>().ItemType == M_ItemType.Jelly)
-                n++;
-        }
-        return n;
     }
 
     static int GreenCrosses(M_GamePlay board, int x)

@@ -12,13 +12,7 @@ public class SkillTests : LevelTest
     {
         M_GamePlay board = LevelBoard.Open(17);   // CS 0/0/60/1: 60 greens; the skill blesses three greens
         Launch(board, M_ItemColor.Color_G);
-        int blessed = 0;
-        foreach (GameObject item in board.ItemPool)
-        {
-            if (item != null && item.GetComponent<ItemManager>().m_Power > 1)
-                blessed++;
-        }
-        Assert.Equal(3, blessed);
+        Assert.Equal(3, LevelBoard.Count(board, m => m.m_Power > 1));
         PlaysOn(board);
     }
 
@@ -30,15 +24,15 @@ public class SkillTests : LevelTest
         PlaysOn(board);
 
         board = LevelBoard.Open(28);              // CS 3/0/20/1: 20 yellows; the skill makes a line item
-        int lines = Specials(board, M_ItemType.FourMarch_Row) + Specials(board, M_ItemType.FourMarch_Column);
+        int lines = LevelBoard.Count(board, m => m.ItemType == M_ItemType.FourMarch_Row || m.ItemType == M_ItemType.FourMarch_Column);
         Launch(board, M_ItemColor.Color_Y);
-        Assert.Equal(lines + 1, Specials(board, M_ItemType.FourMarch_Row) + Specials(board, M_ItemType.FourMarch_Column));
+        Assert.Equal(lines + 1, LevelBoard.Count(board, m => m.ItemType == M_ItemType.FourMarch_Row || m.ItemType == M_ItemType.FourMarch_Column));
         PlaysOn(board);
 
         board = LevelBoard.Open(29);              // CS 12/0/20/1: 20 reds; the skill makes a cross item
-        int crosses = Specials(board, M_ItemType.CrossMarch);
+        int crosses = LevelBoard.Count(board, m => m.ItemType == M_ItemType.CrossMarch);
         Launch(board, M_ItemColor.Color_R);
-        Assert.Equal(crosses + 1, Specials(board, M_ItemType.CrossMarch));
+        Assert.Equal(crosses + 1, LevelBoard.Count(board, m => m.ItemType == M_ItemType.CrossMarch));
         PlaysOn(board);
     }
 
@@ -74,16 +68,5 @@ public class SkillTests : LevelTest
         int steps = LevelManager.Instance.getSteps();
         LevelBoard.LineUp(board, 0, 6, M_ItemColor.Color_B);
         Assert.Equal(steps - 1, LevelManager.Instance.getSteps());
-    }
-
-    static int Specials(M_GamePlay board, M_ItemType type)
-    {
-        int n = 0;
-        foreach (GameObject item in board.ItemPool)
-        {
-            if (item != null && item.GetComponent<ItemManager>().ItemType == type)
-                n++;
-        }
-        return n;
     }
 }
