@@ -1416,7 +1416,7 @@ public class M_GameData : MonoBehaviour
     {
         if (CheckGoldChestCanShow())
         {
-            return (int)(M_Functions.GetTimeStampToInt64() % M_Functions.DayOnSeconds);
+            return (int)(M_Functions.DayOnSeconds - M_Functions.GetTimeStampToInt64() % M_Functions.DayOnSeconds);
         }
 
         return 0;
