@@ -199,7 +199,8 @@ public class TilteManager : MonoBehaviour {
                 }
             }
 
-            Instantiate(ExitApp, Vector2.zero, Quaternion.identity).GetComponent<ExitAppManager>().m_title = this;
+            if (!M_Functions.IsVersion_CN)
+                Instantiate(ExitApp, Vector2.zero, Quaternion.identity).GetComponent<ExitAppManager>().m_title = this;
             isOpenPop = true;  //将弹窗设置为活动
             if (M_Functions.isAdsSelfShow)
             {
