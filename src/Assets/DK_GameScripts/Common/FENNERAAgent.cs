@@ -556,6 +556,12 @@ namespace FENNERA
                 return;
             _selectedAdType = AdType.Inter;
             Ads_InterFinish = OnAdClosed;
+            SDKAds.SG_AdsSDK.Instance.SetCallBackRuntime(new SDKAds.SG_AdsSDK.CallBackUnit
+            {
+                _AdsType = SDKAds.AdsType.Inter,
+                _CallBackType = SDKAds.CallBackType.Dismiss,
+                _Action = Ads_InterFinish
+            });
 
             Debug.Log("广告：展示插屏？");
             SDKAds.SG_AdsSDK.Instance.ShowInter();
