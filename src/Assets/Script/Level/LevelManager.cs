@@ -2325,7 +2325,7 @@ public class LevelManager : MonoBehaviour
 		{
 			StartEasyMode();
 		}
-		if (!isHalfMoveAdsShow && LevelStep / StepLeft >= 2)
+		if (!isHalfMoveAdsShow && StepLeft > 0 && LevelStep / StepLeft >= 2)
 		{
 			isHalfMoveAdsShow = true;
 			m_UIHeadManager.CheckAddStepAdsShow();
@@ -4129,7 +4129,7 @@ public class LevelManager : MonoBehaviour
 
 	private void DoAddChangeIndex(ArrayList m_ChangeIndexes, int index)
 	{
-		if (!m_ChangeIndexes.Contains(index))
+		if (index >= 0 && !m_ChangeIndexes.Contains(index))
 		{
 			Debug.Log("增加" + index);
 			m_ChangeIndexes.Add(index);
