@@ -254,6 +254,26 @@ public class ActivityTests : LevelTest
         Assert.Empty(errors);
     }
 
+    [Fact]
+    public void RichMan_a_roll_past_the_last_point_stops_on_it_and_the_popup_opens_there_again()
+    {
+        OpenMapWith(ActivityName.RichMan);
+        PlayerPrefs.SetInt(M_Functions.LastPoint_RichMan, 26);   // the last point, every prize box taken
+        foreach (int prize in new[] { 7, 15, 22, 26 })
+            PlayerPrefs.SetInt(M_Functions.PrizeLevelPoint_RichMan + prize, 1);
+        Click(Part(Manage, "ActivityButton"));
+        Press(Part(Popup<ActivityRichMan>(), "Scaler/Button_Dice"));
+        Engine.Run(2f);
+        Assert.Equal(26, PlayerPrefs.GetInt(M_Functions.LastPoint_RichMan));
+
+        Press(Part(Popup<ActivityRichMan>(), "Scaler/Button_Close"));
+        Engine.Run(1.5f);
+        Click(Part(Manage, "ActivityButton"));
+        ActivityRichMan rich = Popup<ActivityRichMan>();
+        Assert.Equal(rich.transform.Find("Scaler/LevelPoints").GetChild(26).position, rich.transform.Find("Scaler/SmallPerson").position);
+        Assert.Empty(errors);
+    }
+
     // The challenge scheduled: the map's popup chain opens its start, whose OK starts the race.
     static void StartTheChallenge()
     {

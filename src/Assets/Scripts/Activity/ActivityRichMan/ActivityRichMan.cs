@@ -216,7 +216,7 @@ public class ActivityRichMan : MonoBehaviour
             frameList.RemoveAt(0);
             yield return new WaitForSeconds(0.05f);
         }
-        PlayerPrefs.SetInt(M_Functions.LastPoint_RichMan,lastLevel+stepNum);
+        PlayerPrefs.SetInt(M_Functions.LastPoint_RichMan,Mathf.Min(lastLevel+stepNum, levelPoints.transform.childCount - 1));
         SetIsCompleteLastLevel(false);
         smallPersonMove(stepNum);
     }
@@ -227,7 +227,7 @@ public class ActivityRichMan : MonoBehaviour
         
         if (stepNum + lastLevel >= levelPoints.transform.childCount)
         {
-            stepNum = maxChildNum - lastLevel;
+            stepNum = maxChildNum - 1 - lastLevel;
         }
         
         int prizePoint = 0;
