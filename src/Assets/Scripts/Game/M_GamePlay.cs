@@ -345,7 +345,7 @@ public partial class M_GamePlay : MonoBehaviour
 
 	private IEnumerator CleanMultyItems()
 	{
-		for (int j = 8; j < 0; j--)
+		for (int j = 8; j >= 0; j--)
 		{
 			for (int i = 0; i < 9; i++)
 			{
