@@ -105,7 +105,7 @@ public class MultyExPlosionEffect : MonoBehaviour
     }
 	public void setAnimation(int  n ,Vector2 m_targetPos)
 	{
-        setAnimation(0, m_targetPos, false);
+        setAnimation(n, m_targetPos, false);
 	}
     public void setAnimation(int n, Vector2 m_targetPos,bool isHarvest)
     {
