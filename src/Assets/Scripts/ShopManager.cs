@@ -226,7 +226,10 @@ public class ShopManager : MonoBehaviour
                 isDouble = true;
                 magnification = 2;
                 M_GameData.SantaClausAward = SantaClausAwardType.Empty;
-                UpdateChristmasImage();
+                if (this != null)
+                {
+                    UpdateChristmasImage();
+                }
             }
             List<RewardClaimItemData> data = new List<RewardClaimItemData>();
 
