@@ -151,6 +151,10 @@ public class SingleTaskManager : MonoBehaviour {
 			TimeLast = M_Functions.GetTimeLastToday();
 			Text_Timer.text = M_Functions.IntToTimeType_Hour(TimeLast);
 			gameObject.SetActive(true);
+			if(_coTime != null)
+			{
+				StopCoroutine(_coTime);
+			}
 			_coTime = refreshTimer();
 			StartCoroutine(_coTime);
 		}
