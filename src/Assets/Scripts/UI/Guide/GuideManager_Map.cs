@@ -97,8 +97,9 @@ public partial class GuideManager_Map
         if (Input.GetMouseButtonDown(0))
         {
         }
-        else if (Input.GetMouseButtonUp(0))
+        else if (Input.GetMouseButtonUp(0) && !isMoveOut)
         {
+            isMoveOut = true;
             MyDotweenAdd.FadeTo(gameObject, 0f, 0.5f, Ease.Linear, ()=> 
             {
             if (_onCloseCall != null)
