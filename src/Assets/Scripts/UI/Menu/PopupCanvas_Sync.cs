@@ -53,6 +53,7 @@ public class PopupCanvas_Sync : MonoBehaviour {
 
         Action<bool> callBack = (bool ok)=>
         {
+            if (isEnd) { return; }
             if(ok)
             {
                 Text_Content.text = str_ok;
