@@ -254,7 +254,7 @@ public class UIHeadManager : MonoBehaviour
     {
         if (isChangeScore)
         {
-            addScore = (int)(changeCount * Time.deltaTime / changeScoreTime);
+            addScore = Mathf.Max(1, (int)(changeCount * Time.deltaTime / changeScoreTime));
             m_Scores += addScore;
             if (m_Scores > newScores)
             {
