@@ -398,7 +398,7 @@ public class SquareManager : MonoBehaviour
     public void setBossPosition()
     {
         isBossPosition = true;
-		switch (SquareState) {
+		switch (SquareState_Top) {
 		case M_SquareState.Lock1:
 			try{
 			Destroy(transform.Find ("Lock(Clone)").gameObject);
