@@ -44,10 +44,10 @@ namespace UnityEngine
 
         private Dictionary<int, float> _floats = new Dictionary<int, float>();
         private Dictionary<int, Color> _colors = new Dictionary<int, Color>();
-        private Dictionary<int, Texture> _textures = new Dictionary<int, Texture>();
 
         public Shader shader;
         public int renderQueue = -1;
+        public Texture mainTexture;
 
         public Material(Shader shader)
         {
@@ -61,7 +61,7 @@ namespace UnityEngine
             name = source.name;
             _floats = new Dictionary<int, float>(source._floats);
             _colors = new Dictionary<int, Color>(source._colors);
-            _textures = new Dictionary<int, Texture>(source._textures);
+            mainTexture = source.mainTexture;
         }
 
         private Material()
@@ -97,11 +97,6 @@ namespace UnityEngine
         public void SetColor(int nameID, Color value)
         {
             _colors[nameID] = value;
-        }
-
-        public void SetTexture(int nameID, Texture value)
-        {
-            _textures[nameID] = value;
         }
     }
 
