@@ -279,7 +279,7 @@ public class GuideCanvasManager : MonoBehaviour
             m_fingerPos += M_Functions.GamePosOffset;
         }
 
-        m_Finger.transform.DOMove(m_fingerPos, time);
+        m_Finger.transform.DOLocalMove(m_fingerPos, time);
         yield return new WaitForSeconds(time);
         m_fingerAnimation.state.SetAnimation(0, "SZ_HD_TC", false);
     }
