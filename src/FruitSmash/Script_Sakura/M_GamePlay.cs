@@ -236,7 +236,7 @@ public partial class M_GamePlay : MonoBehaviour
 												    && m_leveManager.m_Collections [2] != Collections.NA && m_leveManager.SpecialNeeds [2] > 0) {
 														SpecailType = m_leveManager.m_Collections [2];
 														specialIndex = 2;
-												} else if (tempChoose > 0 || (m_leveManager.SpecialNeeds [0] <= 0 && m_leveManager.SpecialNeeds [2] <= 0)) {
+												} else if (tempChoose > 0 || m_leveManager.SpecialNeeds [0] <= 0) {
 														if (m_leveManager.m_Collections [1] != Collections.NA && m_leveManager.SpecialNeeds [1] > 0) {
 																SpecailType = m_leveManager.m_Collections [1];
 																specialIndex = 1;
@@ -588,7 +588,7 @@ public partial class M_GamePlay : MonoBehaviour
 
 		public IEnumerator MultyItemDrop(GameObject m_item, Vector2 m_pos, ArrayList m_movePath, float time)
 		{
-				Transform m_ItemTransform = m_item.transform;
+				Transform m_ItemTransform = m_item != null ? m_item.transform : null;
 
 				Vector2 finalPos = m_pos;
 				finalPos.y += (int)m_movePath[0];
@@ -616,7 +616,7 @@ public partial class M_GamePlay : MonoBehaviour
 
 						yield return new WaitForSeconds(moveTime * 2);
 						explosionCount--;
-						m_ItemTransform.DOPunchPosition(m_ItemTransform.position + Vector3.up * 200, time * 2, 10, 1, false);
+						m_ItemTransform.DOPunchPosition(Vector3.up * 200, time * 2, 10, 1, false);
 
 						yield return new WaitForSeconds(time * 2);
 				}
