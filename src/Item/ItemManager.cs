@@ -847,7 +847,6 @@ public class ItemManager : MonoBehaviour
             m_BombPower.text = m_Power.ToString();
             transform.Find("Power").Find("Text").GetComponent<MeshRenderer>().sortingOrder = 100;
             m_ItemAnimation = transform.Find("Item").GetComponent<SkeletonAnimation>();
-            m_ItemAnimation.state.End += state_End;
 
             m_ItemAnimation.state.Complete += state_End;
             m_ItemAnimation.state.Event += state_Event;
