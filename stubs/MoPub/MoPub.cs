@@ -161,6 +161,11 @@ public class MoPubAndroid : MoPubBase
         return false;
     }
 
+    public static bool IsInterstitialReady(string adUnitId)
+    {
+        return false;
+    }
+
     public static void ShowRewardedVideo(string adUnitId, string customData)
     {
         MoPubManager.Post(() => MoPubManager.RaiseRewardedVideoFailedToPlay(adUnitId, "No rewarded video is loaded"));

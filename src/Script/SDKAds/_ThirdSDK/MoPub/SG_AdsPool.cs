@@ -107,7 +107,7 @@ namespace SDKAds
                 while (i > 0)
                 {
                     i--;
-                    if (!MoPubAndroid.HasRewardedVideo(Pool_Ready[i])) {
+                    if (!MoPubAndroid.HasRewardedVideo(Pool_Ready[i]) && !MoPubAndroid.IsInterstitialReady(Pool_Ready[i])) {
                         Debug.LogWarning("SG_AdsSDK 就绪广告未展示改变状态为未就绪，重新放回带加载队列：" + Pool_Ready[i]);
                         Pool_WaitLoad.Add(Pool_Ready[i]);
                         Pool_Ready.RemoveAt(i);
