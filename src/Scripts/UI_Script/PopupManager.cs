@@ -504,7 +504,7 @@ public class PopupManager : MonoBehaviour
             {
                 _aniGift.state.SetAnimation(1, "XH", true);
             }
-            _isGiftReady = true;
+            _isGiftReady = GiftCount > 0;
         };
         if (M_GameData.rwIsFirstGift)
         {
@@ -552,6 +552,7 @@ public class PopupManager : MonoBehaviour
             {
                 M_GameData.ResetPreGiftAdsCount();
                 GiftCount = 3;
+                _isGiftReady = true;
                 Text_GiftCount.text = "x" + GiftCount;
                 MyDotweenAdd.FadeTo(Timer, 0, 0.2f, Ease.Linear, null);
                 Common_Expand.delayCall(this, delegate
