@@ -203,7 +203,7 @@ public class ActivityEnergyOneWin : MonoBehaviour
             M_GameData.SetActivityEnergyOneWinBefLv(_curLv);
             M_GameData.SetActivityEnergyOneWinCurLv(_curLv);
         }
-        _befLv = M_GameData.GetActivityEnergyTotalWinBefLv();
+        _befLv = M_GameData.GetActivityEnergyOneWinBefLv();
         InitLines(_curLv);
         InitStepImgs(_curLv - 1);
         InitHeadPos(_befLv);
@@ -224,14 +224,14 @@ public class ActivityEnergyOneWin : MonoBehaviour
             _curLv = 4;
             M_GameData.SetActivityEnergyOneWinCurLv(_curLv);
         }
-        _befLv = M_GameData.GetActivityEnergyTotalWinBefLv();
+        _befLv = M_GameData.GetActivityEnergyOneWinBefLv();
         InitLines(_curLv);
         InitStepImgs(_befLv);
         InitHeadPos(_befLv);
         InitLines(_curLv);
         canPlay = false;
         playButton.SetActive(false);
-        StartCoroutine(IStartMove(true));
+        StartCoroutine(IStartMove(true, true));
     }
     private void InitHeadPos(int lv)
     {
@@ -243,7 +243,7 @@ public class ActivityEnergyOneWin : MonoBehaviour
         {
             _headMoveTw.Kill();
         }
-        if (!isBackStart)
+        if (!isBackStart && lv > 0)
         {
             Vector3[] vts = new Vector3[pathTrans[lv - 1].pathTrans.Length];
             for (int i = 0; i < vts.Length; i++)
