@@ -624,14 +624,16 @@ public class SG_TaskManager : MonoBehaviour {
 		switch (type) {
 		case SG_TaskType.Daily_Normal:
 			ID = Pool_DailyTasks_Normal[M_Functions.RandomInt(Pool_DailyTasks_Normal.Count)];
-			while (list.Contains(ID) || GetTask(ID).Valid_Level > M_GameData.getLastLevel()) {
+			bool hasEligibleNormal = HasEligibleDailyTask(Pool_DailyTasks_Normal, list);
+			while (list.Contains(ID) || (hasEligibleNormal && GetTask(ID).Valid_Level > M_GameData.getLastLevel())) {
 				ID = Pool_DailyTasks_Normal[M_Functions.RandomInt(Pool_DailyTasks_Normal.Count)];
 			}
 			break;
 		case SG_TaskType.Daily_Hard:
 			UnityEngine.Debug.Log(Pool_DailyTasks_Hard.Count+ " : "+M_Functions.RandomInt(Pool_DailyTasks_Hard.Count));
 			ID = Pool_DailyTasks_Hard[M_Functions.RandomInt(Pool_DailyTasks_Hard.Count)];
-			while (list.Contains(ID) || GetTask(ID).Valid_Level > M_GameData.getLastLevel()) {
+			bool hasEligibleHard = HasEligibleDailyTask(Pool_DailyTasks_Hard, list);
+			while (list.Contains(ID) || (hasEligibleHard && GetTask(ID).Valid_Level > M_GameData.getLastLevel())) {
 				ID = Pool_DailyTasks_Hard[M_Functions.RandomInt(Pool_DailyTasks_Hard.Count)];
 			}
 			break;
@@ -639,6 +641,14 @@ public class SG_TaskManager : MonoBehaviour {
 			break;
 		}
 		return ID;
+	}
+
+	private bool HasEligibleDailyTask(List<int> pool, List<int> list) {
+		foreach (int id in pool) {
+			if (!list.Contains(id) && Dic_AllTasks[id].Valid_Level <= M_GameData.getLastLevel())
+				return true;
+		}
+		return false;
 	}
 
 	public int GetDailyTaskID(SG_TaskType type, int index) {
