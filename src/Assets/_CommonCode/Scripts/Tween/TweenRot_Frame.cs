@@ -43,7 +43,7 @@ public class TweenRot_Frame : CommonCode.Tween
 	{
 		int curFrame = _maxFrame - 1;
 
-		float value = _timeStamp * _mulFactor;
+		float value = Mathf.Abs(_timeStamp) * _mulFactor;
 
 		for (int i = 1; i < _frames.Length; ++i)
 		{
