@@ -1,9 +1,9 @@
-// Stand-in for the PoolManager library as the game calls it (namespace Ihaius, PoolManager.groups.common): a small real
+// Stand-in for the PoolManager library as the game calls it (namespace PathologicalGames, PoolManager.groups.common): a small real
 // pool. Spawn reuses a despawned instance of the prefab or instantiates one; Despawn deactivates and keeps it.
 using System.Collections.Generic;
 using UnityEngine;
 
-namespace Ihaius
+namespace PathologicalGames
 {
     public static class PoolManager
     {

@@ -1,6 +1,6 @@
 using UnityEngine;
 using System.Collections.Generic;
-using Ihaius;
+using PathologicalGames;
 using DG.Tweening;
 
 public class PoolMaster : MonoBehaviour {
