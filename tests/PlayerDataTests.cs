@@ -1,4 +1,4 @@
-// The player's save (job 2): progress, gold, tools, hearts and unlimited lives as M_GameData keeps them in
+// The player's save: progress, gold, tools, hearts and unlimited lives as M_GameData keeps them in
 // PlayerPrefs. The hearts' clock is the save's time stamp: moving it back stands for the time that passed.
 using System;
 using UnityEngine;

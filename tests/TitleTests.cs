@@ -1,4 +1,4 @@
-// The start (job 1): the title scene built as the host builds it, the cover animation, the privacy notice (its
+// The start: the title scene built as the host builds it, the cover animation, the privacy notice (its
 // text by language), the sign-in buttons (Facebook's answers not logged in: a toast) and Guest through the
 // loading screen to the first scene of play.
 using System;
