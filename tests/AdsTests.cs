@@ -67,6 +67,18 @@ public class AdsTests : GameTest
     }
 
     [Fact]
+    public void AnInterstitialAskedForWhileOneIsPlayingKeepsThePlayingOnesEndCallback()
+    {
+        Aux_UnityAndroid aux = Glb<Aux_UnityAndroid>.Inst;
+        string ended = null;
+        aux.isAdInterPlaying = false;
+        aux.showAdInter(M_Functions.Event_Count_AdsShow_Inter_LevelPass, "main", () => ended += "pass");
+        Assert.False(aux.showAdInter(M_Functions.Event_Count_AdsShow_Inter_WakeUp, "main", () => ended += "wake up"));
+        aux.OnAdInterClosed();   // the plugin: the playing interstitial closed
+        Assert.Equal("pass", ended);
+    }
+
+    [Fact]
     public void TheLevelStartGiftsVideoButtonShowsTheNoVideoNoticeAndGivesNoBooster()
     {
         M_GameData.setLastLevel(5);

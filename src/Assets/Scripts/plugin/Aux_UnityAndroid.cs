@@ -122,10 +122,10 @@ public class Aux_UnityAndroid : MonoBehaviour {
 	// 弹出广告的时候，收到OnAdInterShow消息的时候，请暂停游戏。继续游戏请将isAdInterPlaying设置为false
 	public bool showAdInter(string EventPoint,string pageTime="main",Action funcEnd = null)
 	{
-		_adInterFuncEnd = funcEnd;
 		if(isAdInterPlaying)
 			return false;
 		
+		_adInterFuncEnd = funcEnd;
 		isAdInterPlaying = true;
 
 		FENNERA.FENNERAAgent.Instance.Event_Custom(EventPoint);
