@@ -44,6 +44,22 @@ public class DailyBonusTests : MapTest
     }
 
     [Fact]
+    public void AnAdThatDoesNotPlayToItsEndDoesNotDoubleTheReward()
+    {
+        M_GameData.setLastLevel(Vals.Inst._dailyBonusStartLevel);
+        int gold = M_GameData.GetPlayerGold();
+        ComeBackToTheMap();
+        GameObject ads = Part(Popup<PopupBonus>(), "Scaler/Ordinary/Button_Ads");
+        ads.SetActive(true);   // a video was ready as the popup opened; asked for, it never plays to its end
+        Click(ads);
+        ClaimRewards();
+        Engine.Run(2f);
+        Assert.InRange(M_GameData.GetPlayerGold() - gold, 40, 79);
+        Assert.Equal(1, M_GameData.GetDailyBonusID());
+        Assert.Empty(errors);
+    }
+
+    [Fact]
     public void BelowItsLevelThereIsNoDailyBonus()
     {
         M_GameData.setLastLevel(Vals.Inst._dailyBonusStartLevel - 1);

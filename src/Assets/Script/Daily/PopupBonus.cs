@@ -162,7 +162,9 @@ public class PopupBonus : MonoBehaviour
 
         if (isAds)
         {
-            Glb.Inst.showAdVideo(M_Functions.Event_Count_AdsShow_Video_Daily, null, null, null);
+            // 视频播放完毕才双倍领取
+            isAds = false;
+            Glb.Inst.showAdVideo(M_Functions.Event_Count_AdsShow_Video_Daily, null, () => isAds = true, null);
             Common_Expand.delayCall(this, () => { UIMovement.GetInstance().UI_MoveOut(m_Scaler); }, 0.2f);
         }
         else
