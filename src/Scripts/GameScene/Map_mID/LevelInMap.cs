@@ -106,10 +106,10 @@ public class LevelInMap : MonoBehaviour
             m_AStone.skeletonDataAsset = m_BossLevelAssetes;
         }
 
+        m_AStone.state.End += state_End;
         if (LevelStateStr_in != null)
         {
             m_AStone.state.SetAnimation(1, LevelStateStr_in, false);
-            m_AStone.state.End += state_End;
         }
 
         m_Text_Level.text = LevelCount.ToString();
